@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class BackgroundSizer : MonoBehaviour 
+{
+	 bool PlaceInBack;
+	
+	// Use this for initialization
+	void Start () 
+	{
+		// Sizes the object to fill the orthographic view; the divide by 10 suits a mesh 10 units
+		// wide, such as a Unity plane, which is why y and z carry width and height.
+		float distance = 2.0f * Camera.main.orthographicSize;
+		float height = distance * Camera.main.aspect;
+		
+		distance /= 10;
+		height /= 10;
+		transform.localScale = new Vector3(height, 1, distance);
+		
+		if (PlaceInBack) {
+			
+			transform.position = Camera.main.transform.position + new Vector3(0,0,1000f);
+		}
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+		
+	}
+}

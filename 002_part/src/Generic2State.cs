@@ -1,0 +1,69 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Two states from one cycler: frame 0 held still, or cycling.
+/// </summary>
+public class Generic2State : MonoBehaviour 
+{
+    public enum AnimState
+    {
+        STATE1,
+        STATE2,
+        COUNT
+    }
+
+    private PieceCycler pieceCycler;
+
+    void Awake()
+    {
+        pieceCycler = GetComponent<PieceCycler>();
+    }
+
+    void Start()
+    {
+        pieceCycler.DisableAll();
+
+        GoToState1();
+    }
+
+    public void StartOver()
+    {
+        Start();
+    }
+
+    public void GoToState1()
+    {
+        // A single-frame cycler is left alone in state 1 and shows frame 0 in state 2.
+        if (pieceCycler.Pieces.Length > 1)
+        {
+            pieceCycler.ShowFrame(0);
+        }
+    }
+
+    public void GoToState2()
+    {
+        if (pieceCycler.Pieces.Length > 1)
+        {
+            pieceCycler.EnableCycle();
+        }
+        else
+        {
+            pieceCycler.ShowFrame(0);
+        }
+    }
+
+    public AnimState GetState()
+    {
+        // Any frame other than 0 counts as state 2, even when the cycle passes back through frame
+        // 0.
+        if (pieceCycler.GetFrame() == 0)
+        {
+            return AnimState.STATE1;
+        }
+        else
+        {
+            return AnimState.STATE2;
+        }
+    }
+}

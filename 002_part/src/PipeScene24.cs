@@ -1,0 +1,41 @@
+using UnityEngine;
+
+/// <summary>
+/// Starts and stops bubbles on demand; nothing plays until Blow is called.
+/// </summary>
+public class PipeScene24 : MonoBehaviour
+{
+    //This allow us to specify which Bubble object we want to start and stop blowing when this script is called via OnTap.
+    public ShurikenBubbleEmitter BubbleSystem;
+
+    public void Blow()
+    {
+        // The unity null check skips the call when no emitter is assigned.
+        if (BubbleSystem)
+        {
+            //start blowing bubbles!
+            BubbleSystem.StartBubbles();
+        }
+    }
+
+    public void StopBlowing()
+    {
+        if (BubbleSystem)
+        {
+            //stop blowing bubbles
+            BubbleSystem.StopBubbles();
+        }
+    }
+
+    /// <summary>
+    /// Intentionally empty: no bubbles at start.
+    /// </summary>
+    void Start()
+    {
+        //start the PipeScene24 with no bubbles coming out.
+        //we may not want to blow bubbles immedidately if the intro contains animations that include the pipe
+        
+    }
+
+
+}
