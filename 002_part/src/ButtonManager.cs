@@ -99,7 +99,7 @@ public class ButtonManager : MonoBehaviour
         {
             ClearOtherScreens();
             CreditsScrollList.SetActiveRecursively(true);
-            Analytics.ELVOFENAnalyticsNavigationAction("settings_screen", "tab_selection");
+            Analytics.DMOAnalyticsNavigationAction("settings_screen", "tab_selection");
 
         }
     }
@@ -120,7 +120,7 @@ public class ButtonManager : MonoBehaviour
 			{
 				GameObject.Find("Settings_Button_MyRec").active = false;
 			}
-            Analytics.ELVOFENAnalyticsNavigationAction("settings_screen", "tab_selection");
+            Analytics.DMOAnalyticsNavigationAction("settings_screen", "tab_selection");
 
         }
     }
@@ -147,7 +147,7 @@ public class ButtonManager : MonoBehaviour
             // Break one of EZGui's rules - don't muck with the scroll list
 			// in this context or IT KILLS YOUR CODE!! SO DEAD
             StartCoroutine(EZGUICanGoDie());
-            Analytics.ELVOFENAnalyticsNavigationAction("settings_screen", "tab_selection");
+            Analytics.DMOAnalyticsNavigationAction("settings_screen", "tab_selection");
 
         }        
     }
@@ -253,7 +253,7 @@ public class ButtonManager : MonoBehaviour
                 PlayerPrefs.SetInt(Globals.SettingsUseMusicSFXString, 0);
             }
     
-			Analytics.ELVOFENAnalyticsGameAction("tab_settings", "music_sfx_"+(isSettingOn == false ? "OFF" : "ON"), string.Empty,string.Empty);
+			Analytics.DMOAnalyticsGameAction("tab_settings", "music_sfx_"+(isSettingOn == false ? "OFF" : "ON"), string.Empty,string.Empty);
             Debug.Log("tab_settings"+" "+" music_sfx_"+(isSettingOn == false ? "OFF" : "ON"));            
             // Save writes to disk now, so the choice is kept even if the app is killed before a
             // normal quit.
@@ -275,7 +275,7 @@ public class ButtonManager : MonoBehaviour
                 isSettingOn = false;
                 PlayerPrefs.SetInt(Globals.SettingsUseMyRecString, 0);
             }
-            Analytics.ELVOFENAnalyticsGameAction("tab_settings", "use_my_recording_"+(isSettingOn == false ? "OFF" : "ON"), string.Empty,string.Empty);
+            Analytics.DMOAnalyticsGameAction("tab_settings", "use_my_recording_"+(isSettingOn == false ? "OFF" : "ON"), string.Empty,string.Empty);
             Debug.Log("tab_settings" + " " + " use_my_recording_" + (isSettingOn == false ? "OFF" : "ON"));            
             PlayerPrefs.Save();
         }
@@ -296,7 +296,7 @@ public class ButtonManager : MonoBehaviour
                 isSettingOn = false;
                 PlayerPrefs.SetInt(Globals.SettingsUseAutoPlayString, 0);   
             }
-			Analytics.ELVOFENAnalyticsGameAction("tab_settings", "autoplay_"+(isSettingOn == false ? "OFF" : "ON") ,string.Empty,string.Empty);
+			Analytics.DMOAnalyticsGameAction("tab_settings", "autoplay_"+(isSettingOn == false ? "OFF" : "ON") ,string.Empty,string.Empty);
             Debug.Log("tab_settings"+" autoplay_"+(isSettingOn == false ? "OFF" : "ON"));            
             PlayerPrefs.Save();
         }
@@ -319,7 +319,7 @@ public class ButtonManager : MonoBehaviour
 
     private void PrivacyPolicyClicked()
     {
-        Analytics.ELVOFENAnalyticsNavigationAction("settings_screen", "privacy_policy");
+        Analytics.DMOAnalyticsNavigationAction("settings_screen", "privacy_policy");
         Application.OpenURL("http://www.storybooks.example/privacy.html");
 
     }
@@ -338,7 +338,7 @@ public class ButtonManager : MonoBehaviour
 		// true.
 		if(VidiEmi.OptInUser(EmailTextField.Text,PlayerPrefs.GetInt("ConnectCheckBoxClicked",1) == 1))
 		{
-            Analytics.ELVOFENAnalyticsGameAction("tab_connect","email_submitted",string.Empty, string.Empty);
+            Analytics.DMOAnalyticsGameAction("tab_connect","email_submitted",string.Empty, string.Empty);
 		}
 	}
 	

@@ -22,7 +22,7 @@ public class NavBarActivitiesButton : MonoBehaviour
 	    // changes.
 	    int scene = GameObject.Find("StoryPlayer").GetComponent<StoryPlayer>().CurrentScene.Id;
 	    PlayerPrefs.SetInt("ComeFromStory", scene);
-	    Analytics.ELVOFENAnalyticsNavigationAction("scene_selection_menu", "launch_puzzles");
+	    Analytics.DMOAnalyticsNavigationAction("scene_selection_menu", "launch_puzzles");
 
 	    // iPad and phone each load their own activities level.
 	    if (GlobalChecks.IsOnIpad())

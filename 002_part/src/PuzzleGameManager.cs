@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using JsonFx.Json;
 
 /// <summary>
 /// Central System for the jigsaw puzzle.<br />
@@ -223,7 +222,7 @@ public class PuzzleGameManager : MonoBehaviour
 	private void TurnOnEasy ()
 	{	
 		// Each level switch, including a restart of the same level, reports one analytics event.
-		Analytics.ELVOFENAnalyticsGameAction("activity_puzzle", "level_changed_easy", string.Empty, string.Empty);
+		Analytics.DMOAnalyticsGameAction("activity_puzzle", "level_changed_easy", string.Empty, string.Empty);
 		
 		// Pieces of all three levels are cleared, so only the chosen level's pieces stay active.
 		ClearAllPieces ();
@@ -258,7 +257,7 @@ public class PuzzleGameManager : MonoBehaviour
     /// </summary>
 	private void TurnOnMedium ()
 	{
-		Analytics.ELVOFENAnalyticsGameAction("activity_puzzle", "level_changed_medium", string.Empty, string.Empty);
+		Analytics.DMOAnalyticsGameAction("activity_puzzle", "level_changed_medium", string.Empty, string.Empty);
 		
 		ClearAllPieces ();
 		
@@ -285,7 +284,7 @@ public class PuzzleGameManager : MonoBehaviour
     /// </summary>
 	private void TurnOnHard ()
 	{	
-		Analytics.ELVOFENAnalyticsGameAction("activity_puzzle", "level_changed_hard", string.Empty, string.Empty);
+		Analytics.DMOAnalyticsGameAction("activity_puzzle", "level_changed_hard", string.Empty, string.Empty);
 		
 		ClearAllPieces ();
 		

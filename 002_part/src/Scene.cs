@@ -652,7 +652,7 @@ public class Scene : MonoBehaviour
 								    yield return StartCoroutine(transition.LoadFromXML(reader, IgnoreLoadDelay));
 								// Any phase other than IN is stored as TransitionOut. A later
 								// transition of the same phase replaces an earlier one.
-								if(transition.Phase == Transition.TransitionPhase.IN)
+								if(transition.Phase == Phase.In)
 									TransitionIn = transition;
 								else
 								{

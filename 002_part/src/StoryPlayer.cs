@@ -149,7 +149,7 @@ public class StoryPlayer : MonoBehaviour
 			// The next scene is placed just off-screen on the side the outgoing transition moves
 			// toward, 12.5 units sideways or 9.5 units vertically; MoveToNextScene later lerps it
 			// to the origin.
-			if (CurrentScene.CurrentTransition.TransitionType == TransitionMethod.LeftFade)
+			if (CurrentScene.CurrentTransition.TransitionType == TransitionMethod.PanRight)
 			{	
 				NextScene = InstantiateScene ( CurrentSceneId, new Vector3(-12.5f,0,0) );
 			}
@@ -290,7 +290,7 @@ public class StoryPlayer : MonoBehaviour
 		}
 		
 		// if it's in-place come on in
-		if (CurrentScene.GetCurrentSceneType() == Scene.TransitionType.TRANS_IN_PLACE) 
+		if (CurrentScene.GetCurrentSceneType() == Scene.TransitionType.TRANS_IN) 
 		{
 			// Resets the autopilot countdown so Update waits autoPilotDelayTime seconds after
 			// narration ends before turning the page.

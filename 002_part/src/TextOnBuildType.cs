@@ -21,7 +21,7 @@ public class TextOnBuildType : MonoBehaviour
 			if(BuildData.GetBuildType()==BuildData.BuildType.Google)
 			GetComponent<UnityEngine.UI.Text>().text = googlePlay;
 		else
-			if(BuildData.GetBuildType()==BuildData.BuildType.iOS)
+			if(BuildData.GetBuildType()==BuildData.BuildType.IOS)
 			GetComponent<UnityEngine.UI.Text>().text = ios;
 	}
 

@@ -173,7 +173,7 @@ public class WhaleControlPanel : MonoBehaviour
         // recorder is Off.
         if (!Recorder.IsManualMode)
         {
-            if (Recorder.State != MicRecorderState.Off)
+            if (Recorder.State != MicRecorderState.None)
             {
                 if (GUI.Button(startButtonRect, "Pause mic buffer"))
                 {
@@ -190,7 +190,7 @@ public class WhaleControlPanel : MonoBehaviour
         }
         else
         {
-            if (Recorder.State == MicRecorderState.Off && GUI.Button(startButtonRect, "Start recording"))
+            if (Recorder.State == MicRecorderState.None && GUI.Button(startButtonRect, "Start recording"))
             {
                 Recorder.StartListening();
             }
@@ -277,7 +277,7 @@ public class WhaleControlPanel : MonoBehaviour
         GUILayout.EndArea();
         // Space is handled only while the recorder is in Playback or Off. It stops the AudioSource
         // if it is playing, otherwise it manipulates and plays the recording.
-        if (Recorder.State == MicRecorderState.Playback || Recorder.State == MicRecorderState.Off)
+        if (Recorder.State == MicRecorderState.Playback || Recorder.State == MicRecorderState.None)
         {
             if (Event.current.type == EventType.KeyDown && Event.current.keyCode == KeyCode.Space)
             {

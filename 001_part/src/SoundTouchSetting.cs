@@ -1,0 +1,4 @@
+// The settings SoundTouch.SetSetting and GetSetting take.
+public enum SoundTouchSetting
+{
+}

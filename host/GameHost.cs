@@ -1,0 +1,139 @@
+// The engine player's part: starts the game, runs frames and turns typed commands into input.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+namespace Host
+{
+	public class GameHost
+	{
+		public readonly HostOptions Options;
+		public bool Quit { get { return EngineDriver.QuitRequested; } }
+
+		public GameHost(HostOptions options) { Options = options; }
+
+		/// <summary>The Assets folder beside Storybook.csproj, looked for from the working folder and from the program's.</summary>
+		public static string FindAssets()
+		{
+			foreach (var start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+				for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+					if (File.Exists(Path.Combine(dir.FullName, "Storybook.csproj"))) return Path.Combine(dir.FullName, "Assets");
+			return Path.GetFullPath("Assets");
+		}
+
+		public void Start()
+		{
+			EngineDriver.Reset();
+			Screen.width = Options.Iphone ? 1136 : 1024;
+			Screen.height = Options.Iphone ? 640 : 768;
+			Application.platform = Options.Platform;
+			Application.persistentDataPath = Options.DataDir;
+			Application.dataPath = FindAssets();
+			Microphone.SourceFile = Options.MicFile;
+			SceneRegistry.RegisterAll();
+			EngineDriver.LoadLevelNow(Options.Scene);
+			EngineDriver.Step();
+		}
+
+		public void Stop() { Application.Quit(); }
+
+		public void Execute(string line)
+		{
+			var parts = line.Trim().Split((char[])null, 2, StringSplitOptions.RemoveEmptyEntries);
+			if (parts.Length == 0) return;
+			string arg = parts.Length > 1 ? parts[1].Trim() : "";
+			switch (parts[0])
+			{
+				case "wait":
+					if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds) || seconds < 0)
+						Console.WriteLine("wait takes a number of seconds, e.g. wait 2");
+					else EngineDriver.Run(seconds);
+					break;
+				case "tap": Tap(arg); break;
+				case "look": Console.Write(Look()); break;
+				case "quit": Stop(); break;
+				default: Console.WriteLine("Unknown command '" + parts[0] + "'. Commands: wait SECONDS, tap NAME, look, quit"); break;
+			}
+		}
+
+		/// <summary>A finger down on the named object (or IMGUI control) for a frame, then up.</summary>
+		public bool Tap(string name)
+		{
+			Vector2? point = ScreenPointOf(name);
+			if (point == null)
+			{
+				Console.WriteLine("Nothing named '" + name + "' is on screen.");
+				return false;
+			}
+			Input.QueueTouch(0, point.Value, TouchPhase.Began);
+			EngineDriver.Step();
+			Input.QueueTouch(0, point.Value, TouchPhase.Ended);
+			EngineDriver.Step();
+			return true;
+		}
+
+		public static GameObject FindOnScreen(string name)
+		{
+			return EngineDriver.LiveObjects().Where(g => g.activeInHierarchy)
+				.FirstOrDefault(g => g.name == name || PathOf(g.transform).EndsWith("/" + name));
+		}
+		static string PathOf(Transform t) { return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name; }
+
+		public static Vector2? ScreenPointOf(string name)
+		{
+			var go = FindOnScreen(name);
+			if (go == null)
+			{
+				var control = GUI.LastControls.FirstOrDefault(c => c.Text == name);
+				if (control == null) return null;
+				return new Vector2(control.Rect.center.x, Screen.height - control.Rect.center.y);
+			}
+			var collider = go.GetComponent<Collider>();
+			var renderer = go.GetComponent<Renderer>();
+			Vector3 world = collider != null ? collider.bounds.center : renderer != null ? renderer.bounds.center : go.transform.position;
+			var cam = Camera.allCameras.OrderByDescending(c => c.depth).FirstOrDefault(c => (c.cullingMask & (1 << go.layer)) != 0);
+			if (cam == null) return null;
+			Vector3 screen = cam.WorldToScreenPoint(world);
+			return new Vector2(screen.x, screen.y);
+		}
+
+		/// <summary>What is on screen: the active objects, indented under their parents, with their text and state.</summary>
+		public static string Look()
+		{
+			var sb = new StringBuilder();
+			sb.AppendLine("Scene: " + Application.loadedLevelName);
+			foreach (var root in EngineDriver.LiveObjects().Where(g => g.transform.parent == null && g.activeInHierarchy))
+				Describe(root.transform, 1, sb);
+			foreach (var c in GUI.LastControls) sb.AppendLine("  [" + c.Kind + "] " + c.Text);
+			return sb.ToString();
+		}
+		static void Describe(Transform t, int depth, StringBuilder sb)
+		{
+			var notes = t.gameObject.GetComponents<Component>().Select(Note).Where(n => n != null).ToList();
+			sb.Append(new string(' ', depth * 2)).Append(t.name);
+			if (notes.Count > 0) sb.Append("  (").Append(string.Join(", ", notes)).Append(')');
+			sb.AppendLine();
+			foreach (Transform child in t) if (child.gameObject.activeSelf) Describe(child, depth + 1, sb);
+		}
+		static string Note(Component c)
+		{
+			switch (c)
+			{
+				case UnityEngine.UI.Text text: return "text \"" + text.text + "\"";
+				case SpriteText sprite: return "text \"" + sprite.Text + "\"";
+				case UIStateToggleBtn toggle: return "toggle " + toggle.StateName;
+				case UIButton _: return "button";
+				case GUIText label: return "text \"" + label.text + "\"";
+				case AudioSource audio: return audio.isPlaying && audio.clip != null ? "playing " + audio.clip.name : null;
+				case Renderer renderer:
+					if (!renderer.enabled) return "hidden";
+					float alpha = renderer.sharedMaterial != null ? renderer.sharedMaterial.color.a : 1f;
+					return alpha < 1f ? "alpha " + alpha.ToString("0.00", CultureInfo.InvariantCulture) : null;
+				default: return null;
+			}
+		}
+	}
+}

@@ -1,0 +1,81 @@
+// The splash and the main menu with its clams, logos and parental gate.
+using UnityEngine;
+using UnityEngine.UI;
+using static Host.SceneKit;
+
+namespace Host
+{
+	public static partial class SceneRegistry
+	{
+		static void Splash()
+		{
+			// The splash sits away from the menu so its camera sees only the splash.
+			Camera("Splash Camera", 1000, 0, 14.05f, 10);
+			var backer = Picture("BackerSheet", null, 1000, 0, 60, 40);
+			backer.transform.localPosition = new Vector3(1000, 0, 1);
+			var logo = Picture("SplashLogo", null, 1000, 0, 1, 1);
+			var bubbles = Obj("Bubbles", null, 1000, -10);
+			Add<ParticleSystem>(bubbles);
+			var emitter = Add<ShurikenBubbleEmitter>(bubbles);
+			Add<SplashLogoScript>(logo, s => { s.backerSheet = backer; s.Emitter = emitter; });
+		}
+
+		static void MainMenu(bool iphone)
+		{
+			float halfHeight = Screen.height / 2f;
+			var cam = Camera("Main Camera", 0, 0, halfHeight, 0, "MainCamera");
+			Add<AudioListener>(cam.gameObject);
+			Add<UIManager>(Obj("UIManager"));
+			var menuObj = Obj("MainMenu");
+			var menu = Add<MainMenu_WithArt>(menuObj, m => m.mBGMusic = Clip("MainMenuMusic", 60));
+			float spacing = iphone ? 260 : 250;
+			menu.mReadToMe = Clam("ReadToMe", menu, "LoadReadToMe", -1.5f * spacing, 0.2f);
+			menu.mReadToMyself = Clam("ReadItMyself", menu, "LoadReadToMyself", -0.5f * spacing, 0.4f);
+			menu.mActivitiesButton = Clam("Activities", menu, "LoadActivities", 0.5f * spacing, 0.6f);
+			menu.mSetting = Clam("Settings", menu, "LoadMore", 1.5f * spacing, 0.8f);
+			menu.mNemoLogo = Add<UIButton>(Picture("NemoLogo", null, -150, halfHeight - 180, 9000, 6000, true));
+			menu.mAlrizoLogo = Add<UIButton>(Picture("AlrizoLogo", null, 300, halfHeight - 120, 200, 100, true));
+			menu.gate = AgeGate();
+			Add<LaunchCounter>(Obj("LaunchCounter"));
+		}
+
+		/// <summary>A clam button: three frames (closed, opening, open) cycled by PieceCycler, wired to the menu's method.</summary>
+		static UIButton Clam(string name, MainMenu_WithArt menu, string method, float x, float openDelay)
+		{
+			var clam = Obj(name, null, x, -150);
+			Add<BoxCollider>(clam, b => b.size = new Vector3(200, 200, 1));
+			var frames = new GameObject[3];
+			string[] frameNames = { "Closed", "Opening", "Open" };
+			for (int i = 0; i < 3; i++)
+			{
+				frames[i] = Obj(name + "_" + frameNames[i], clam.transform);
+				Add<MeshRenderer>(frames[i]);
+			}
+			Add<AudioSource>(clam);
+			Add<PieceCycler>(clam, c => { c.Pieces = frames; c.LType = PieceCycler.LoopType.HOLD_AT_END; c.StateDelay = 0.1f; });
+			Add<Generic2State>(clam);
+			Add<MainMenuButtonScript>(clam, s => { s.waitForSeconds = openDelay; s.OpenClamSound = Clip("OpenClam"); s.CloseClamSound = Clip("CloseClam"); });
+			return Add<UIButton>(clam, b => { b.scriptWithMethodToInvoke = menu; b.methodToInvoke = method; });
+		}
+
+		/// <summary>The parental gate: clue and guess texts, ten digit buttons calling Guess(0..9) and a close button calling Quit.</summary>
+		static AgeGate AgeGate()
+		{
+			var canvas = Obj("AgeGateCanvas");
+			var gateObj = Obj("AgeGate", canvas.transform);
+			var gate = Add<AgeGate>(gateObj);
+			var clue = Obj("ClueText", gateObj.transform, 0, 200);
+			gate.clueText = Add<Text>(clue);
+			Add<Text>(Obj("ClueTextShadow", clue.transform));
+			gate.guessText = Add<Text>(Obj("GuessText", gateObj.transform, 0, 120));
+			for (int i = 0; i < 10; i++)
+			{
+				int digit = i;
+				var button = Add<Button>(Obj("Digit" + i, gateObj.transform, -360 + 80 * i, -50));
+				button.onClick.AddListener(() => gate.Guess(digit));
+			}
+			Add<Button>(Obj("CloseButton", gateObj.transform, 400, 300)).onClick.AddListener(gate.Quit);
+			return gate;
+		}
+	}
+}
