@@ -214,7 +214,7 @@ namespace UnityEngine
 				foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (!engineType && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-					if (f.IsInitOnly || f.IsNotSerialized && !engineType) continue;
+					if (f.IsInitOnly || !engineType && f.IsDefined(typeof(NonSerializedAttribute))) continue;
 					f.SetValue(to, Remap(f.GetValue(from), map));
 				}
 			}
