@@ -7,6 +7,13 @@ namespace Host
 {
 	public static partial class SceneRegistry
 	{
+		static void RegisterMenus()
+		{
+			EngineDriver.Scenes["Splash"] = Splash;
+			EngineDriver.Scenes["MainMenu_WithArt"] = () => MainMenu(false);
+			EngineDriver.Scenes["MainMenu_Iphone_WithArt"] = () => MainMenu(true);
+		}
+
 		static void Splash()
 		{
 			// The splash sits away from the menu so its camera sees only the splash.

@@ -1,5 +1,7 @@
 // The scenes the engine would load from its build settings, each built in code with the objects and
-// inspector values the scripts look up.
+// inspector values the scripts look up. Each scene file adds a static Register... method to this class.
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -8,9 +10,9 @@ namespace Host
 	{
 		public static void RegisterAll()
 		{
-			EngineDriver.Scenes["Splash"] = Splash;
-			EngineDriver.Scenes["MainMenu_WithArt"] = () => MainMenu(false);
-			EngineDriver.Scenes["MainMenu_Iphone_WithArt"] = () => MainMenu(true);
+			foreach (var m in typeof(SceneRegistry).GetMethods(BindingFlags.NonPublic | BindingFlags.Static)
+				.Where(m => m.Name.StartsWith("Register") && m.GetParameters().Length == 0).OrderBy(m => m.Name))
+				m.Invoke(null, null);
 		}
 	}
 }
