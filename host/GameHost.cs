@@ -53,10 +53,128 @@ namespace Host
 					else EngineDriver.Run(seconds);
 					break;
 				case "tap": Tap(arg); break;
+				case "press": Press(arg); break;
+				case "release": Release(arg); break;
+				case "drag":
+					var ends = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+					if (ends.Length != 2) Console.WriteLine("drag takes two places (object names or x,y screen points), e.g. drag Piece1 512,300");
+					else Drag(ends[0], ends[1]);
+					break;
+				case "key":
+					if (!Enum.TryParse(arg, true, out KeyCode key)) Console.WriteLine("Unknown key '" + arg + "' (e.g. Escape, Space)");
+					else Key(key);
+					break;
+				case "shake": Shake(); break;
+				case "type":
+					var words = arg.Split(' ', 2);
+					Type(words[0], words.Length > 1 ? words[1] : "");
+					break;
 				case "look": Console.Write(Look()); break;
 				case "quit": Stop(); break;
-				default: Console.WriteLine("Unknown command '" + parts[0] + "'. Commands: wait SECONDS, tap NAME, look, quit"); break;
+				default: Console.WriteLine("Unknown command '" + parts[0] + "'. Commands: " + Commands); break;
 			}
+		}
+
+		public const string Commands = "wait SECONDS, tap NAME, press NAME, release [NAME], drag FROM TO, key NAME, shake, type NAME TEXT, look, quit";
+		Vector2 fingerAt;
+
+		/// <summary>An object's name, or an "x,y" screen point.</summary>
+		public static Vector2? PlaceOf(string place)
+		{
+			var xy = place.Split(',');
+			if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
+				&& float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y)) return new Vector2(x, y);
+			return ScreenPointOf(place);
+		}
+		Vector2? Where(string place)
+		{
+			var p = PlaceOf(place);
+			if (p == null) Console.WriteLine("Nothing named '" + place + "' is on screen.");
+			return p;
+		}
+
+		/// <summary>A finger down on a place, held until Release.</summary>
+		public bool Press(string place)
+		{
+			var p = Where(place);
+			if (p == null) return false;
+			fingerAt = p.Value;
+			Input.QueueTouch(0, fingerAt, TouchPhase.Began);
+			EngineDriver.Step();
+			return true;
+		}
+
+		/// <summary>The held finger slides to the place (if one is named) and lifts.</summary>
+		public bool Release(string place = "")
+		{
+			if (place != "")
+			{
+				var p = Where(place);
+				if (p == null) return false;
+				Input.QueueTouch(0, p.Value, TouchPhase.Moved);
+				EngineDriver.Step();
+				fingerAt = p.Value;
+			}
+			Input.QueueTouch(0, fingerAt, TouchPhase.Ended);
+			EngineDriver.Step();
+			EngineDriver.Step();
+			return true;
+		}
+
+		/// <summary>A finger down on one place, moved to the other over ten frames, and lifted.</summary>
+		public bool Drag(string from, string to)
+		{
+			var a = Where(from);
+			var b = a == null ? null : Where(to);
+			if (b == null) return false;
+			Input.QueueTouch(0, a.Value, TouchPhase.Began);
+			EngineDriver.Step();
+			for (int i = 1; i <= 10; i++)
+			{
+				Input.QueueTouch(0, Vector2.Lerp(a.Value, b.Value, i / 10f), TouchPhase.Moved);
+				EngineDriver.Step();
+			}
+			Input.QueueTouch(0, b.Value, TouchPhase.Ended);
+			EngineDriver.Step();
+			EngineDriver.Step();
+			return true;
+		}
+
+		public void Key(KeyCode key)
+		{
+			Input.QueueKey(key, true);
+			EngineDriver.Step();
+			Input.QueueKey(key, false);
+			EngineDriver.Step();
+		}
+
+		/// <summary>The device shaken hard for half a second, then at rest.</summary>
+		public void Shake()
+		{
+			var rest = Input.acceleration;
+			for (int i = 0; i < 15; i++)
+			{
+				Input.acceleration = new Vector3(i % 2 == 0 ? 2.5f : -2.5f, 0, -1);
+				EngineDriver.Step();
+			}
+			Input.acceleration = rest;
+			EngineDriver.Step();
+		}
+
+		/// <summary>Text typed on the device keyboard into the named EZ GUI text field (after a tap on it), or into an IMGUI text field.</summary>
+		public bool Type(string name, string text)
+		{
+			var field = FindOnScreen(name)?.GetComponent<UITextField>();
+			if (field == null)
+			{
+				GUI.TypeText(name, text);
+				EngineDriver.Step();
+				return true;
+			}
+			if (!Tap(name)) return false;
+			field.Text = text;
+			EngineDriver.Step();
+			return true;
 		}
 
 		/// <summary>A finger down on the named object (or IMGUI control) for a frame, then up.</summary>
