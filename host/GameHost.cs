@@ -248,10 +248,22 @@ namespace Host
 				case AudioSource audio: return audio.isPlaying && audio.clip != null ? "playing " + audio.clip.name : null;
 				case Renderer renderer:
 					if (!renderer.enabled) return "hidden";
-					float alpha = renderer.sharedMaterial != null ? renderer.sharedMaterial.color.a : 1f;
-					return alpha < 1f ? "alpha " + alpha.ToString("0.00", CultureInfo.InvariantCulture) : null;
+					var material = renderer.sharedMaterial;
+					float alpha = material != null ? material.color.a : 1f;
+					string picture = material != null && material.mainTexture != null && InView(renderer) ? "picture " + material.mainTexture.name : null;
+					string faded = alpha < 1f ? "alpha " + alpha.ToString("0.00", CultureInfo.InvariantCulture) : null;
+					return picture != null && faded != null ? picture + ", " + faded : picture ?? faded;
 				default: return null;
 			}
+		}
+		// Whether a camera that draws the renderer's layer has its middle in view.
+		static bool InView(Renderer renderer)
+		{
+			return Camera.allCameras.Any(c =>
+			{
+				var p = c.WorldToViewportPoint(renderer.bounds.center);
+				return (c.cullingMask & (1 << renderer.gameObject.layer)) != 0 && p.z > 0 && p.x >= 0 && p.x <= 1 && p.y >= 0 && p.y <= 1;
+			});
 		}
 	}
 }
