@@ -31,6 +31,7 @@ namespace Host
 			Screen.height = Options.Iphone ? 640 : 768;
 			Application.platform = Options.Platform;
 			Application.persistentDataPath = Options.DataDir;
+			Directory.CreateDirectory(Options.DataDir);
 			Application.dataPath = FindAssets();
 			Microphone.SourceFile = Options.MicFile;
 			SceneRegistry.RegisterAll();

@@ -461,6 +461,7 @@ public class DoryAnimator : MonoBehaviour
                     int midPosition = openPosition + (closePosition - openPosition) / 2;
                     MicRecorder.MouthOpenClosePositions.Insert(mouthIndex + 1, midPosition);
                     MicRecorder.MouthOpenClosePositions.Insert(mouthIndex + 1, midPosition);
+                    mouthIndex -= 2;
                 }
                 else if (talkTime < shortestAnimationLength)
                 {
@@ -495,8 +496,8 @@ public class DoryAnimator : MonoBehaviour
                 // Find out what syllable animation is needed
                 float talkTime = (float)(closePosition - openPosition) / (float)audioPlayback.clip.frequency;
                 AnimationState talkState = null;
-                // Later buckets win, so the last bucket whose limit exceeds talkTime is chosen; if
-                // none matches, talkState stays null.
+                // Later buckets win, so the last bucket whose limit exceeds talkTime is chosen; the
+                // split above keeps talkTime within 1.1 times the second-to-last limit.
                 foreach (var syllable in SyllableAnimations)
                 {
                     if (talkTime < syllable.MaxSyllableLength)
