@@ -245,6 +245,8 @@ namespace Host
 				case UIStateToggleBtn toggle: return "toggle " + toggle.StateName;
 				case UIButton _: return "button";
 				case GUIText label: return "text \"" + label.text + "\"";
+				case AtlasedPuzzlePiece piece: return piece.Placed ? "placed" : null;
+				case PieceScript piece: return piece.isPositioned() ? "placed" : null;
 				case AudioSource audio: return audio.isPlaying && audio.clip != null ? "playing " + audio.clip.name : null;
 				case Renderer renderer:
 					if (!renderer.enabled) return "hidden";
