@@ -223,7 +223,7 @@ namespace Host
 		{
 			var sb = new StringBuilder();
 			sb.AppendLine("Scene: " + Application.loadedLevelName);
-			foreach (var root in EngineDriver.LiveObjects().Where(g => g.transform.parent == null && g.activeInHierarchy))
+			foreach (var root in EngineDriver.LiveObjects().Where(g => g.transform.parent == null && g.activeInHierarchy && !OutOfTexture(g)))
 				Describe(root.transform, 1, sb);
 			foreach (var c in GUI.LastControls) sb.AppendLine("  [" + c.Kind + "] " + c.Text);
 			return sb.ToString();
@@ -234,7 +234,16 @@ namespace Host
 			sb.Append(new string(' ', depth * 2)).Append(t.name);
 			if (notes.Count > 0) sb.Append("  (").Append(string.Join(", ", notes)).Append(')');
 			sb.AppendLine();
-			foreach (Transform child in t) if (child.gameObject.activeSelf) Describe(child, depth + 1, sb);
+			foreach (Transform child in t) if (child.gameObject.activeSelf && !OutOfTexture(child.gameObject)) Describe(child, depth + 1, sb);
+		}
+		// A picture that only cameras drawing into a texture see is shown while it is in one of their views.
+		static bool OutOfTexture(GameObject g)
+		{
+			var renderer = g.GetComponent<Renderer>();
+			var cams = Camera.allCameras.Where(c => (c.cullingMask & (1 << g.layer)) != 0).ToList();
+			if (renderer == null || g.transform.childCount > 0 || cams.Count == 0 || cams.Any(c => c.targetTexture == null)) return false;
+			return !cams.Select(c => c.WorldToViewportPoint(renderer.bounds.center))
+				.Any(v => v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1 && v.z >= 0);
 		}
 		static string Note(Component c)
 		{

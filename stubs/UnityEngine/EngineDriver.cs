@@ -412,6 +412,9 @@ namespace UnityEngine
 			RunInvokes();
 			Resume(Phase.Update);
 			CallAll("LateUpdate");
+			// Rendering draws nothing, but each camera's scripts hear OnPostRender, cameras in depth order.
+			foreach (var cam in Camera.allCameras.OrderBy(c => c.depth))
+				foreach (var mb in cam.GetComponents<MonoBehaviour>()) if (mb.isActiveAndEnabled) Call(mb, "OnPostRender");
 			GUI.RunOnGUI(Running());
 			Resume(Phase.EndOfFrame);
 			foreach (var d in destroyQueue.ToList())
