@@ -1,0 +1,66 @@
+// The activities menu: a scrolling list of four panels (whale toy, coloring pages, puzzles, matching game) whose buttons
+// the scene wires to MiniGameLoaderScript, the backer that marks the last activity, and the nav buttons.
+using System.Linq;
+using UnityEngine;
+using static Host.SceneKit;
+
+namespace Host
+{
+	public static partial class SceneRegistry
+	{
+		static void RegisterActivities()
+		{
+			EngineDriver.Scenes["ActivitiesHome"] = ActivitiesHome;
+			EngineDriver.Scenes["ActivitiesHome_Iphone"] = ActivitiesHome;
+		}
+
+		static void ActivitiesHome()
+		{
+			float halfWidth = Screen.width / 2f, halfHeight = Screen.height / 2f;
+			Add<AudioListener>(Camera("Main Camera", 0, 0, halfHeight, 0, "MainCamera").gameObject);
+			Add<UIManager>(Obj("UIManager"));
+			var loader = Add<MiniGameLoaderScript>(Obj("MiniGameLoader"));
+			// Until the script places it, the backer waits below the screen.
+			loader.backer = Picture("Backer", null, 0, -Screen.height, 260, 220);
+			// One panel a screen wide; MiniGameLoaderScript scrolls to panel 0 (whale toy), 1 (coloring), 2 (puzzles) or 3 (matching).
+			var list = Add<UIScrollList>(Obj("GameScrollList"), l => { l.horizontal = true; l.itemSpacing = Screen.width; });
+			list.sceneItems = new[] { "DoryPanel", "ColoringPanel", "PuzzlePanel", "MatchingPanel" }
+				.Select(n => Add<UIListItem>(Obj(n, list.transform)).gameObject).ToArray();
+			Transform dory = list.sceneItems[0].transform, coloring = list.sceneItems[1].transform;
+			Transform puzzles = list.sceneItems[2].transform, matching = list.sceneItems[3].transform;
+			// Slot i holds the button MiniGameLoaderScript names for activity i, wired to that activity's load: the first
+			// slot is the button named 3, then those named 1 and 2, so the backer lands on the button that was tapped.
+			int[] names = { 3, 1, 2, 4, 5, 6 };
+			for (int i = 0; i < 6; i++)
+			{
+				float x = (i % 3 - 1) * 300, y = i < 3 ? 110 : -150;
+				ActivityButton("PuzzleButton" + names[i], puzzles, x, y, 240, 200, loader, "LoadPuzzle" + (i + 1));
+				ActivityButton("ColoringButton" + names[i], coloring, x, y, 240, 200, loader, "LoadColoring" + (i + 1));
+			}
+			ActivityButton("MatchingButton", matching, 0, -20, 400, 300, loader, "LoadMatching");
+			ActivityButton("DoryButton", dory, 0, -20, 400, 300, loader, "LoadDory");
+			NavButton("MainMenuButton", -halfWidth + 60, halfHeight - 60, 80, "GoMainMenu");
+			// Back to the story page the reader came from (ExitButtonScript hides it when there is none).
+			var exit = Picture("ExitButton", null, halfWidth - 60, halfHeight - 60, 80, 80, true);
+			Add<UIButton>(exit);
+			Add<ExitButtonScript>(exit);
+		}
+
+		/// <summary>An EZ GUI button (a touchable picture) whose tap the scene wires to a method of a script.</summary>
+		static UIButton ActivityButton(string name, Transform parent, float x, float y, float w, float h, MonoBehaviour script, string method, float z = 0)
+		{
+			var button = Picture(name, parent, x, y, w, h, true);
+			button.transform.localPosition = new Vector3(x, y, z);
+			return Add<UIButton>(button, b => { b.scriptWithMethodToInvoke = script; b.methodToInvoke = method; });
+		}
+
+		/// <summary>A nav button: LoadMainMenu on the button, its tap wired to GoHome (activities) or GoMainMenu.</summary>
+		static UIButton NavButton(string name, float x, float y, float size, string method, float z = 0)
+		{
+			var button = Picture(name, null, x, y, size, size, true);
+			button.transform.localPosition = new Vector3(x, y, z);
+			var script = Add<LoadMainMenu>(button);
+			return Add<UIButton>(button, b => { b.scriptWithMethodToInvoke = script; b.methodToInvoke = method; });
+		}
+	}
+}
