@@ -34,6 +34,8 @@ namespace UnityEngine
 		/// <summary>Forgets every object, scene state and timer: a fresh player for the next run.</summary>
 		public static void Reset()
 		{
+			// Objects of the last run read as destroyed, so game statics still holding them see null, as in a new player.
+			foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
 			objects.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); levelQueue.Clear(); assets.Clear();
 			Scenes.Clear(); Prefabs.Clear(); LogLines.Clear(); Exceptions.Clear();
 			QuitRequested = false; frame = 0; deferring = 0; BuildingAsset = false;
