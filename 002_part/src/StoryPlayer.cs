@@ -32,7 +32,7 @@ public class StoryPlayer : MonoBehaviour
 	private GameObject NextButton;							// reference to the ui button for next scene
 	private GameObject homeButton;							// reference to the ui button for home (only available in scene 28)
 	
-	private int numOfScenes = 30;	
+	private int numOfScenes = Globals.NumberOfScenes;	
 
 	/// <summary>
 	/// One flag per scene id, indexed by scene; scene ids at or past its 30 entries, or negative,
@@ -837,9 +837,9 @@ public class StoryPlayer : MonoBehaviour
 		{
 			SceneAudioSystem.StopClip(ref CurrentScene._sceneAudio, VoiceOptionBar.RecordingAudioSource);
 			readyForPageTurn = false;
+			Globals.CurrentSceneID = 0;
 			if(CurrentScene.TransitionOut == null)
 			{	
-				CurrentScene.Id = 0;
 				if(GlobalChecks.IsOnIpad())
 				{
 					UnloadCoroutine.SwitchScene("MainMenu_WithArt");
