@@ -231,10 +231,33 @@ namespace Host
 		static void Describe(Transform t, int depth, StringBuilder sb)
 		{
 			var notes = t.gameObject.GetComponents<Component>().Select(Note).Where(n => n != null).ToList();
+			var letters = t.Cast<Transform>().Where(c => c.gameObject.activeSelf).Select(c => c.GetComponent<SpriteText>()).ToList();
+			bool textBlock = letters.Count > 1 && letters.All(l => l != null && l.Text.Length == 1);
+			if (textBlock) notes.Add("text \"" + LetterText(t.GetComponent<TextManager>(), letters) + "\"");
 			sb.Append(new string(' ', depth * 2)).Append(t.name);
 			if (notes.Count > 0) sb.Append("  (").Append(string.Join(", ", notes)).Append(')');
 			sb.AppendLine();
-			foreach (Transform child in t) if (child.gameObject.activeSelf) Describe(child, depth + 1, sb);
+			if (!textBlock) foreach (Transform child in t) if (child.gameObject.activeSelf) Describe(child, depth + 1, sb);
+		}
+		/// <summary>Letters laid out one object each (TextManager's story text), read line by line; the highlighted word in [brackets], lines split by " / ".</summary>
+		static string LetterText(TextManager manager, System.Collections.Generic.List<SpriteText> letters)
+		{
+			var sb = new StringBuilder();
+			float? lineY = null;
+			bool lit = false;
+			foreach (var l in letters.OrderByDescending(l => Math.Round(l.transform.localPosition.y, 3)).ThenBy(l => l.transform.localPosition.x))
+			{
+				float y = (float)Math.Round(l.transform.localPosition.y, 3);
+				bool on = manager != null && l.GetComponent<Renderer>().sharedMaterial == manager.textMatHighlight;
+				if (lit && !on) sb.Append(']');
+				if (lineY != null && y != lineY) sb.Append(" / ");
+				if (on && !lit) sb.Append('[');
+				sb.Append(l.Text);
+				lit = on;
+				lineY = y;
+			}
+			if (lit) sb.Append(']');
+			return sb.ToString().Replace("  / ", " / ").Trim();
 		}
 		static string Note(Component c)
 		{

@@ -1,0 +1,145 @@
+// The story: StoryPlayer and its text, play bar, page buttons, god rays and the end-of-book panel, and the page
+// prefabs the scene XML names (Prefabs/Scenes/Scene_<id>/<icon>).
+using UnityEngine;
+using static Host.SceneKit;
+
+namespace Host
+{
+	public static partial class SceneRegistry
+	{
+		/// <summary>The layer of the EZ GUI controls, seen only by the GUI camera.</summary>
+		const int GuiLayer = 5;
+		/// <summary>Where the GUI camera looks, away from the pages.</summary>
+		const float GuiX = -2000;
+
+		static void RegisterStory()
+		{
+			// The project's layer for what InputManager raycasts; AnimatedIcon puts each page icon on it.
+			LayerMask.SetLayerName(8, "Touchable");
+			EngineDriver.Scenes["Story"] = Story;
+			for (int i = 0; i < Globals.NumberOfScenes; i++)
+				EngineDriver.Prefabs["Prefabs/Scenes/Scene_" + i + "/BG"] = () => Picture("BG", null, 0, 0, 1, 1);
+			EngineDriver.Prefabs["Prefabs/Scenes/Scene_28/TheEnd"] = () =>
+			{
+				var end = Picture("TheEnd", null, 0, 0, 1, 1);
+				Add<CongratsScene28Icon>(end);
+				return end;
+			};
+		}
+
+		static void Story()
+		{
+			// 36 units from the pages, a 15 degree view shows 9.5 units high: the pan offsets StoryPlayer uses.
+			var main = Add<Camera>(Obj("Main Camera", null, 0, 0, -36), c => { c.fieldOfView = 15; c.cullingMask = ~(1 << GuiLayer); });
+			main.tag = "MainCamera";
+			Add<AudioListener>(main.gameObject);
+			var gui = Camera("GUICamera", GuiX, 0, Screen.height / 2f, 1);
+			gui.cullingMask = 1 << GuiLayer;
+			Add<UIManager>(Obj("UIManager"));
+			Add<InputManager>(Obj("InputManager"));
+
+			// Created before StoryPlayer so the play bar finds the page buttons before StoryPlayer hides them.
+			var bar = PlayBar();
+			var next = GuiButton("NextButton", null, GuiX + 400, 300);
+			GuiButton("HomeButtonForEnd", null, GuiX + 400, 300);
+
+			var lightBeams = Obj("Light Beam System");
+			var rays = Obj("Light Beam Scenes", lightBeams.transform);
+			var godRays = Add<GodRaySceneManager>(lightBeams, g =>
+			{
+				for (int i = 0; i < Globals.NumberOfScenes; i++) g.SceneGodRays.Add(Picture("Light Beam " + i, rays.transform, 3, 3, 2, 6));
+			});
+
+			var particulates = Add<ParticulateSystem>(Obj("Particulates", null, 0, 0, 1), p =>
+			{
+				p.ParticulateMat = new Material(Shader.Find("Diffuse")) { name = "Particulate" };
+				p.NumParticulates = 20; p.Mass = 1; p.MinForce = 0.2f; p.MaxForce = 0.5f; p.Scale = 0.03f; p.BoundaryFrameDelay = 2;
+				p.SpawnRegion = p.BoundaryLimit = new Rect(-6.5f, -4.75f, 13, 9.5f);
+			});
+
+			var player = Obj("StoryPlayer");
+			Add<StoryPlayer>(player, s =>
+			{
+				s.LoopaudioSource = Add<AudioSource>(player);
+				s.Particulates = new[] { particulates };
+				s.GodRayManager = godRays;
+				s.VoiceOptionBar = bar;
+				s.pageInfo = Add<GUIText>(Obj("PageInfo"));
+				s.timeInfo = Add<GUIText>(Obj("TimeInfo"));
+			});
+			bar.GetComponent<PlayBarScript>().StoryPlayer = player.GetComponent<StoryPlayer>();
+
+			Add<TextManager>(Obj("TextManager"), t =>
+			{
+				t.character_ipad = Letter(0.14f);
+				t.character_iphone = Letter(0.16f);
+				t.textMatNormal = new Material(Shader.Find("Diffuse")) { name = "TextNormal" };
+				t.textMatHighlight = new Material(Shader.Find("Diffuse")) { name = "TextHighlight" };
+			});
+
+			// The end of the book: a backdrop and a panel that slides in with its close and play-again buttons.
+			var congrats = Obj("CongratsScene28");
+			var panelObj = Obj("CongratsPanel", null, GuiX, 0);
+			var panel = Add<CongratsPanelScene28>(panelObj);
+			GuiButton("PlayAgainButton", panelObj.transform, -150, -100, panel, "PlayAgain");
+			GuiButton("CloseButton", panelObj.transform, 250, 200, panel, "CloseButton");
+			panelObj.SetActive(false);
+			var backdrop = Picture("CongratsBackdrop", null, GuiX, 0, Screen.width, Screen.height);
+			backdrop.layer = GuiLayer;
+			backdrop.transform.localPosition = new Vector3(GuiX, 0, 200);
+			Add<CongratsScene28>(congrats, c => { c.alphaBG = backdrop; c.GUIPanel = panel; c.guiCamera = gui; });
+		}
+
+		/// <summary>The read-it-myself bar: narrator and microphone toggles, the my-voice bar with play, record and stop, and the recording's source.</summary>
+		static ReadToMyselfScript PlayBar()
+		{
+			var barObj = Obj("VoiceOptionBar", null, GuiX - 400, 300);
+			barObj.layer = GuiLayer;
+			var narrator = GuiToggle("NarratorBar", barObj.transform, 0, 0);
+			var mic = GuiToggle("MicButton", barObj.transform, -80, 0);
+			var myVoice = Obj("MyVoiceBar", barObj.transform, 0, -80);
+			var play = GuiToggle("PlayButton", myVoice.transform, 0, 0);
+			var record = GuiToggle("RecordButton", myVoice.transform, 80, 0);
+			record.stateNames = new[] { "Off", "On", "Highlight" };
+			var stop = GuiToggle("StopButton", myVoice.transform, 160, 0);
+			Add<AudioSource>(Obj("MyVoiceRecording", barObj.transform));
+			Add<PlayBarScript>(barObj, p =>
+			{
+				p.NarratorBar = narrator.gameObject; p.MyVoiceBar = myVoice; p.micButton = mic.gameObject;
+				p.playButton = play.gameObject; p.recordButton = record.gameObject; p.stopButton = stop.gameObject;
+			});
+			return Add<ReadToMyselfScript>(barObj, r => { r.recoredBtn = record; r.stopBtn = stop; r.playBtn = play; r.narratorMyVoiceBtn = narrator; });
+		}
+
+		/// <summary>The letter prefab TextManager lays the text out with: one SpriteText character and its renderer.</summary>
+		static GameObject Letter(float size)
+		{
+			return EngineDriver.BuildPrefab(() =>
+			{
+				var letter = new GameObject("Letter");
+				Add<MeshRenderer>(letter);
+				Add<SpriteText>(letter, s => s.characterSize = size);
+				return letter;
+			});
+		}
+
+		static GameObject GuiObject(string name, Transform parent, float x, float y)
+		{
+			var go = Obj(name, parent, x, y);
+			go.layer = GuiLayer;
+			Add<MeshRenderer>(go);
+			Add<BoxCollider>(go, b => b.size = new Vector3(70, 70, 1));
+			return go;
+		}
+
+		static UIButton GuiButton(string name, Transform parent, float x, float y, MonoBehaviour target = null, string method = "")
+		{
+			return Add<UIButton>(GuiObject(name, parent, x, y), b => { b.scriptWithMethodToInvoke = target; b.methodToInvoke = method; });
+		}
+
+		static UIStateToggleBtn GuiToggle(string name, Transform parent, float x, float y)
+		{
+			return Add<UIStateToggleBtn>(GuiObject(name, parent, x, y));
+		}
+	}
+}
