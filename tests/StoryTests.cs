@@ -79,6 +79,7 @@ namespace Tests
 			run.Do("tap ReadToMe");
 			run.Do("wait 1");
 			Assert.Equal("Scene 1", GameRun.Find("PageInfo").GetComponent<GUIText>().text);
+			Assert.Empty(EngineDriver.Exceptions);
 		}
 	}
 }
