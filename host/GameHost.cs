@@ -233,7 +233,10 @@ namespace Host
 			var notes = t.gameObject.GetComponents<Component>().Select(Note).Where(n => n != null).ToList();
 			var letters = t.Cast<Transform>().Where(c => c.gameObject.activeSelf).Select(c => c.GetComponent<SpriteText>()).ToList();
 			bool textBlock = letters.Count > 1 && letters.All(l => l != null && l.Text.Length == 1);
-			if (textBlock) notes.Add("text \"" + LetterText(t.GetComponent<TextManager>(), letters) + "\"");
+			var manager = t.GetComponent<TextManager>();
+			if (textBlock) notes.Add("text \"" + LetterText(manager, letters) + "\"");
+			if (textBlock && manager != null && manager.textMatNormal.color.a < 1f)
+				notes.Add("alpha " + manager.textMatNormal.color.a.ToString("0.00", CultureInfo.InvariantCulture));
 			sb.Append(new string(' ', depth * 2)).Append(t.name);
 			if (notes.Count > 0) sb.Append("  (").Append(string.Join(", ", notes)).Append(')');
 			sb.AppendLine();
