@@ -23,16 +23,16 @@ namespace Tests
 			using var run = OpenBook(new GameRun(), "ReadToMe");
 			run.Do("wait 1.5");
 			string page1 = GameHost.Look();
-			Assert.Contains("PageInfo  (text \"Scene 1\")", page1);
-			Assert.Contains("TextManager  (text \"Page 1 begins here. / Placeholder [words.]\")", page1);
+			Assert.Contains("PageInfo  (text \"Scene 1\"", page1);
+			Assert.Contains("TextManager  (text \"Page 1 begins here. / Placeholder [words.]\"", page1);
 			Assert.DoesNotContain("NextButton", page1);
 			run.Do("wait 5");
-			Assert.Contains("TextManager  (text \"The second part of page 1.\")", GameHost.Look());
+			Assert.Contains("TextManager  (text \"The second part of page 1.\"", GameHost.Look());
 			Assert.True(run.Host.Tap("NextButton"));
 			run.Do("wait 6");
 			string page2 = GameHost.Look();
-			Assert.Contains("PageInfo  (text \"Scene 2\")", page2);
-			Assert.Contains("TextManager  (text \"Page 2 begins here. / Placeholder [words.]\")", page2);
+			Assert.Contains("PageInfo  (text \"Scene 2\"", page2);
+			Assert.Contains("TextManager  (text \"Page 2 begins here. / Placeholder [words.]\"", page2);
 			Assert.Empty(EngineDriver.Exceptions);
 		}
 
@@ -57,7 +57,7 @@ namespace Tests
 		{
 			using var run = OpenBook(new GameRun(), "ReadItMyself");
 			run.Do("wait 0.5");
-			Assert.Contains("TextManager  (text \"Page 1 begins here. / Placeholder words. / The second part of page 1.\")", GameHost.Look());
+			Assert.Contains("TextManager  (text \"Page 1 begins here. / Placeholder words. / The second part of page 1.\"", GameHost.Look());
 			var audio = StoryPlayer.instance.CurrentScene._sceneAudio;
 			var playing = GameRun.Find("AudioManager").GetComponent<AudioSource>();
 			Assert.True(playing.isPlaying);
