@@ -209,6 +209,8 @@ namespace Host
 				if (control == null) return null;
 				return new Vector2(control.Rect.center.x, Screen.height - control.Rect.center.y);
 			}
+			// A uGUI element sits on a screen-space overlay canvas: its position is already in screen pixels.
+			if (go.GetComponent<RectTransform>() != null) return new Vector2(go.transform.position.x, go.transform.position.y);
 			var collider = go.GetComponent<Collider>();
 			var renderer = go.GetComponent<Renderer>();
 			Vector3 world = collider != null ? collider.bounds.center : renderer != null ? renderer.bounds.center : go.transform.position;
@@ -243,11 +245,12 @@ namespace Host
 				case UnityEngine.UI.Text text: return "text \"" + text.text + "\"";
 				case SpriteText sprite: return "text \"" + sprite.Text + "\"";
 				case UIStateToggleBtn toggle: return "toggle " + toggle.StateName;
+				case UITextField field: return "text \"" + field.Text + "\"";
 				case UIButton _: return "button";
 				case GUIText label: return "text \"" + label.text + "\"";
 				case AudioSource audio: return audio.isPlaying && audio.clip != null ? "playing " + audio.clip.name : null;
 				case Renderer renderer:
-					if (!renderer.enabled) return "hidden";
+					if (!renderer.enabled || !Camera.allCameras.Any(c => (c.cullingMask & (1 << renderer.gameObject.layer)) != 0)) return "hidden";
 					float alpha = renderer.sharedMaterial != null ? renderer.sharedMaterial.color.a : 1f;
 					return alpha < 1f ? "alpha " + alpha.ToString("0.00", CultureInfo.InvariantCulture) : null;
 				default: return null;
