@@ -12,6 +12,7 @@ namespace Host
 			EngineDriver.Scenes["Splash"] = Splash;
 			EngineDriver.Scenes["MainMenu_WithArt"] = () => MainMenu(false);
 			EngineDriver.Scenes["MainMenu_Iphone_WithArt"] = () => MainMenu(true);
+			EngineDriver.Scenes["AgeGateTest"] = AgeGateTestScene;
 		}
 
 		static void Splash()
@@ -65,10 +66,11 @@ namespace Host
 			return Add<UIButton>(clam, b => { b.scriptWithMethodToInvoke = menu; b.methodToInvoke = method; });
 		}
 
-		/// <summary>The parental gate: clue and guess texts, ten digit buttons calling Guess(0..9) and a close button calling Quit.</summary>
+		/// <summary>The parental gate on a screen-space canvas (positions in pixels from the screen's centre): clue and guess
+		/// texts, ten digit buttons calling Guess(0..9) and a close button calling Quit.</summary>
 		static AgeGate AgeGate()
 		{
-			var canvas = Obj("AgeGateCanvas");
+			var canvas = Obj("AgeGateCanvas", null, Screen.width / 2f, Screen.height / 2f);
 			var gateObj = Obj("AgeGate", canvas.transform);
 			var gate = Add<AgeGate>(gateObj);
 			var clue = Obj("ClueText", gateObj.transform, 0, 200);
@@ -78,11 +80,24 @@ namespace Host
 			for (int i = 0; i < 10; i++)
 			{
 				int digit = i;
-				var button = Add<Button>(Obj("Digit" + i, gateObj.transform, -360 + 80 * i, -50));
-				button.onClick.AddListener(() => gate.Guess(digit));
+				GateButton("Digit" + i, gateObj.transform, -360 + 80 * i, -50, 70).onClick.AddListener(() => gate.Guess(digit));
 			}
-			Add<Button>(Obj("CloseButton", gateObj.transform, 400, 300)).onClick.AddListener(gate.Quit);
+			GateButton("CloseButton", gateObj.transform, 400, 300, 60).onClick.AddListener(gate.Quit);
 			return gate;
+		}
+
+		static Button GateButton(string name, Transform parent, float x, float y, float size)
+		{
+			var go = Obj(name, parent, x, y);
+			Add<RectTransform>(go, r => r.sizeDelta = new Vector2(size, size));
+			return Add<Button>(go);
+		}
+
+		/// <summary>A tool scene: AgeGateTest opens the gate at its start.</summary>
+		static void AgeGateTestScene()
+		{
+			var gate = AgeGate();
+			Add<AgeGateTest>(Obj("AgeGateTest"), t => t.gate = gate);
 		}
 	}
 }
