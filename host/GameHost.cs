@@ -70,13 +70,17 @@ namespace Host
 					var words = arg.Split(' ', 2);
 					Type(words[0], words.Length > 1 ? words[1] : "");
 					break;
+				case "answer":
+					if (EtceteraAndroid.AnswerAlert(arg)) EngineDriver.Step();
+					break;
+				case "link": Link(arg); break;
 				case "look": Console.Write(Look()); break;
 				case "quit": Stop(); break;
 				default: Console.WriteLine("Unknown command '" + parts[0] + "'. Commands: " + Commands); break;
 			}
 		}
 
-		public const string Commands = "wait SECONDS, tap NAME, press NAME, release [NAME], drag FROM TO, key NAME, shake, type NAME TEXT, look, quit";
+		public const string Commands = "wait SECONDS, tap NAME, press NAME, release [NAME], drag FROM TO, key NAME, shake, type NAME TEXT, answer BUTTON, link URL, look, quit";
 		Vector2 fingerAt;
 
 		/// <summary>An object's name, or an "x,y" screen point.</summary>
@@ -162,6 +166,15 @@ namespace Host
 			EngineDriver.Step();
 		}
 
+		/// <summary>A link clicked in the native web view, which sends LinkClicked by name to each WebViewReceiver.</summary>
+		public void Link(string url)
+		{
+			var receivers = EngineDriver.LiveObjects().Where(g => g.activeInHierarchy && g.GetComponent<WebViewReceiver>() != null).ToList();
+			if (receivers.Count == 0) Console.WriteLine("No web view receiver is on screen.");
+			foreach (var go in receivers) go.SendMessage("LinkClicked", url);
+			EngineDriver.Step();
+		}
+
 		/// <summary>Text typed on the device keyboard into the named EZ GUI text field (after a tap on it), or into an IMGUI text field.</summary>
 		public bool Type(string name, string text)
 		{
@@ -229,6 +242,7 @@ namespace Host
 			foreach (var root in EngineDriver.LiveObjects().Where(g => g.transform.parent == null && g.activeInHierarchy && !OutOfTexture(g)))
 				Describe(root.transform, 1, sb);
 			foreach (var c in GUI.LastControls) sb.AppendLine("  [" + c.Kind + "] " + c.Text);
+			if (EtceteraAndroid.PendingAlert != null) sb.AppendLine("  Alert: " + EtceteraAndroid.PendingAlert);
 			return sb.ToString();
 		}
 		static void Describe(Transform t, int depth, StringBuilder sb)

@@ -45,6 +45,7 @@ namespace Host
 			menu.mAlrizoLogo = Add<UIButton>(Picture("AlrizoLogo", null, 300, halfHeight - 120, 200, 100, true));
 			menu.gate = AgeGate();
 			Add<LaunchCounter>(Obj("LaunchCounter"));
+			MenuExtras(menu, halfHeight);
 		}
 
 		/// <summary>A clam button: three frames (closed, opening, open) cycled by PieceCycler, wired to the menu's method.</summary>
@@ -82,7 +83,9 @@ namespace Host
 				int digit = i;
 				GateButton("Digit" + i, gateObj.transform, -360 + 80 * i, -50, 70).onClick.AddListener(() => gate.Guess(digit));
 			}
-			GateButton("CloseButton", gateObj.transform, 400, 300, 60).onClick.AddListener(gate.Quit);
+			var close = GateButton("CloseButton", gateObj.transform, 400, 300, 60);
+			close.onClick.AddListener(gate.Quit);
+			Add<EscapeButton>(close.gameObject);
 			return gate;
 		}
 

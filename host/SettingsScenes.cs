@@ -49,6 +49,7 @@ namespace Host
 
 			Add<UIScrollList>(Obj("CreditsScrollList"));
 			manager.moreAppsScreen = Obj("MoreAppsScreen");
+			SettingsExtras();
 		}
 
 		/// <summary>An EZ GUI control with a box collider of w x h, wired to a method when one is given.</summary>

@@ -47,6 +47,9 @@ public class CyteraAdReader : MonoBehaviour, IWebViewReceiver
 
 				Rect webViewArea = WebViewAreaIPhone;
 
+				// An empty list gives the default Ad: nothing to show.
+				if (ad.ImageUrl != null || ad.LinkUrl != null)
+						_webViewPtr = WebView.ShowWebViewWithPage(webViewArea, BuildHtmlForAd(ad));
 		}
 
 		private void OnGUI()

@@ -13,7 +13,9 @@ namespace UnityEngine
 		public static string persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Storybook");
 		public static string dataPath = "Assets";
 		public static RuntimePlatform platform = RuntimePlatform.IPhonePlayer;
-		public static NetworkReachability internetReachability = NetworkReachability.NotReachable;
+		/// <summary>This machine's network: reachable while a network interface other than loopback is up.</summary>
+		public static NetworkReachability internetReachability = System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable()
+			? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
 		public static int targetFrameRate = -1;
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
