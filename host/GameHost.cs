@@ -283,13 +283,19 @@ namespace Host
 				case GUIText label: return "text \"" + label.text + "\"";
 				case AtlasedPuzzlePiece piece: return piece.Placed ? "placed" : null;
 				case PieceScript piece: return piece.isPositioned() ? "placed" : null;
-				case AudioSource audio: return audio.isPlaying && audio.clip != null ? "playing " + audio.clip.name : null;
+				case AudioSource audio:
+					var sounds = audio.oneShots.Where(s => s.end > Time.unscaledTime).Select(s => s.clip.name).ToList();
+					// isPlaying also counts one-shots; the clip itself plays when no one-shot explains it or its time runs.
+					if (audio.isPlaying && audio.clip != null && (sounds.Count == 0 || audio.time > 0f)) sounds.Insert(0, audio.clip.name);
+					return sounds.Count > 0 ? "playing " + string.Join(", ", sounds) : null;
 				case Renderer renderer:
 					if (!renderer.enabled) return "hidden";
 					var material = renderer.sharedMaterial;
 					float alpha = material != null ? material.color.a : 1f;
 					string picture = material != null && material.mainTexture != null && InView(renderer) ? "picture " + material.mainTexture.name : null;
 					string faded = alpha < 1f ? "alpha " + alpha.ToString("0.00", CultureInfo.InvariantCulture) : null;
+					// A tapped character's flash: its flash material lit (the _Blink value TapInteraction sets).
+					if (material != null && material.GetFloat("_Blink") > 0f) faded = faded == null ? "flash" : faded + ", flash";
 					return picture != null && faded != null ? picture + ", " + faded : picture ?? faded;
 				default: return null;
 			}
