@@ -25,7 +25,7 @@ namespace Host
 			// One panel a screen wide; MiniGameLoaderScript scrolls to panel 0 (whale toy), 1 (coloring), 2 (puzzles) or 3 (matching).
 			var list = Add<UIScrollList>(Obj("GameScrollList"), l => { l.horizontal = true; l.itemSpacing = Screen.width; });
 			list.sceneItems = new[] { "DoryPanel", "ColoringPanel", "PuzzlePanel", "MatchingPanel" }
-				.Select(n => Add<UIListItem>(Obj(n, list.transform)).gameObject).ToArray();
+				.Select(n => Add<UIListItem>(Obj(n, list.transform), item => Add<BoxCollider>(item.gameObject, b => { b.center = new Vector3(0, 0, 1); b.size = new Vector3(Screen.width, Screen.height, 1); })).gameObject).ToArray();
 			Transform dory = list.sceneItems[0].transform, coloring = list.sceneItems[1].transform;
 			Transform puzzles = list.sceneItems[2].transform, matching = list.sceneItems[3].transform;
 			// Slot i holds the button MiniGameLoaderScript names for activity i, wired to that activity's load: the first

@@ -216,13 +216,17 @@ namespace Host
 
 		public static Vector2? ScreenPointOf(string name)
 		{
-			var go = FindOnScreen(name);
-			if (go == null)
+			var found = EngineDriver.LiveObjects().Where(g => g.activeInHierarchy && (g.name == name || PathOf(g.transform).EndsWith("/" + name))).ToList();
+			if (found.Count == 0)
 			{
 				var control = GUI.LastControls.FirstOrDefault(c => c.Text == name);
 				if (control == null) return null;
 				return new Vector2(control.Rect.center.x, Screen.height - control.Rect.center.y);
 			}
+			return found.Select(ScreenPointOf).FirstOrDefault(p => p != null);
+		}
+		static Vector2? ScreenPointOf(GameObject go)
+		{
 			// A uGUI element sits on a screen-space overlay canvas: its position is already in screen pixels.
 			if (go.GetComponent<RectTransform>() != null) return new Vector2(go.transform.position.x, go.transform.position.y);
 			var collider = go.GetComponent<Collider>();
@@ -231,6 +235,8 @@ namespace Host
 			var cam = Camera.allCameras.OrderByDescending(c => c.depth).FirstOrDefault(c => (c.cullingMask & (1 << go.layer)) != 0);
 			if (cam == null) return null;
 			Vector3 screen = cam.WorldToScreenPoint(world);
+			// A finger can only touch the screen.
+			if (screen.z < 0 || screen.x < 0 || screen.y < 0 || screen.x > Screen.width || screen.y > Screen.height) return null;
 			return new Vector2(screen.x, screen.y);
 		}
 

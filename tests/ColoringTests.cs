@@ -26,7 +26,7 @@ namespace Tests
 		public void PaintShakeKeepLeaveReturnAndShare()
 		{
 			using var run = new GameRun().Start();
-			foreach (var command in new[] { "wait 8", "tap Activities", "wait 2", "tap ColoringButton1", "wait 2" }) run.Do(command);
+			foreach (var command in new[] { "wait 8", "tap Activities", "wait 2", "drag 1000,700 40,700", "tap ColoringButton1", "wait 2" }) run.Do(command);
 			Assert.Equal("Coloring", Application.loadedLevelName);
 			Assert.Equal("1_sml", GameRun.Find("ColoringPicture").GetComponent<Renderer>().material.mainTexture.name);
 			Assert.Equal("Paper", GameRun.Find("CanvasLoader").GetComponent<Renderer>().material.mainTexture.name);

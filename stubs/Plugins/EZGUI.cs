@@ -215,6 +215,16 @@ public class UIScrollList : MonoBehaviour
 	}
 
 	public void ScrollListTo(float pos) { scrolling = false; SetPosition(pos); }
+	/// <summary>A finger dragged from one screen point to another, seen by cam: the list follows it. False when it cannot scroll.</summary>
+	internal bool Drag(Camera cam, Vector2 from, Vector2 to)
+	{
+		if (Extent <= 0) return false;
+		float depth = cam.WorldToScreenPoint(transform.position).z;
+		Vector3 a = transform.InverseTransformPoint(cam.ScreenToWorldPoint(new Vector3(from.x, from.y, depth)));
+		Vector3 b = transform.InverseTransformPoint(cam.ScreenToWorldPoint(new Vector3(to.x, to.y, depth)));
+		ScrollListTo(position + (horizontal ? a.x - b.x : b.y - a.y) / Extent);
+		return true;
+	}
 	public void ScrollToItem(IUIListObject item, float time) { ScrollToItem(items.IndexOf(item), time); }
 	public void ScrollToItem(int index, float time)
 	{

@@ -11,6 +11,9 @@ public class UIManager : MonoBehaviour
 	static UIManager current;
 	static int checkedFrame = -1;
 	readonly Dictionary<int, UIControl> pressed = new Dictionary<int, UIControl>();
+	// Per finger: the camera that saw the press, and how far the finger has moved a scroll list since.
+	readonly Dictionary<int, Camera> pressCamera = new Dictionary<int, Camera>();
+	readonly Dictionary<int, float> scrolled = new Dictionary<int, float>();
 	int locks;
 
 	/// <summary>The scene's UIManager; one is made on a new "UIManager" object when the scene has none.</summary>
@@ -52,16 +55,23 @@ public class UIManager : MonoBehaviour
 			{
 				case TouchPhase.Began:
 					pressed[p.fingerId] = hit;
+					pressCamera[p.fingerId] = pickedCamera;
+					scrolled[p.fingerId] = 0;
 					Send(hit, POINTER_INFO.INPUT_EVENT.PRESS, info);
 					break;
 				case TouchPhase.Moved:
 					Send(down, POINTER_INFO.INPUT_EVENT.DRAG, info);
+					var list = down != null ? ListOf(down.transform) : null;
+					if (list != null && pressCamera.TryGetValue(p.fingerId, out var cam) && list.Drag(cam, p.position - p.deltaPosition, p.position))
+						scrolled[p.fingerId] += p.deltaPosition.magnitude;
 					break;
 				case TouchPhase.Ended:
 				case TouchPhase.Canceled:
 					pressed.Remove(p.fingerId);
 					if (down == null) break;
-					if (hit == down && p.phase == TouchPhase.Ended)
+					// A finger that scrolled a list lets go of the item it pressed rather than tapping it.
+					bool dragged = scrolled.TryGetValue(p.fingerId, out float moved) && moved > 10f;
+					if (hit == down && p.phase == TouchPhase.Ended && !dragged)
 					{
 						Send(down, POINTER_INFO.INPUT_EVENT.RELEASE, info);
 						Send(down, POINTER_INFO.INPUT_EVENT.TAP, info);
@@ -96,6 +106,18 @@ public class UIManager : MonoBehaviour
 		return Pick(p.position, ref info) != null || pressed.TryGetValue(p.fingerId, out var down) && down;
 	}
 
+	static UIScrollList ListOf(Transform t)
+	{
+		for (; t != null; t = t.parent)
+		{
+			var list = t.GetComponent<UIScrollList>();
+			if (list != null) return list;
+		}
+		return null;
+	}
+
+	static Camera pickedCamera;
+
 	// The control whose collider is the nearest hit of a ray from the first enabled camera (highest depth first) that hits one.
 	static UIControl Pick(Vector2 screenPos, ref POINTER_INFO info)
 	{
@@ -108,6 +130,7 @@ public class UIManager : MonoBehaviour
 			if (control == null || !control.TakesInput) continue;
 			info.ray = ray;
 			info.hitInfo = hit;
+			pickedCamera = cam;
 			return control;
 		}
 		return null;
