@@ -40,8 +40,14 @@ namespace Host
 			ActivityButton("MatchingButton", matching, 0, -20, 400, 300, loader, "LoadMatching");
 			ActivityButton("DoryButton", dory, 0, -20, 400, 300, loader, "LoadDory");
 			NavButton("MainMenuButton", -halfWidth + 60, halfHeight - 60, 80, "GoMainMenu");
-			// Back to the story page the reader came from (ExitButtonScript hides it when there is none).
-			var exit = Picture("ExitButton", null, halfWidth - 60, halfHeight - 60, 80, 80, true);
+			ExitButton(null, halfWidth - 60, halfHeight - 60, 0, 80, 80);
+		}
+
+		/// <summary>The button back to the story page the reader came from (ExitButtonScript hides it when there is none).</summary>
+		static void ExitButton(Transform parent, float x, float y, float z, float w, float h)
+		{
+			var exit = Picture("ExitButton", parent, x, y, w, h, true);
+			exit.transform.localPosition = new Vector3(x, y, z);
 			Add<UIButton>(exit);
 			Add<ExitButtonScript>(exit);
 		}

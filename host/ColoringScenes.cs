@@ -112,6 +112,7 @@ namespace Host
 
 			NavButton("HomeButton", 105, 90, 14, "GoHome", 70);
 			NavButton("MainMenuButton", 125, 90, 14, "GoMainMenu", 70);
+			ExitButton(null, 85, 90, 70, 14, 14);
 		}
 
 		static GameObject DrawLayerPicture(string name, float z, int layer)

@@ -50,6 +50,7 @@ namespace Host
 			diff.hardButton = Add<UIStateToggleBtn>(Button("HardButton", cam.transform, -0.66f, 0f), b => Wire(b, diff, "SetUpHardGame"));
 			var home = Button("HomeButton", cam.transform, -0.66f, -0.45f);
 			Add<UIButton>(home, b => Wire(b, Add<LoadMainMenu>(home), "GoHome"));
+			ExitButton(cam.transform, -0.66f, -0.3f, 1, 0.16f, 0.1f);
 
 			// The win panel waits behind the camera; ShowPanel brings it in front and slides in its control panel.
 			var plane = Picture("FinishedPlane", cam.transform, 0, 0, 1, 1);

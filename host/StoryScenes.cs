@@ -33,6 +33,7 @@ namespace Host
 			var main = Add<Camera>(Obj("Main Camera", null, 0, 0, -36), c => { c.fieldOfView = 15; c.cullingMask = ~(1 << GuiLayer); });
 			main.tag = "MainCamera";
 			Add<AudioListener>(main.gameObject);
+			Add<AudioSource>(main.gameObject);
 			var gui = Camera("GUICamera", GuiX, 0, Screen.height / 2f, 1);
 			gui.cullingMask = 1 << GuiLayer;
 			Add<UIManager>(Obj("UIManager"));
@@ -40,6 +41,7 @@ namespace Host
 
 			// Created before StoryPlayer so the play bar finds the page buttons before StoryPlayer hides them.
 			var bar = PlayBar();
+			NavBar(bar.gameObject);
 			var next = GuiButton("NextButton", null, GuiX + 400, 300);
 			GuiButton("HomeButtonForEnd", null, GuiX + 400, 300);
 
@@ -97,18 +99,76 @@ namespace Host
 			barObj.layer = GuiLayer;
 			var narrator = GuiToggle("NarratorBar", barObj.transform, 0, 0);
 			var mic = GuiToggle("MicButton", barObj.transform, -80, 0);
+			mic.stateNames = new[] { "On", "Off" };
 			var myVoice = Obj("MyVoiceBar", barObj.transform, 0, -80);
 			var play = GuiToggle("PlayButton", myVoice.transform, 0, 0);
 			var record = GuiToggle("RecordButton", myVoice.transform, 80, 0);
 			record.stateNames = new[] { "Off", "On", "Highlight" };
 			var stop = GuiToggle("StopButton", myVoice.transform, 160, 0);
 			Add<AudioSource>(Obj("MyVoiceRecording", barObj.transform));
-			Add<PlayBarScript>(barObj, p =>
+			var playBar = Add<PlayBarScript>(barObj, p =>
 			{
 				p.NarratorBar = narrator.gameObject; p.MyVoiceBar = myVoice; p.micButton = mic.gameObject;
 				p.playButton = play.gameObject; p.recordButton = record.gameObject; p.stopButton = stop.gameObject;
 			});
+			// The microphone toggle shows and hides the narrator toggle, which shows the my-voice bar when switched off.
+			mic.scriptWithMethodToInvoke = narrator.scriptWithMethodToInvoke = playBar;
+			mic.methodToInvoke = "ShowHideBarNarratorBar";
+			narrator.methodToInvoke = "ShowMyVoiceBar";
 			return Add<ReadToMyselfScript>(barObj, r => { r.recoredBtn = record; r.stopBtn = stop; r.playBtn = play; r.narratorMyVoiceBtn = narrator; });
+		}
+
+		/// <summary>The nav bar: a tab that drops down the home and activities buttons, the page numbers (NavBarScrollListManager
+		/// fills SceneScroll with ListItem1..29) and the page icons SceneIconManager wires (SceneList: Scene0..28), with a hit
+		/// panel behind them that keeps taps off the page while the list is down.</summary>
+		static void NavBar(GameObject playBar)
+		{
+			var tab = GuiObject("NavBar", null, GuiX, 350);
+			var panel = Add<UIBistateInteractivePanel>(tab);
+			var home = GuiObject("HomeButton", tab.transform, -150, -80);
+			Add<UIButton>(home, b => { b.scriptWithMethodToInvoke = Add<NavBarHomeButton>(home); b.methodToInvoke = "LoadMainMenu"; });
+			var activities = GuiObject("ActivitiesButton", tab.transform, 150, -80);
+			Add<UIButton>(activities, b => { b.scriptWithMethodToInvoke = Add<NavBarActivitiesButton>(activities); b.methodToInvoke = "LoadActivities"; });
+			Material orange = ListMaterial("NavListOrange"), blue = ListMaterial("NavListBlue");
+			var numbers = Add<UIScrollList>(Obj("SceneScroll", tab.transform, -476, -150), l => { l.horizontal = true; l.itemSpacing = 34; l.viewLength = 28 * 34; });
+			var icons = Add<UIScrollList>(Obj("SceneList", tab.transform, -476, -200), l => { l.horizontal = true; l.itemSpacing = 34; l.viewLength = 28 * 34; });
+			icons.sceneItems = new GameObject[Globals.NumberOfScenes];
+			for (int i = 0; i < Globals.NumberOfScenes; i++)
+			{
+				var number = ListItem("ListItem" + (i + 1), numbers.transform);
+				var text = Obj("Text", number.transform);
+				text.layer = GuiLayer;
+				Add<MeshRenderer>(text, r => r.sharedMaterial = orange);
+				Add<SpriteText>(text);
+				// The list's own tap sound and flash; the EZ GUI list, not this, watches the touches.
+				Add<TapInteraction>(number, t => { t.WatchInput = false; t.BlinkRenderers = new Renderer[0]; t.OriginalMaterialsMap = t.BlinkMaterials = new Material[0]; t.othersInGroup = new string[0]; });
+				icons.sceneItems[i] = ListItem("Scene" + i, icons.transform);
+			}
+			Add<SceneIconManager>(Obj("SceneIconManager"));
+			var hitPanel = Obj("NavBarHitPanel", null, GuiX, 0, 10);
+			hitPanel.layer = GuiLayer;
+			Add<BoxCollider>(hitPanel, b => b.size = new Vector3(Screen.width, Screen.height, 1));
+			Add<UIButton>(hitPanel);
+			Add<NavBarScrollListManager>(Obj("NavBarScrollListManager"), m =>
+			{
+				m.ParentTween = panel; m.mHitPanel = hitPanel; m.mPlayBar = playBar; m.orangeMaterial = orange; m.blueMaterial = blue;
+				m.mHomeButton = home; m.mActivitiesButton = activities;
+				m.mSceneSelectSound = Clip("SceneSelect"); m.mDropDownSound = Clip("DropDown"); m.mSlideUpSound = Clip("SlideUp");
+			});
+		}
+
+		static GameObject ListItem(string name, Transform list)
+		{
+			var item = GuiObject(name, list, 0, 0);
+			item.GetComponent<BoxCollider>().size = new Vector3(30, 30, 1);
+			Add<UIListItem>(item);
+			return item;
+		}
+
+		/// <summary>The list's font material in one colour, its blank placeholder picture named after it.</summary>
+		static Material ListMaterial(string name)
+		{
+			return new Material(Shader.Find("Diffuse")) { name = name, mainTexture = new Texture2D(4, 4) { name = name } };
 		}
 
 		/// <summary>The letter prefab TextManager lays the text out with: one SpriteText character and its renderer.</summary>

@@ -117,6 +117,7 @@ namespace Host
 			help.SetActive(false);
 			var helpButton = Picture("HelpButton", null, halfWidth - 60, halfHeight - 60, 80, 80, true);
 			Add<UIButton>(helpButton, b => { b.scriptWithMethodToInvoke = helpPlane; b.methodToInvoke = "Show"; });
+			ExitButton(null, -halfWidth + 60, halfHeight - 60, 0, 80, 80);
 
 			Add<WhaleControlPanel>(Obj("WhaleControlPanel"), p => p.Recorder = recorder);
 		}

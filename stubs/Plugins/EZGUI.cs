@@ -124,11 +124,19 @@ public class UIListItem : UIButton, IUIListObject
 
 public class UITextField : UIControl, IKeyFocusable { }
 
-/// <summary>A panel that is showing or hidden; a tap on it (or its wired Toggle) switches it.</summary>
+/// <summary>A panel that is showing or hidden; a tap on it (or its wired Toggle) switches it. Its children show only while it shows.</summary>
 public class UIBistateInteractivePanel : UIControl
 {
 	public bool IsShowing;
+	bool? shown;
 
+	// At the end of the frame, so the scene's scripts find the children on the first frame before a hidden panel puts them away.
+	void LateUpdate()
+	{
+		if (shown == IsShowing) return;
+		shown = IsShowing;
+		foreach (Transform child in transform) child.gameObject.SetActive(IsShowing);
+	}
 	public void Hide() { IsShowing = false; }
 	public void Toggle() { IsShowing = !IsShowing; }
 	protected override void Invoked() { Toggle(); }
