@@ -39,6 +39,15 @@ namespace Host
 			Add<UIManager>(Obj("UIManager"));
 			Add<InputManager>(Obj("InputManager"));
 
+			// Created before the play bar, which keeps TextManager.instance (set in TextManager's Start) from its own Start.
+			Add<TextManager>(Obj("TextManager"), t =>
+			{
+				t.character_ipad = Letter(0.14f);
+				t.character_iphone = Letter(0.16f);
+				t.textMatNormal = new Material(Shader.Find("Diffuse")) { name = "TextNormal" };
+				t.textMatHighlight = new Material(Shader.Find("Diffuse")) { name = "TextHighlight" };
+			});
+
 			// Created before StoryPlayer so the play bar finds the page buttons before StoryPlayer hides them.
 			var bar = PlayBar();
 			NavBar(bar.gameObject);
@@ -70,14 +79,6 @@ namespace Host
 				s.timeInfo = Add<GUIText>(Obj("TimeInfo"));
 			});
 			bar.GetComponent<PlayBarScript>().StoryPlayer = player.GetComponent<StoryPlayer>();
-
-			Add<TextManager>(Obj("TextManager"), t =>
-			{
-				t.character_ipad = Letter(0.14f);
-				t.character_iphone = Letter(0.16f);
-				t.textMatNormal = new Material(Shader.Find("Diffuse")) { name = "TextNormal" };
-				t.textMatHighlight = new Material(Shader.Find("Diffuse")) { name = "TextHighlight" };
-			});
 
 			// The end of the book: a backdrop and a panel that slides in with its close and play-again buttons.
 			var congrats = Obj("CongratsScene28");
