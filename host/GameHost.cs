@@ -70,13 +70,18 @@ namespace Host
 					var words = arg.Split(' ', 2);
 					Type(words[0], words.Length > 1 ? words[1] : "");
 					break;
+				case "mic":
+					if (arg == "") { Console.WriteLine("mic takes a WAV file, e.g. mic speech.wav"); break; }
+					Microphone.SourceFile = Path.GetFullPath(arg);
+					if (!File.Exists(Microphone.SourceFile)) Console.WriteLine("No file '" + arg + "': the microphone hears silence.");
+					break;
 				case "look": Console.Write(Look()); break;
 				case "quit": Stop(); break;
 				default: Console.WriteLine("Unknown command '" + parts[0] + "'. Commands: " + Commands); break;
 			}
 		}
 
-		public const string Commands = "wait SECONDS, tap NAME, press NAME, release [NAME], drag FROM TO, key NAME, shake, type NAME TEXT, look, quit";
+		public const string Commands = "wait SECONDS, tap NAME, press NAME, release [NAME], drag FROM TO, key NAME, shake, type NAME TEXT, mic FILE.wav, look, quit";
 		Vector2 fingerAt;
 
 		/// <summary>An object's name, or an "x,y" screen point.</summary>

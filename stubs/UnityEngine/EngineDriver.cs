@@ -39,7 +39,7 @@ namespace UnityEngine
 			objects.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); levelQueue.Clear(); assets.Clear();
 			Scenes.Clear(); Prefabs.Clear(); LogLines.Clear(); Exceptions.Clear();
 			QuitRequested = false; frame = 0; deferring = 0; BuildingAsset = false;
-			Time.Reset(); Input.Reset(); PlayerPrefs.Reset(); Resources.Reset(); Application.loadedLevelName = "";
+			Time.Reset(); Input.Reset(); PlayerPrefs.Reset(); Resources.Reset(); Microphone.Reset(); Application.loadedLevelName = "";
 		}
 
 		public static void Log(string line)

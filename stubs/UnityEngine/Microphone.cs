@@ -73,6 +73,9 @@ namespace UnityEngine
 			return (float)(source[i] + (next - source[i]) * (at - i));
 		}
 
+		// A fresh player: the device is not recording.
+		internal static void Reset() { recording = false; }
+
 		public static void End(string deviceName)
 		{
 			if (!Known(deviceName)) return;
