@@ -70,6 +70,10 @@ namespace Host
 					var words = arg.Split(' ', 2);
 					Type(words[0], words.Length > 1 ? words[1] : "");
 					break;
+				case "answer":
+					if (EtceteraAndroid.AnswerAlert(arg)) EngineDriver.Step();
+					break;
+				case "link": Link(arg); break;
 				case "mic":
 					if (arg == "") { Console.WriteLine("mic takes a WAV file, e.g. mic speech.wav"); break; }
 					Microphone.SourceFile = Path.GetFullPath(arg);
@@ -81,7 +85,7 @@ namespace Host
 			}
 		}
 
-		public const string Commands = "wait SECONDS, tap NAME, press NAME, release [NAME], drag FROM TO, key NAME, shake, type NAME TEXT, mic FILE.wav, look, quit";
+		public const string Commands = "wait SECONDS, tap NAME, press NAME, release [NAME], drag FROM TO, key NAME, shake, type NAME TEXT, answer BUTTON, link URL, mic FILE.wav, look, quit";
 		Vector2 fingerAt;
 
 		/// <summary>An object's name, or an "x,y" screen point.</summary>
@@ -167,6 +171,15 @@ namespace Host
 			EngineDriver.Step();
 		}
 
+		/// <summary>A link clicked in the native web view, which sends LinkClicked by name to each WebViewReceiver.</summary>
+		public void Link(string url)
+		{
+			var receivers = EngineDriver.LiveObjects().Where(g => g.activeInHierarchy && g.GetComponent<WebViewReceiver>() != null).ToList();
+			if (receivers.Count == 0) Console.WriteLine("No web view receiver is on screen.");
+			foreach (var go in receivers) go.SendMessage("LinkClicked", url);
+			EngineDriver.Step();
+		}
+
 		/// <summary>Text typed on the device keyboard into the named EZ GUI text field (after a tap on it), or into an IMGUI text field.</summary>
 		public bool Type(string name, string text)
 		{
@@ -215,6 +228,8 @@ namespace Host
 				if (control == null) return null;
 				return new Vector2(control.Rect.center.x, Screen.height - control.Rect.center.y);
 			}
+			// A uGUI element sits on a screen-space overlay canvas: its position is already in screen pixels.
+			if (go.GetComponent<RectTransform>() != null) return new Vector2(go.transform.position.x, go.transform.position.y);
 			var collider = go.GetComponent<Collider>();
 			var renderer = go.GetComponent<Renderer>();
 			Vector3 world = collider != null ? collider.bounds.center : renderer != null ? renderer.bounds.center : go.transform.position;
@@ -232,6 +247,7 @@ namespace Host
 			foreach (var root in EngineDriver.LiveObjects().Where(g => g.transform.parent == null && g.activeInHierarchy && !OutOfTexture(g)))
 				Describe(root.transform, 1, sb);
 			foreach (var c in GUI.LastControls) sb.AppendLine("  [" + c.Kind + "] " + c.Text);
+			if (EtceteraAndroid.PendingAlert != null) sb.AppendLine("  Alert: " + EtceteraAndroid.PendingAlert);
 			return sb.ToString();
 		}
 		static void Describe(Transform t, int depth, StringBuilder sb)
@@ -284,17 +300,24 @@ namespace Host
 				case UnityEngine.UI.Text text: return "text \"" + text.text + "\"";
 				case SpriteText sprite: return "text \"" + sprite.Text + "\"";
 				case UIStateToggleBtn toggle: return "toggle " + toggle.StateName;
+				case UITextField field: return "text \"" + field.Text + "\"";
 				case UIButton _: return "button";
 				case GUIText label: return "text \"" + label.text + "\"";
 				case AtlasedPuzzlePiece piece: return piece.Placed ? "placed" : null;
 				case PieceScript piece: return piece.isPositioned() ? "placed" : null;
-				case AudioSource audio: return audio.isPlaying && audio.clip != null ? "playing " + audio.clip.name : null;
+				case AudioSource audio:
+					var sounds = audio.oneShots.Where(s => s.end > Time.unscaledTime).Select(s => s.clip.name).ToList();
+					// isPlaying also counts one-shots; the clip itself plays when no one-shot explains it or its time runs.
+					if (audio.isPlaying && audio.clip != null && (sounds.Count == 0 || audio.time > 0f)) sounds.Insert(0, audio.clip.name);
+					return sounds.Count > 0 ? "playing " + string.Join(", ", sounds) : null;
 				case Renderer renderer:
-					if (!renderer.enabled) return "hidden";
+					if (!renderer.enabled || !Camera.allCameras.Any(c => (c.cullingMask & (1 << renderer.gameObject.layer)) != 0)) return "hidden";
 					var material = renderer.sharedMaterial;
 					float alpha = material != null ? material.color.a : 1f;
 					string picture = material != null && material.mainTexture != null && InView(renderer) ? "picture " + material.mainTexture.name : null;
 					string faded = alpha < 1f ? "alpha " + alpha.ToString("0.00", CultureInfo.InvariantCulture) : null;
+					// A tapped character's flash: its flash material lit (the _Blink value TapInteraction sets).
+					if (material != null && material.GetFloat("_Blink") > 0f) faded = faded == null ? "flash" : faded + ", flash";
 					return picture != null && faded != null ? picture + ", " + faded : picture ?? faded;
 				default: return null;
 			}
