@@ -74,13 +74,18 @@ namespace Host
 					if (EtceteraAndroid.AnswerAlert(arg)) EngineDriver.Step();
 					break;
 				case "link": Link(arg); break;
+				case "mic":
+					if (arg == "") { Console.WriteLine("mic takes a WAV file, e.g. mic speech.wav"); break; }
+					Microphone.SourceFile = Path.GetFullPath(arg);
+					if (!File.Exists(Microphone.SourceFile)) Console.WriteLine("No file '" + arg + "': the microphone hears silence.");
+					break;
 				case "look": Console.Write(Look()); break;
 				case "quit": Stop(); break;
 				default: Console.WriteLine("Unknown command '" + parts[0] + "'. Commands: " + Commands); break;
 			}
 		}
 
-		public const string Commands = "wait SECONDS, tap NAME, press NAME, release [NAME], drag FROM TO, key NAME, shake, type NAME TEXT, answer BUTTON, link URL, look, quit";
+		public const string Commands = "wait SECONDS, tap NAME, press NAME, release [NAME], drag FROM TO, key NAME, shake, type NAME TEXT, answer BUTTON, link URL, mic FILE.wav, look, quit";
 		Vector2 fingerAt;
 
 		/// <summary>An object's name, or an "x,y" screen point.</summary>
