@@ -60,9 +60,9 @@ namespace Tests
 			run.Do("wait 2");
 			Assert.Equal("ActivitiesHome", Application.loadedLevelName);
 			Assert.Equal(4, PlayerPrefs.GetInt("ComeFromStory"));
-			run.Do("tap MatchingButton");
+			run.Do("tap PuzzleButton3");
 			run.Do("wait 2");
-			Assert.Equal("MatchGame", Application.loadedLevelName);
+			Assert.Equal("Puzzle(1.5)-Puzzle1", Application.loadedLevelName);
 			run.Do("tap ExitButton");
 			run.Do("wait 4");
 			Assert.Equal("Story", Application.loadedLevelName);
