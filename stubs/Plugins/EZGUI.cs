@@ -198,6 +198,8 @@ public class UIScrollList : MonoBehaviour
 			Destroy(go);
 			return null;
 		}
+		// A created item goes into the list at the list's origin line, where the list then lays it out.
+		go.transform.SetParent(transform, false);
 		AddItem(item);
 		return item;
 	}
