@@ -204,12 +204,11 @@ namespace Host
 		public static Vector2? ScreenPointOf(string name)
 		{
 			var go = FindOnScreen(name);
-			if (go == null)
-			{
-				var control = GUI.LastControls.FirstOrDefault(c => c.Text == name);
-				if (control == null) return null;
-				return new Vector2(control.Rect.center.x, Screen.height - control.Rect.center.y);
-			}
+			var control = go == null ? GUI.LastControls.FirstOrDefault(c => Shown(c.Text) == name) : null;
+			if (control != null) return new Vector2(control.Rect.center.x, Screen.height - control.Rect.center.y);
+			// An EZ GUI control (such as a list item) is also found by the text it shows.
+			if (go == null) go = EngineDriver.LiveObjects().FirstOrDefault(g => g.activeInHierarchy && g.GetComponent<UIControl>() is UIControl c && c.Text == name);
+			if (go == null) return null;
 			var collider = go.GetComponent<Collider>();
 			var renderer = go.GetComponent<Renderer>();
 			Vector3 world = collider != null ? collider.bounds.center : renderer != null ? renderer.bounds.center : go.transform.position;
@@ -226,9 +225,11 @@ namespace Host
 			sb.AppendLine("Scene: " + Application.loadedLevelName);
 			foreach (var root in EngineDriver.LiveObjects().Where(g => g.transform.parent == null && g.activeInHierarchy && !OutOfTexture(g)))
 				Describe(root.transform, 1, sb);
-			foreach (var c in GUI.LastControls) sb.AppendLine("  [" + c.Kind + "] " + c.Text);
+			foreach (var c in GUI.LastControls) sb.AppendLine("  [" + c.Kind + "] " + Shown(c.Text));
 			return sb.ToString();
 		}
+		/// <summary>An IMGUI control's text on one line, as look shows it and tap takes it.</summary>
+		static string Shown(string text) { return string.Join(" ", text.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)); }
 		static void Describe(Transform t, int depth, StringBuilder sb)
 		{
 			var notes = t.gameObject.GetComponents<Component>().Select(Note).Where(n => n != null).ToList();
