@@ -1,0 +1,123 @@
+// Jobs 14 and 15: the story editor, opened from the IMGUI scene picker, and the debug overlay.
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	public class EditorTests
+	{
+		const string EditPage3 = "tap Edit Scene 3 XML, Art, Pref. 2";
+
+		/// <summary>The scene picker, its data a copy of the shipped page XML so that a save leaves the shipped pages as they are,
+		/// with new art ("Shell") dropped into page 3's prefab folder, which the editor adds to the page.</summary>
+		static GameRun Picker(GameRun run, string assets)
+		{
+			run.Start();
+			string xml = Path.Combine(assets, "Resources", "SceneXML");
+			if (!Directory.Exists(xml))
+			{
+				Directory.CreateDirectory(xml);
+				foreach (var file in Directory.GetFiles(Path.Combine(Application.dataPath, "Resources", "SceneXML")))
+					File.Copy(file, Path.Combine(xml, Path.GetFileName(file)));
+			}
+			Application.dataPath = assets;
+			EngineDriver.Prefabs["Prefabs/Scenes/Scene_2/Shell"] = () => SceneKit.Picture("Shell", null, 0, 0, 1, 1, true);
+			run.Do(EditPage3);
+			run.Do("wait 0.5");
+			return run;
+		}
+
+		static Scene Page() { return GameRun.Find("StoryEditor").GetComponent<StoryEditor>().CurrentScene; }
+		static AnimatedIcon Icon(string name) { return Page().AnimatedIcons.Single(i => i.PrefabName == name); }
+		static string TimeText() { return GameRun.Find("TimeText").GetComponent<SpriteText>().Text; }
+
+		[Fact]
+		public void AnIconMovedAtOneSecondIsSavedPlayedAndLoadsBackWithThatKeyframe()
+		{
+			using var first = new GameRun("--scene", "MainMenu");
+			string assets = Path.Combine(first.DataDir, "Assets");
+			Picker(first, assets);
+			Assert.Equal(new[] { "Main Camera", "Shell" }, GameRun.Find("ScrollList").GetComponentsInChildren<UIListItem>().Select(i => i.Text));
+			first.Do("tap Shell");
+			Assert.Same(Icon("Shell"), Page().FocusedAnimatedIcon);
+			first.Do("tap KeyFrameManager");
+			Assert.Equal("1.00 /", TimeText());
+			first.Do("drag Shell(Clone) 700,400");
+			first.Do("tap MoveZForward");
+			first.Do("tap RotateLeft");
+			first.Do("type EventTextField Wave");
+			first.Do("tap UpdateKeyframeEventName");
+			var shell = Icon("Shell").transform;
+			Vector3 moved = shell.position;
+			Quaternion turned = shell.rotation;
+			// Dragged away from where new art starts (-1, -3, -2), a unit nearer and turned 5 degrees.
+			Assert.NotEqual(new Vector2(-1, -3), new Vector2(moved.x, moved.y));
+			Assert.Equal(-1f, moved.z);
+			Assert.Equal(5f, turned.eulerAngles.z, 3);
+			first.Do("type SceneTime 3");
+			first.Do("tap ChangeSceneLength");
+			first.Do("tap Save");
+			first.Do("tap Play");
+			first.Do("wait 1");
+			Assert.False(GameRun.Find("GUICamera").GetComponent<Camera>().enabled);
+			first.Do("wait 2.5");
+			first.Do("tap Home");
+			first.Do("wait 0.5");
+			Assert.Equal("MainMenu", Application.loadedLevelName);
+			Assert.Empty(EngineDriver.Exceptions);
+
+			using var second = Picker(new GameRun("--scene", "MainMenu"), assets);
+			Assert.Equal(3f, Page().TransitionIn.Length);
+			var keys = Icon("Shell").KeyFrames[Page().TransitionIn];
+			Assert.Equal(new[] { 0f, 1f }, keys.Select(k => k.KeyTime));
+			Assert.Equal((moved, turned, "Wave"), (keys[1].Position, keys[1].Rotation, keys[1].EventName));
+		}
+
+		[Fact]
+		public void ScrubbingTheMarkerMovesTheIconsToTheirPoseAtThatTimeAndStopsAtTheBarsEnds()
+		{
+			using var run = new GameRun("--scene", "MainMenu");
+			Picker(run, Path.Combine(run.DataDir, "Assets"));
+			run.Do("tap Shell");
+			run.Do("tap KeyFrameManager");
+			run.Do("drag Shell(Clone) 700,400");
+			Vector3 moved = Icon("Shell").transform.position;
+			var frame = GameRun.Find("CameraView").transform;
+			run.Do("drag TimeMarker 0,63");
+			Assert.Equal("0.00 /", TimeText());
+			Assert.Equal(new Vector3(-1, -3, -2), Icon("Shell").transform.position);
+			Assert.Equal(-38f, frame.position.z, 3);
+			run.Do("drag TimeMarker 512,63");
+			Assert.Equal(moved, Icon("Shell").transform.position);
+			run.Do("drag TimeMarker 1000,63");
+			Assert.Equal("2.00 /", TimeText());
+			Assert.Equal(-36f, frame.position.z, 3);
+		}
+
+		[Fact]
+		public void TheOverlayListsTheLoadedPageAndItsObjectsSpawnsStressObjectsAndPagesAndWritesItsLog()
+		{
+			Globals.CurrentSceneID = 0;
+			using var run = new GameRun("--scene", "StoryDebug").Start();
+			// By 4 s page 1's intro is over and page 2 has loaded behind it.
+			run.Do("wait 4");
+			run.Do("tap Show");
+			run.Do("wait 0.1");
+			string shown = GameHost.Look();
+			Assert.Contains("[Label] Scene 0 Mem - 0\n  [Label] Scene 1 Mem - 0\n  [Button] <", shown);
+			Assert.Contains("[Label] BG(Clone) Mem - 0\n  [Label] BG(Clone) Mem - 0\n  [Button] <", shown);
+			run.Do("tap Stress!");
+			run.Do("tap Scene!");
+			run.Do("wait 2");
+			Assert.Contains("[Label] Scene 2 Mem - 0", GameHost.Look());
+			run.Do("tap Log");
+			string log = File.ReadAllText(Path.Combine(run.DataDir, "DebugLog")).Replace("\r", "");
+			Assert.Contains("Objects Loaded - 4", log);
+			Assert.Contains("BG(Clone) Mem - 0\nBG(Clone) Mem - 0\nStress Object Mem - 0\nBG(Clone) Mem - 0", log);
+			Assert.Empty(EngineDriver.Exceptions);
+		}
+	}
+}
