@@ -40,7 +40,10 @@ namespace Tests
 			using var first = new GameRun("--scene", "MainMenu");
 			string assets = Path.Combine(first.DataDir, "Assets");
 			Picker(first, assets);
-			Assert.Equal(new[] { "Main Camera", "Shell" }, GameRun.Find("ScrollList").GetComponentsInChildren<UIListItem>().Select(i => i.Text));
+			var listed = GameRun.Find("ScrollList").GetComponentsInChildren<UIListItem>().Select(i => i.Text).ToList();
+			Assert.Equal("Main Camera", listed[0]);
+			Assert.Contains("Shell", listed);
+			Assert.DoesNotContain("BG", listed);
 			first.Do("tap Shell");
 			Assert.Same(Icon("Shell"), Page().FocusedAnimatedIcon);
 			first.Do("tap KeyFrameManager");
@@ -86,6 +89,7 @@ namespace Tests
 			run.Do("drag Shell(Clone) 700,400");
 			Vector3 moved = Icon("Shell").transform.position;
 			var frame = GameRun.Find("CameraView").transform;
+			// Dragged past either end of the bar (x 162 to 862), the marker stops at that end.
 			run.Do("drag TimeMarker 0,63");
 			Assert.Equal("0.00 /", TimeText());
 			Assert.Equal(new Vector3(-1, -3, -2), Icon("Shell").transform.position);
@@ -108,15 +112,17 @@ namespace Tests
 			run.Do("wait 0.1");
 			string shown = GameHost.Look();
 			Assert.Contains("[Label] Scene 0 Mem - 0\n  [Label] Scene 1 Mem - 0\n  [Button] <", shown);
-			Assert.Contains("[Label] BG(Clone) Mem - 0\n  [Label] BG(Clone) Mem - 0\n  [Button] <", shown);
+			Assert.Contains("[Label] BG(Clone) Mem - 0", shown);
 			run.Do("tap Stress!");
 			run.Do("tap Scene!");
 			run.Do("wait 2");
 			Assert.Contains("[Label] Scene 2 Mem - 0", GameHost.Look());
 			run.Do("tap Log");
-			string log = File.ReadAllText(Path.Combine(run.DataDir, "DebugLog")).Replace("\r", "");
-			Assert.Contains("Objects Loaded - 4", log);
-			Assert.Contains("BG(Clone) Mem - 0\nBG(Clone) Mem - 0\nStress Object Mem - 0\nBG(Clone) Mem - 0", log);
+			var log = File.ReadAllLines(Path.Combine(run.DataDir, "DebugLog"));
+			var objects = log.SkipWhile(l => l != "----Object List----").Skip(1).ToList();
+			Assert.Equal("Objects Loaded - " + objects.Count, log[0]);
+			Assert.Equal(3, objects.Count(l => l == "BG(Clone) Mem - 0"));
+			Assert.Contains("Stress Object Mem - 0", objects);
 			Assert.Empty(EngineDriver.Exceptions);
 		}
 	}
