@@ -12,7 +12,6 @@ namespace Host
 		static void RegisterColoring()
 		{
 			// A user layer from the project's settings: what only the render-texture camera sees.
-			LayerMask.SetLayerName(9, "forDrawCamera");
 			EngineDriver.Scenes["Coloring"] = () => Coloring(false);
 			EngineDriver.Scenes["Coloring_Iphone"] = () => Coloring(true);
 		}

@@ -14,7 +14,6 @@ namespace Host
 	{
 		static void RegisterEditor()
 		{
-			LayerMask.SetLayerName(8, "Touchable");
 			EngineDriver.Scenes["MainMenu"] = () =>
 			{
 				Camera("Main Camera", 0, 0, Screen.height / 2f, 0, "MainCamera");

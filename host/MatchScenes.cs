@@ -15,7 +15,6 @@ namespace Host
 		static void MatchGame()
 		{
 			// The project's layer for objects InputManager hit-tests.
-			LayerMask.SetLayerName(8, "Touchable");
 			// MatchGameManager moves the camera over the middle of each new board.
 			var cam = Obj("Main Camera", null, 0, 2.1f, 0);
 			cam.tag = "MainCamera";

@@ -17,7 +17,6 @@ namespace Host
 
 		static void RegisterPuzzles()
 		{
-			LayerMask.SetLayerName(8, "Touchable"); // the project's user layer for touched pieces
 			for (int n = 1; n <= 6; n++) EngineDriver.Scenes["Puzzle(1.5)-Puzzle" + n] = AtlasedPuzzle;
 			EngineDriver.Scenes["PuzzleStart"] = () => Add<LoadLevelAtStartUp>(Obj("LoadLevelAtStartUp"));
 			EngineDriver.Scenes["PuzzleGame"] = PuzzleGame;

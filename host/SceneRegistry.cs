@@ -10,6 +10,9 @@ namespace Host
 	{
 		public static void RegisterAll()
 		{
+			// The project's own layers (its tag manager settings).
+			LayerMask.SetLayerName(8, "Touchable");
+			LayerMask.SetLayerName(9, "forDrawCamera");
 			foreach (var m in typeof(SceneRegistry).GetMethods(BindingFlags.NonPublic | BindingFlags.Static)
 				.Where(m => m.Name.StartsWith("Register") && m.GetParameters().Length == 0).OrderBy(m => m.Name))
 				m.Invoke(null, null);

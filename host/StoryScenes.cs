@@ -15,7 +15,6 @@ namespace Host
 		static void RegisterStory()
 		{
 			// The project's layer for what InputManager raycasts; AnimatedIcon puts each page icon on it.
-			LayerMask.SetLayerName(8, "Touchable");
 			EngineDriver.Scenes["Story"] = Story;
 			for (int i = 0; i < Globals.NumberOfScenes; i++)
 				EngineDriver.Prefabs["Prefabs/Scenes/Scene_" + i + "/BG"] = () => Picture("BG", null, 0, 0, 1, 1);
