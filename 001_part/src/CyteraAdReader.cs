@@ -49,7 +49,7 @@ public class CyteraAdReader : MonoBehaviour, IWebViewReceiver
 
 				// An empty list gives the default Ad: nothing to show.
 				if (ad.ImageUrl != null || ad.LinkUrl != null)
-						_webViewPtr = WebView.ShowWebViewWithPage(webViewArea, BuildHtmlForAd(ad));
+					_webViewPtr = WebView.ShowWebViewWithPage(webViewArea, BuildHtmlForAd(ad));
 		}
 
 		private void OnGUI()
