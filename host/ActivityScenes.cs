@@ -34,11 +34,11 @@ namespace Host
 			for (int i = 0; i < 6; i++)
 			{
 				float x = (i % 3 - 1) * 300, y = i < 3 ? 110 : -150;
-				ActivityButton("PuzzleButton" + names[i], puzzles, x, y, 240, 200, loader, "LoadPuzzle" + (i + 1));
-				ActivityButton("ColoringButton" + names[i], coloring, x, y, 240, 200, loader, "LoadColoring" + (i + 1));
+				WiredButton<UIButton>("PuzzleButton" + names[i], puzzles, x, y, 240, 200, loader, "LoadPuzzle" + (i + 1));
+				WiredButton<UIButton>("ColoringButton" + names[i], coloring, x, y, 240, 200, loader, "LoadColoring" + (i + 1));
 			}
-			ActivityButton("MatchingButton", matching, 0, -20, 400, 300, loader, "LoadMatching");
-			ActivityButton("DoryButton", dory, 0, -20, 400, 300, loader, "LoadDory");
+			WiredButton<UIButton>("MatchingButton", matching, 0, -20, 400, 300, loader, "LoadMatching");
+			WiredButton<UIButton>("DoryButton", dory, 0, -20, 400, 300, loader, "LoadDory");
 			NavButton("MainMenuButton", -halfWidth + 60, halfHeight - 60, 80, "GoMainMenu");
 			ExitButton(null, halfWidth - 60, halfHeight - 60, 0, 80, 80);
 		}
@@ -46,27 +46,16 @@ namespace Host
 		/// <summary>The button back to the story page the reader came from (ExitButtonScript hides it when there is none).</summary>
 		static void ExitButton(Transform parent, float x, float y, float z, float w, float h)
 		{
-			var exit = Picture("ExitButton", parent, x, y, w, h, true);
-			exit.transform.localPosition = new Vector3(x, y, z);
-			Add<UIButton>(exit);
-			Add<ExitButtonScript>(exit);
+			Add<ExitButtonScript>(WiredButton<UIButton>("ExitButton", parent, x, y, w, h, z: z).gameObject);
 		}
 
-		/// <summary>An EZ GUI button (a touchable picture) whose tap the scene wires to a method of a script.</summary>
-		static UIButton ActivityButton(string name, Transform parent, float x, float y, float w, float h, MonoBehaviour script, string method, float z = 0)
-		{
-			var button = Picture(name, parent, x, y, w, h, true);
-			button.transform.localPosition = new Vector3(x, y, z);
-			return Add<UIButton>(button, b => { b.scriptWithMethodToInvoke = script; b.methodToInvoke = method; });
-		}
 
 		/// <summary>A nav button: LoadMainMenu on the button, its tap wired to GoHome (activities) or GoMainMenu.</summary>
 		static UIButton NavButton(string name, float x, float y, float size, string method, float z = 0)
 		{
-			var button = Picture(name, null, x, y, size, size, true);
-			button.transform.localPosition = new Vector3(x, y, z);
-			var script = Add<LoadMainMenu>(button);
-			return Add<UIButton>(button, b => { b.scriptWithMethodToInvoke = script; b.methodToInvoke = method; });
+			var button = WiredButton<UIButton>(name, null, x, y, size, size, null, method, z);
+			button.scriptWithMethodToInvoke = Add<LoadMainMenu>(button.gameObject);
+			return button;
 		}
 	}
 }

@@ -35,12 +35,10 @@ namespace Host
 			renderCam.cullingMask = 1 << drawLayer;
 			renderCam.targetTexture = canvasTexture;
 
-			var canvas = Picture("DrawCanvase", null, 15, 0, 200, 150);
-			canvas.transform.localPosition = new Vector3(15, 0, 100);
+			var canvas = Picture("DrawCanvase", null, 15, 0, 200, 150, false, 100);
 			canvas.GetComponent<Renderer>().sharedMaterial.mainTexture = canvasTexture;
 			Add<CanvasLoader>(canvas);
-			var lineArt = Picture("ColoringPicture", null, 15, 0, 200, 150);
-			lineArt.transform.localPosition = new Vector3(15, 0, 90);
+			var lineArt = Picture("ColoringPicture", null, 15, 0, 200, 150, false, 90);
 			Add<ColoringForgroundImage>(lineArt);
 
 			// Under the render-texture camera: the blank paper that covers the canvas while erasing, and the saved-picture loader.
@@ -54,17 +52,16 @@ namespace Host
 			for (int i = 0; i < Swatches.Length; i++)
 			{
 				var (name, r, g, b) = Swatches[i];
-				var swatch = Picture(name, null, -118, 80 - 16 * i, 12, 12, true);
-				swatch.transform.localPosition = new Vector3(-118, 80 - 16 * i, 70);
+				var swatch = Picture(name, null, -118, 80 - 16 * i, 12, 12, true, 70);
 				var script = Add<PaletteButtonScript>(swatch, s => s.myColor = new Color(r / 255f, g / 255f, b / 255f, 0));
 				Add<UIButton>(swatch, u => { u.scriptWithMethodToInvoke = script; u.methodToInvoke = "OnTouched"; });
 			}
-			Picture("ButtonSelected", null, -119, 80, 14, 14).transform.localPosition = new Vector3(-119, 80, 70.1f);
+			Picture("ButtonSelected", null, -119, 80, 14, 14, false, 70.1f);
 
 			// Brush sizes: two buttons, and the tip previews; the selected size's group sits in place, the other 100 units left.
 			var brushes = Obj("BrushButtons", null, -112, -84, 70);
-			BrushButton("SmallBrush", brushes.transform, -7, 10, painter, "SetBrushSmall");
-			BrushButton("LargeBrush", brushes.transform, 7, 14, painter, "SetBrushLarge");
+			Control<UIButton>("SmallBrush", brushes.transform, -7, 0, 10, 10, painter, "SetBrushSmall");
+			Control<UIButton>("LargeBrush", brushes.transform, 7, 0, 14, 14, painter, "SetBrushLarge");
 			var tips = Obj("BrushTips", null, -112, -84, 71);
 			var smallGroup = Obj("SmallBrushSelectedButtons", tips.transform, -100, 0);
 			Picture("SmallBrushTip", smallGroup.transform, -7, 0, 6, 6);
@@ -75,9 +72,8 @@ namespace Host
 
 			// The eraser, its prompt (kept out of view until asked) and shake to erase.
 			var prompt = Obj("ErasePrompt", null, 0, 225, 200);
-			Picture("ErasePromptArt", prompt.transform, 0, 0, 120, 80).transform.localPosition = new Vector3(0, 0, 1);
-			var eraseIcon = Picture("EraseIcon", null, 125, -60, 14, 14, true);
-			eraseIcon.transform.localPosition = new Vector3(125, -60, 70);
+			Picture("ErasePromptArt", prompt.transform, 0, 0, 120, 80, false, 1);
+			var eraseIcon = Picture("EraseIcon", null, 125, -60, 14, 14, true, 70);
 			var eraser = Add<Eraser>(eraseIcon, e => e.erasePromptObject = prompt);
 			Add<UIButton>(eraseIcon, u => { u.scriptWithMethodToInvoke = eraser; u.methodToInvoke = "OnTouched"; });
 			foreach (bool yes in new[] { true, false })
@@ -89,8 +85,7 @@ namespace Host
 				Add<UIButton>(answer, u => { u.scriptWithMethodToInvoke = target; u.methodToInvoke = method; });
 			}
 			Add<ShakeDetectionScript>(Obj("ShakeDetection"), s => s.eraserScript = eraser);
-			var hint = Picture("ShakeToErase", null, 15, 88, 80, 10, true);
-			hint.transform.localPosition = new Vector3(15, 88, 70);
+			var hint = Picture("ShakeToErase", null, 15, 88, 80, 10, true, 70);
 			Add<ShakeToEraseScript>(hint);
 
 			// Sharing: the button shows the panel; the panel's save, email and close buttons; the camera that captures the screen.
@@ -99,15 +94,14 @@ namespace Host
 			var capture = Add<ShareCamera>(shareCam.gameObject);
 			shareCam.gameObject.SetActive(false);
 			var panel = Obj("SharePanel", null, -350, 0, 65);
-			Picture("SharePanelArt", panel.transform, 0, 0, 160, 120).transform.localPosition = new Vector3(0, 0, 1);
-			var shareButton = Picture("ShareButton", null, 125, -85, 14, 14, true);
-			shareButton.transform.localPosition = new Vector3(125, -85, 70);
+			Picture("SharePanelArt", panel.transform, 0, 0, 160, 120, false, 1);
+			var shareButton = Picture("ShareButton", null, 125, -85, 14, 14, true, 70);
 			var share = Add<ShareButtonScript>(shareButton, s => { s.SharePanel = panel; s.ShareCamera = capture; });
 			Add<UIButton>(shareButton, u => { u.scriptWithMethodToInvoke = share; u.methodToInvoke = "ShowSharePanel"; });
 			var options = Obj("ShareSettingsGroup", panel.transform);
-			ActivityButton("SaveButton", Obj("SaveOption", options.transform).transform, -40, -20, 60, 25, share, "SaveToPhotoLibrary");
-			ActivityButton("EmailButton", Obj("EmailOption", options.transform).transform, 40, -20, 60, 25, share, "EmailMyPhoto");
-			ActivityButton("CloseShareButton", panel.transform, 70, 50, 15, 15, share, "HideSharePanel");
+			WiredButton<UIButton>("SaveButton", Obj("SaveOption", options.transform).transform, -40, -20, 60, 25, share, "SaveToPhotoLibrary");
+			WiredButton<UIButton>("EmailButton", Obj("EmailOption", options.transform).transform, 40, -20, 60, 25, share, "EmailMyPhoto");
+			WiredButton<UIButton>("CloseShareButton", panel.transform, 70, 50, 15, 15, share, "HideSharePanel");
 
 			NavButton("HomeButton", 105, 90, 14, "GoHome", 70);
 			NavButton("MainMenuButton", 125, 90, 14, "GoMainMenu", 70);
@@ -116,18 +110,10 @@ namespace Host
 
 		static GameObject DrawLayerPicture(string name, float z, int layer)
 		{
-			var picture = Picture(name, null, 3000, 0, 200, 150);
-			picture.transform.localPosition = new Vector3(3000, 0, z);
+			var picture = Picture(name, null, 3000, 0, 200, 150, false, z);
 			picture.layer = layer;
 			return picture;
 		}
 
-		/// <summary>An invisible EZ GUI button (a box collider) over a brush tip, wired to the painter's brush size.</summary>
-		static void BrushButton(string name, Transform parent, float x, float size, RenderCanvaseScript painter, string method)
-		{
-			var button = Obj(name, parent, x, 0);
-			Add<BoxCollider>(button, b => b.size = new Vector3(size, size, 1));
-			Add<UIButton>(button, u => { u.scriptWithMethodToInvoke = painter; u.methodToInvoke = method; });
-		}
 	}
 }

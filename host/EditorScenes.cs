@@ -61,11 +61,9 @@ namespace Host
 			}
 
 			// The time bar, with the time marker in front of it (the bar's key icons sit between the two).
-			var marker = Picture("TimeMarker", null, 0, -7, 0.2f, 0.8f, true);
-			marker.transform.localPosition = new Vector3(-6, -7, -12);
+			var marker = Picture("TimeMarker", null, -6, -7, 0.2f, 0.8f, true, -12);
 			Add<TimeMarker>(marker, t => t.mainCamera = main);
-			var bar = Picture("KeyFrameManager", null, 0, -7, 12, 0.3f, true);
-			bar.transform.localPosition = new Vector3(0, -7, -10);
+			var bar = Picture("KeyFrameManager", null, 0, -7, 12, 0.3f, true, -10);
 			var keyIcon = EngineDriver.BuildPrefab(() =>
 			{
 				var icon = Picture("KeyFrameIcon", null, 0, 0, 0.25f, 0.25f, true);

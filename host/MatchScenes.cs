@@ -44,36 +44,23 @@ namespace Host
 
 			// The buttons sit one unit in front of the camera, left of the board.
 			var diff = Add<DifficultyButton_Script>(Obj("DifficultyManager"), d => d.mGameManager = manager);
-			diff.easyButton = Add<UIStateToggleBtn>(Button("EasyButton", cam.transform, -0.66f, 0.3f), b => Wire(b, diff, "SetUpEasyGame"));
-			diff.mediumButton = Add<UIStateToggleBtn>(Button("MediumButton", cam.transform, -0.66f, 0.15f), b => Wire(b, diff, "SetUpMediumGame"));
-			diff.hardButton = Add<UIStateToggleBtn>(Button("HardButton", cam.transform, -0.66f, 0f), b => Wire(b, diff, "SetUpHardGame"));
-			var home = Button("HomeButton", cam.transform, -0.66f, -0.45f);
-			Add<UIButton>(home, b => Wire(b, Add<LoadMainMenu>(home), "GoHome"));
+			diff.easyButton = WiredButton<UIStateToggleBtn>("EasyButton", cam.transform, -0.66f, 0.3f, 0.16f, 0.1f, diff, "SetUpEasyGame", 1);
+			diff.mediumButton = WiredButton<UIStateToggleBtn>("MediumButton", cam.transform, -0.66f, 0.15f, 0.16f, 0.1f, diff, "SetUpMediumGame", 1);
+			diff.hardButton = WiredButton<UIStateToggleBtn>("HardButton", cam.transform, -0.66f, 0f, 0.16f, 0.1f, diff, "SetUpHardGame", 1);
+			var home = WiredButton<UIButton>("HomeButton", cam.transform, -0.66f, -0.45f, 0.16f, 0.1f, null, "GoHome", 1);
+			home.scriptWithMethodToInvoke = Add<LoadMainMenu>(home.gameObject);
 			ExitButton(cam.transform, -0.66f, -0.3f, 1, 0.16f, 0.1f);
 
 			// The win panel waits behind the camera; ShowPanel brings it in front and slides in its control panel.
-			var plane = Picture("FinishedPlane", cam.transform, 0, 0, 1, 1);
-			plane.transform.localPosition = new Vector3(0, 0, -1);
+			var plane = Picture("FinishedPlane", cam.transform, 0, 0, 1, 1, false, -1);
 			plane.GetComponent<Renderer>().sharedMaterial.color = new Color(0, 0, 0, 0);
 			var panel = Add<MatchingFinishedPanel>(plane);
 			var controls = Obj("ControlPanel", plane.transform, 0, 0, -0.05f);
-			Add<UIButton>(Button("NextLevel", controls.transform, 0, -0.2f, 0), b => Wire(b, panel, "PlayNextLevel"));
-			Add<UIButton>(Button("PlayAgain", controls.transform, 0, -0.2f, 0), b => Wire(b, panel, "ReplayLevel"));
+			WiredButton<UIButton>("NextLevel", controls.transform, 0, -0.2f, 0.16f, 0.1f, panel, "PlayNextLevel");
+			WiredButton<UIButton>("PlayAgain", controls.transform, 0, -0.2f, 0.16f, 0.1f, panel, "ReplayLevel");
 			controls.SetActive(false);
 		}
 
-		static GameObject Button(string name, Transform parent, float x, float y, float z = 1)
-		{
-			var go = Picture(name, parent, x, y, 0.16f, 0.1f, true);
-			go.transform.localPosition = new Vector3(x, y, z);
-			return go;
-		}
-
-		static void Wire(UIControl control, MonoBehaviour script, string method)
-		{
-			control.scriptWithMethodToInvoke = script;
-			control.methodToInvoke = method;
-		}
 
 		/// <summary>A shell material with a blank placeholder picture of the same name.</summary>
 		static Material ShellMaterial(string name)

@@ -19,8 +19,7 @@ namespace Host
 		{
 			// The splash sits away from the menu so its camera sees only the splash.
 			Camera("Splash Camera", 1000, 0, 14.05f, 10);
-			var backer = Picture("BackerSheet", null, 1000, 0, 60, 40);
-			backer.transform.localPosition = new Vector3(1000, 0, 1);
+			var backer = Picture("BackerSheet", null, 1000, 0, 60, 40, false, 1);
 			var logo = Picture("SplashLogo", null, 1000, 0, 1, 1);
 			var bubbles = Obj("Bubbles", null, 1000, -10);
 			Add<ParticleSystem>(bubbles);

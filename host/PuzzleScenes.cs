@@ -29,13 +29,6 @@ namespace Host
 			return new Vector2(x - w / 2 + w / columns * (index % columns + 0.5f), y + h / 2 - h / rows * (index / columns + 0.5f));
 		}
 
-		/// <summary>An EZ GUI button (or state toggle) wired to a method of a script.</summary>
-		static T WiredButton<T>(string name, Transform parent, float x, float y, float z, MonoBehaviour target, string method) where T : UIControl
-		{
-			var go = Picture(name, parent, x, y, 50, 20, true);
-			go.transform.localPosition = new Vector3(x, y, z);
-			return Add<T>(go, b => { b.scriptWithMethodToInvoke = target; b.methodToInvoke = method; });
-		}
 
 		// Puzzle(1.5)-Puzzle1..6: the picture 210 x 150 at the centre; pieces wait at their difficulty's spots at the sides.
 		static void AtlasedPuzzle()
@@ -71,16 +64,16 @@ namespace Host
 				}
 			}
 			for (int d = 0; d < 3; d++)
-				WiredButton<UIStateToggleBtn>("Button_" + Difficulties[d], null, -60 + 60 * d, 140, 900, manager, "TurnOn" + Difficulties[d]);
+				WiredButton<UIStateToggleBtn>("Button_" + Difficulties[d], null, -60 + 60 * d, 140, 50, 20, manager, "TurnOn" + Difficulties[d], 900);
 			var congrats = Obj("CongratulationsParent", null, -400, 0, 850);
 			Picture("CongratulationsPlane", congrats.transform, 0, 0, 260, 180);
 			var panel = Obj("CongratsPanelParent", congrats.transform);
-			WiredButton<UIButton>("Button_PlayNextLevel", panel.transform, 60, -50, -1, manager, "PlayNextLevel");
-			WiredButton<UIButton>("Button_PlayAgain", panel.transform, 60, -50, -1, manager, "RestartAndHide");
-			WiredButton<UIButton>("Button_Close", panel.transform, -60, -50, -1, manager, "HideCongratsScreen");
-			var home = WiredButton<UIButton>("HomeButton", null, -185, 140, 900, null, "GoHome");
+			WiredButton<UIButton>("Button_PlayNextLevel", panel.transform, 60, -50, 50, 20, manager, "PlayNextLevel", -1);
+			WiredButton<UIButton>("Button_PlayAgain", panel.transform, 60, -50, 50, 20, manager, "RestartAndHide", -1);
+			WiredButton<UIButton>("Button_Close", panel.transform, -60, -50, 50, 20, manager, "HideCongratsScreen", -1);
+			var home = WiredButton<UIButton>("HomeButton", null, -185, 140, 50, 20, null, "GoHome", 900);
 			home.scriptWithMethodToInvoke = Add<LoadMainMenu>(home.gameObject);
-			Add<ExitButtonScript>(WiredButton<UIButton>("ExitButton", null, 185, 140, 900, null, "").gameObject);
+			Add<ExitButtonScript>(WiredButton<UIButton>("ExitButton", null, 185, 140, 50, 20, null, "", 900).gameObject);
 		}
 
 		// PuzzleGame: the board 160 x 120 at (0, 30); every piece is a plane the size of the board whose collider covers its
@@ -98,12 +91,12 @@ namespace Host
 			var popUp = Obj("FinishedPopUp", null, -400, 0, -60);
 			Picture("PopUpPanel", popUp.transform, 0, 0, 140, 100);
 			var plane = Add<FinishedPlaneScript>(popUp);
-			WiredButton<UIButton>("PlayAgainButton", popUp.transform, -35, -30, -1, plane, "ReplayLevel");
-			WiredButton<UIButton>("NextLevelButton", popUp.transform, 35, -30, -1, plane, "PlayNextLevel");
+			WiredButton<UIButton>("PlayAgainButton", popUp.transform, -35, -30, 50, 20, plane, "ReplayLevel", -1);
+			WiredButton<UIButton>("NextLevelButton", popUp.transform, 35, -30, 50, 20, plane, "PlayNextLevel", -1);
 			var manager = Add<DifficultyButtonScript>(Obj("DifficultyManager"));
-			var easy = WiredButton<UIButton>("EasyButton", null, -50, 106, -5, null, "OnTouch");
-			var medium = WiredButton<UIButton>("MediumButton", null, 0, 106, -5, null, "OnTouch");
-			var hard = WiredButton<UIButton>("HardButton", null, 50, 106, -5, null, "OnTouch");
+			var easy = WiredButton<UIButton>("EasyButton", null, -50, 106, 50, 20, null, "OnTouch", -5);
+			var medium = WiredButton<UIButton>("MediumButton", null, 0, 106, 50, 20, null, "OnTouch", -5);
+			var hard = WiredButton<UIButton>("HardButton", null, 50, 106, 50, 20, null, "OnTouch", -5);
 			manager.easyButton = easy; manager.mediumButton = medium; manager.hardButton = hard;
 			easy.scriptWithMethodToInvoke = Add<EasyButtonScript>(easy.gameObject, s => { s.MediumButton = medium.gameObject; s.HardButton = hard.gameObject; });
 			medium.scriptWithMethodToInvoke = Add<MediumButtonScript>(medium.gameObject, s => { s.EasyButton = easy.gameObject; s.HardButton = hard.gameObject; s.difficultyManager = manager; });

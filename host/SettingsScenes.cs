@@ -52,12 +52,5 @@ namespace Host
 			SettingsExtras();
 		}
 
-		/// <summary>An EZ GUI control with a box collider of w x h, wired to a method when one is given.</summary>
-		static T Control<T>(string name, Transform parent, float x, float y, float w, float h, MonoBehaviour target = null, string method = "") where T : UIControl
-		{
-			var go = Obj(name, parent, x, y);
-			Add<BoxCollider>(go, b => b.size = new Vector3(w, h, 1));
-			return Add<T>(go, c => { c.scriptWithMethodToInvoke = target; c.methodToInvoke = method; });
-		}
 	}
 }

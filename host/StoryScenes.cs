@@ -86,9 +86,8 @@ namespace Host
 			GuiButton("PlayAgainButton", panelObj.transform, -150, -100, panel, "PlayAgain");
 			GuiButton("CloseButton", panelObj.transform, 250, 200, panel, "CloseButton");
 			panelObj.SetActive(false);
-			var backdrop = Picture("CongratsBackdrop", null, GuiX, 0, Screen.width, Screen.height);
+			var backdrop = Picture("CongratsBackdrop", null, GuiX, 0, Screen.width, Screen.height, false, 200);
 			backdrop.layer = GuiLayer;
-			backdrop.transform.localPosition = new Vector3(GuiX, 0, 200);
 			Add<CongratsScene28>(congrats, c => { c.alphaBG = backdrop; c.GUIPanel = panel; c.guiCamera = gui; });
 		}
 

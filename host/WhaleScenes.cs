@@ -105,8 +105,7 @@ namespace Host
 			Add<TouchBubbleManager>(bubbles);
 
 			// The help overlay, shown by the help button's wired method; any tap closes it.
-			var help = Picture("HelpPlane", null, 0, 0, Screen.width, Screen.height);
-			help.transform.localPosition = new Vector3(0, 0, -1);
+			var help = Picture("HelpPlane", null, 0, 0, Screen.width, Screen.height, false, -1);
 			var close = Picture("CloseButton", help.transform, 0.4f, 0.4f, 0.08f, 0.1f);
 			var closeIPad = Picture("CloseButtonIPad", help.transform, 0.4f, 0.4f, 0.1f, 0.1f);
 			var helpPlane = Add<DoryHelpPlane>(help, h =>
