@@ -1,5 +1,6 @@
 // The engine player's part: starts the game, runs frames and turns typed commands into input.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -212,16 +213,17 @@ namespace Host
 			return true;
 		}
 
-		public static GameObject FindOnScreen(string name)
+		public static GameObject FindOnScreen(string name) { return Named(name).FirstOrDefault(); }
+		// The active objects with that name, or whose path ends with it ("Parent/Child").
+		static List<GameObject> Named(string name)
 		{
-			return EngineDriver.LiveObjects().Where(g => g.activeInHierarchy)
-				.FirstOrDefault(g => g.name == name || PathOf(g.transform).EndsWith("/" + name));
+			return EngineDriver.LiveObjects().Where(g => g.activeInHierarchy && (g.name == name || PathOf(g.transform).EndsWith("/" + name))).ToList();
 		}
 		static string PathOf(Transform t) { return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name; }
 
 		public static Vector2? ScreenPointOf(string name)
 		{
-			var found = EngineDriver.LiveObjects().Where(g => g.activeInHierarchy && (g.name == name || PathOf(g.transform).EndsWith("/" + name))).ToList();
+			var found = Named(name);
 			var control = found.Count == 0 ? GUI.LastControls.FirstOrDefault(c => Shown(c.Text) == name) : null;
 			if (control != null) return new Vector2(control.Rect.center.x, Screen.height - control.Rect.center.y);
 			// An EZ GUI control (such as a list item) is also found by the text it shows.
@@ -235,7 +237,7 @@ namespace Host
 			var collider = go.GetComponent<Collider>();
 			var renderer = go.GetComponent<Renderer>();
 			Vector3 world = collider != null ? collider.bounds.center : renderer != null ? renderer.bounds.center : go.transform.position;
-			var cam = Camera.allCameras.OrderByDescending(c => c.depth).FirstOrDefault(c => (c.cullingMask & (1 << go.layer)) != 0);
+			var cam = Camera.allCameras.OrderByDescending(c => c.depth).FirstOrDefault(c => Draws(c, go));
 			if (cam == null) return null;
 			Vector3 screen = cam.WorldToScreenPoint(world);
 			// A finger can only touch the screen.
@@ -271,7 +273,7 @@ namespace Host
 			if (!textBlock) foreach (Transform child in t) if (child.gameObject.activeSelf && !OutOfTexture(child.gameObject)) Describe(child, depth + 1, sb);
 		}
 		/// <summary>Letters laid out one object each (TextManager's story text), read line by line; the highlighted word in [brackets], lines split by " / ".</summary>
-		static string LetterText(TextManager manager, System.Collections.Generic.List<SpriteText> letters)
+		static string LetterText(TextManager manager, List<SpriteText> letters)
 		{
 			var sb = new StringBuilder();
 			float? lineY = null;
@@ -294,10 +296,9 @@ namespace Host
 		static bool OutOfTexture(GameObject g)
 		{
 			var renderer = g.GetComponent<Renderer>();
-			var cams = Camera.allCameras.Where(c => (c.cullingMask & (1 << g.layer)) != 0).ToList();
+			var cams = Camera.allCameras.Where(c => Draws(c, g)).ToList();
 			if (renderer == null || g.transform.childCount > 0 || cams.Count == 0 || cams.Any(c => c.targetTexture == null)) return false;
-			return !cams.Select(c => c.WorldToViewportPoint(renderer.bounds.center))
-				.Any(v => v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1 && v.z >= 0);
+			return !InView(renderer);
 		}
 		static string Note(Component c)
 		{
@@ -317,7 +318,7 @@ namespace Host
 					if (audio.isPlaying && audio.clip != null && (sounds.Count == 0 || audio.time > 0f)) sounds.Insert(0, audio.clip.name);
 					return sounds.Count > 0 ? "playing " + string.Join(", ", sounds) : null;
 				case Renderer renderer:
-					if (!renderer.enabled || !Camera.allCameras.Any(c => (c.cullingMask & (1 << renderer.gameObject.layer)) != 0)) return "hidden";
+					if (!renderer.enabled || !Camera.allCameras.Any(c => Draws(c, renderer.gameObject))) return "hidden";
 					var material = renderer.sharedMaterial;
 					float alpha = material != null ? material.color.a : 1f;
 					string picture = material != null && material.mainTexture != null && InView(renderer) ? "picture " + material.mainTexture.name : null;
@@ -334,8 +335,9 @@ namespace Host
 			return Camera.allCameras.Any(c =>
 			{
 				var p = c.WorldToViewportPoint(renderer.bounds.center);
-				return (c.cullingMask & (1 << renderer.gameObject.layer)) != 0 && p.z > 0 && p.x >= 0 && p.x <= 1 && p.y >= 0 && p.y <= 1;
+				return Draws(c, renderer.gameObject) && p.z > 0 && p.x >= 0 && p.x <= 1 && p.y >= 0 && p.y <= 1;
 			});
 		}
+		static bool Draws(Camera c, GameObject g) { return (c.cullingMask & (1 << g.layer)) != 0; }
 	}
 }
