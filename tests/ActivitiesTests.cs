@@ -10,7 +10,7 @@ namespace Tests
 		public void FromTheMainMenuNothingIsMarkedAndTheMainMenuButtonGoesBack()
 		{
 			using var run = new GameRun().Start();
-			foreach (var command in new[] { "wait 8", "tap Activities", "wait 2" }) run.Do(command);
+			run.Do("wait 8", "tap Activities", "wait 2");
 			Assert.Equal("ActivitiesHome", Application.loadedLevelName);
 			Assert.Null(GameRun.Find("Backer").transform.parent);
 			Assert.Equal(0f, GameRun.Find("DoryPanel").transform.localPosition.x, 3);

@@ -26,11 +26,11 @@ namespace Tests
 		public void PaintShakeKeepLeaveReturnAndShare()
 		{
 			using var run = new GameRun().Start();
-			foreach (var command in new[] { "wait 8", "tap Activities", "wait 2", "drag 1000,700 40,700", "tap ColoringButton1", "wait 2" }) run.Do(command);
+			run.Do("wait 8", "tap Activities", "wait 2", "drag 1000,700 40,700", "tap ColoringButton1", "wait 2");
 			Assert.Equal("Coloring", Application.loadedLevelName);
 			Assert.Equal("1_sml", GameRun.Find("ColoringPicture").GetComponent<Renderer>().material.mainTexture.name);
 			Assert.Equal("Paper", GameRun.Find("CanvasLoader").GetComponent<Renderer>().material.mainTexture.name);
-			foreach (var command in new[] { "tap Red", "tap LargeBrush", "drag 400,300 600,300" }) run.Do(command);
+			run.Do("tap Red", "tap LargeBrush", "drag 400,300 600,300");
 			var marks = Marks();
 			Assert.NotEmpty(marks);
 			Assert.Equal(new Color(230 / 255f, 30 / 255f, 35 / 255f, 1).ToString(), Paint(marks[0]).ToString());
@@ -55,10 +55,10 @@ namespace Tests
 			var restored = (Texture2D)GameRun.Find("CanvasLoader").GetComponent<Renderer>().material.mainTexture;
 			Assert.Equal(saved.GetPixels32(), restored.GetPixels32());
 
-			foreach (var command in new[] { "tap ShareButton", "tap SaveButton", "wait 1" }) run.Do(command);
+			run.Do("tap ShareButton", "tap SaveButton", "wait 1");
 			var shared = Png(Path.Combine(run.DataDir, "SavedImage.png"));
 			Assert.Equal((1024 - 117 - 102, 768), (shared.width, shared.height));
-			foreach (var command in new[] { "tap ShareButton", "tap EmailButton", "wait 1" }) run.Do(command);
+			run.Do("tap ShareButton", "tap EmailButton", "wait 1");
 			Assert.Contains("Emailing image", EngineDriver.LogLines);
 			Assert.Contains(EngineDriver.LogLines, l => l.Contains("action=share_image"));
 		}
@@ -71,7 +71,7 @@ namespace Tests
 			run.Do("drag 400,300 450,300");
 			Assert.Equal(new Color(253 / 255f, 112 / 255f, 37 / 255f, 1).ToString(), Paint(Marks()[0]).ToString());
 			Assert.Equal(5f, Marks()[0].localScale.x);
-			foreach (var command in new[] { "tap Blue", "tap SmallBrush", "drag 400,300 450,300" }) run.Do(command);
+			run.Do("tap Blue", "tap SmallBrush", "drag 400,300 450,300");
 			Assert.Equal(new Color(30 / 255f, 110 / 255f, 220 / 255f, 1).ToString(), Paint(Marks()[0]).ToString());
 			Assert.Equal(2f, Marks()[0].localScale.x);
 			Assert.Equal(Vector3.zero, GameRun.Find("SmallBrushSelectedButtons").transform.localPosition);

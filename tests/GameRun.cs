@@ -33,7 +33,7 @@ namespace Tests
 		}
 
 		public GameRun Start() { Host.Start(); return this; }
-		public void Do(string command) { Host.Execute(command); }
+		public void Do(params string[] commands) { foreach (var command in commands) Host.Execute(command); }
 		public static GameObject Find(string name) { return GameHost.FindOnScreen(name); }
 
 		public void Dispose()

@@ -50,8 +50,7 @@ namespace Tests
 			string wav = Path.Combine(run.DataDir, "speech.wav");
 			var heard = ToneBurst(wav, 1f);
 			run.Do("mic " + wav);
-			foreach (var command in new[] { "wait 8", "tap ReadItMyself", "wait 3", "tap MicButton", "tap NarratorBar", "tap RecordButton", "wait 1.5" })
-				run.Do(command);
+			run.Do("wait 8", "tap ReadItMyself", "wait 3", "tap MicButton", "tap NarratorBar", "tap RecordButton", "wait 1.5");
 			return heard;
 		}
 
@@ -96,7 +95,7 @@ namespace Tests
 			Buffer.BlockCopy(recording, 0, bytes, 0, bytes.Length);
 			File.WriteAllBytes(Path.Combine(run.DataDir, "ReadToMyself_0.mysound"), bytes);
 			run.Start();
-			foreach (var command in new[] { "wait 8", "tap ReadToMe", "wait 1.5" }) run.Do(command);
+			run.Do("wait 8", "tap ReadToMe", "wait 1.5");
 			var mine = GameRun.Find("MyVoiceRecording").GetComponent<AudioSource>();
 			var music = GameRun.Find("AudioManager").GetComponent<AudioSource>();
 			var audio = StoryPlayer.instance.CurrentScene._sceneAudio;

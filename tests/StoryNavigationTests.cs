@@ -27,7 +27,7 @@ namespace Tests
 		{
 			Globals.CurrentSceneID = 0;
 			using var run = new GameRun().Start();
-			foreach (var command in new[] { "wait 8", "tap ReadToMe", "wait 3", "tap NavBar" }) run.Do(command);
+			run.Do("wait 8", "tap ReadToMe", "wait 3", "tap NavBar");
 			Assert.Equal("NavListOrange", ListTextPicture("ListItem1"));
 			run.Do("tap ListItem10");
 			run.Do("wait 4");
