@@ -310,6 +310,7 @@ namespace Host
 				case UITextField field: return "text \"" + field.Text + "\"";
 				case UIButton _: return "button";
 				case GUIText label: return "text \"" + label.text + "\"";
+				case ParticleEmitter emitter: return emitter.emit ? "bubbling" : null;
 				case AtlasedPuzzlePiece piece: return piece.Placed ? "placed" : null;
 				case PieceScript piece: return piece.isPositioned() ? "placed" : null;
 				case AudioSource audio:

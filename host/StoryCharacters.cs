@@ -13,9 +13,8 @@ namespace Host
 		// Runs after RegisterStory (by name), so page 21's BG, with the tank's script, takes the plain one's place.
 		static void RegisterStoryCharacters()
 		{
-			// Page 3: Marlin turns the page and flashes Nemo with him; Nemo flashes Marlin; the chain clanks.
-			Prefab(2, "Marlin", () => Tapped<TapInteraction>(Body("Marlin", true), "MarlinTap", t => { t.AdvancesScene = true; t.othersInGroup = new[] { "Nemo(Clone)" }; }).gameObject);
-			Prefab(2, "Nemo", () => Tapped<TapInteraction>(Body("Nemo", true), "NemoTap", t => t.othersInGroup = new[] { "Marlin(Clone)" }).gameObject);
+			RegisterPages1To4b();
+			// Page 3: the chain clanks (Marlin and Nemo, with their page scripts, are in RegisterPages1To4b).
 			Prefab(2, "Chain", () =>
 			{
 				var chain = Body("Chain", true);
@@ -32,6 +31,7 @@ namespace Host
 				Cycler(nemo, "Turn", PieceCycler.LoopType.HOLD_AT_END, "Nemo2Turn0", "Nemo2Turn1");
 				Cycler(nemo, "Sad", PieceCycler.LoopType.HOLD_AT_END, "Nemo2Sad0", "Nemo2Sad1");
 				Add<Blink>(nemo, b => { b.BlinkHalf = Picture("Nemo2EyesHalf", nemo.transform, 0, 0.2f, 0.3f, 0.1f); b.BlinkClosed = Picture("Nemo2EyesClosed", nemo.transform, 0, 0.2f, 0.3f, 0.1f); });
+				Add<AppearDissapear>(nemo);
 				Add<Nemo2Scene4a>(nemo);
 				return nemo;
 			});
@@ -65,6 +65,138 @@ namespace Host
 				return marlin;
 			});
 			Prefab(26, "Net", () => TwoState(Body("Net", false), PieceCycler.LoopType.HOLD_AT_END, "NetSwing0", "NetSwing1", "NetSwing2"));
+		}
+
+		// Pages 1 to 4b: each page script on the icon its code looks up, with its piece cyclers (one piece each, named
+		// <icon>_<identifier>), its blink, its `Bubbles` child and its siblings' AppearDissapear.
+		static void RegisterPages1To4b()
+		{
+			GameObject Fish(GameObject body, string pieces, params string[] identifiers)
+			{
+				foreach (var id in identifiers) Cycler(body, id, PieceCycler.LoopType.LOOP, pieces + "_" + id);
+				return body;
+			}
+			void Eyes(GameObject body, string pieces) { Add<Blink>(body, b => { b.BlinkHalf = Picture(pieces + "_EyesHalf", body.transform, 0, 0.2f, 0.3f, 0.1f); b.BlinkClosed = Picture(pieces + "_EyesClosed", body.transform, 0, 0.2f, 0.3f, 0.1f); }); }
+			void Bubbles(GameObject body) { var bubbles = Obj("Bubbles", body.transform); Add<ParticleEmitter>(bubbles); Add<BubbleEmitter>(bubbles); }
+			string[] Frames(string name, int count) { return Enumerable.Range(0, count).Select(i => name + i).ToArray(); }
+
+			// Page 1: Marlin tugs and lets go, bobbing with Nemo; Nemo looks down and at his dad, tugs and swims off in bubbles; the shadow fades in.
+			Prefab(0, "Marlin", () =>
+			{
+				var marlin = Fish(Body("Marlin", false), "Marlin1", "FinOver", "FarFinIdle", "FarFinTugging", "FarFinLetGo", "HeadFin", "DorsalFin", "Tail");
+				Add<MarlinScene1>(marlin);
+				return marlin;
+			});
+			Prefab(0, "Nemo", () =>
+			{
+				var nemo = Fish(Body("Nemo", false), "Nemo1", "FinUnderPoint", "DorsalFin", "EyeWhite", "HeadFin", "LookDad", "GoToLookDown", "LookDown", "GoToLookAtDad",
+					"SmallFinIdle", "TailIdle", "BigFinTug1", "BigFinTug2", "SmallFinTug1", "SmallFinTug2", "TailTug1", "FinUnderSwim", "SmallFinSwim", "TailSwim");
+				Eyes(nemo, "Nemo1");
+				Bubbles(nemo);
+				Add<NemoScene1>(nemo);
+				return nemo;
+			});
+			Prefab(0, "Shadow", () =>
+			{
+				var shadow = Body("Shadow", false);
+				Add<ShadowScene1>(shadow);
+				return shadow;
+			});
+
+			// Page 2: Nemo swims in, thinks, turns (his body's fifth frame flips him) and swims out in bubbles.
+			Prefab(1, "Nemo", () =>
+			{
+				var nemo = Fish(Body("Nemo", false), "Nemo2", "FullBody", "BigFinSwim", "DorsalFinSwim", "SmallFinSwim", "TailSwim", "DorsalFinTransitionToIdle", "TailSwimToIdle", "DorsalFinIdle", "TailIdle");
+				Cycler(nemo, "TransitionBody", PieceCycler.LoopType.HOLD_AT_END, Frames("Nemo2_TransitionBody", 5)).StateDelay = 0.1f;
+				Fish(nemo, "Nemo2", "EyePatchThinkingToExit", "BigFinExit2", "SmallFinExit2", "DorsalFinTransitionToExit", "TailIdleToExit", "ThinkingToExitBlink", "EyePatchUp", "BigFinExit");
+				Eyes(nemo, "Nemo2");
+				Bubbles(nemo);
+				Add<NemoScene2>(nemo);
+				return nemo;
+			});
+
+			// Page 3: Marlin gets angry in bubbles; Nemo swims in and settles; as the page turns his second pose takes his place,
+			// points twice (its big fin's PointEnd), turns and swims off.
+			Prefab(2, "Marlin", () =>
+			{
+				var marlin = Fish(Body("Marlin", true), "Marlin3", "Dorsal", "Tail", "FinOver", "FinUnderIdle", "FinUnderToAngry", "FinUnderAngry", "FinUnderFromAngry");
+				Tapped<TapInteraction>(marlin, "MarlinTap", t => { t.AdvancesScene = true; t.othersInGroup = new[] { "Nemo(Clone)" }; });
+				Bubbles(marlin);
+				Add<MarlinScene3>(marlin);
+				return marlin;
+			});
+			Prefab(2, "Nemo", () =>
+			{
+				var nemo = Fish(Body("Nemo", true), "Nemo3", "Dorsal", "TailSwim", "FinOverSwim", "LookUp", "TailSwimToIdle", "FinOverTransition", "LookTransition", "TailIdle", "FinOverIdle", "LookDown");
+				Tapped<TapInteraction>(nemo, "NemoTap", t => t.othersInGroup = new[] { "Marlin(Clone)" });
+				Eyes(nemo, "Nemo3");
+				Bubbles(nemo);
+				Add<GyroDeviation>(nemo);
+				Add<AppearDissapear>(nemo);
+				Add<NemoScene3>(nemo);
+				return nemo;
+			});
+			Prefab(2, "NemoPose2", () =>
+			{
+				var nemo = Fish(Body("NemoPose2", false), "NemoPose2", "BodyFull", "TailReact1", "BigFinReact1", "DorsalReact1", "TailAngry", "DorsalAngry", "BodyTurning",
+					"BigFinToSwim", "SmallFinToSwim", "LookAngryToSwim", "ForcedAngryToSwimBlink", "TailSwim", "BigFinSwim", "SmallFinSwim", "LookUp");
+				Cycler(nemo, "BigFinAngry", PieceCycler.LoopType.HOLD_AT_END, Frames("NemoPose2_BigFinAngry", 2)).AtEndBroadcast = "PointEnd";
+				Cycler(nemo, "TailAngryToSwim", PieceCycler.LoopType.HOLD_AT_END, Frames("NemoPose2_TailAngryToSwim", 5)).StateDelay = 0.05f;
+				Eyes(nemo, "NemoPose2");
+				Bubbles(nemo);
+				Add<AppearDissapear>(nemo);
+				Add<Nemo2Scene3>(nemo);
+				return nemo;
+			});
+
+			// Page 4a: Nemo waits alone until his second pose (Nemo2, grouped in its state XML) shows; as the page turns the
+			// diver vanishes with Nemo2.
+			Prefab(3, "Nemo", () =>
+			{
+				var nemo = Fish(Body("Nemo", false), "Nemo4a", "Eyes1", "RearDorsalFinUnder", "SmallFinOver", "TailUnder");
+				Add<AppearDissapear>(nemo);
+				Add<NemoScene4a>(nemo);
+				return nemo;
+			});
+			Prefab(3, "Diver", () =>
+			{
+				var diver = Body("Diver", false);
+				Add<DiverScene4a>(diver);
+				return diver;
+			});
+
+			// Page 4b: the first marlin shows one pose at a time; the watching pose follows with its eyes, the sad one closes
+			// them; the last pose steps back during the page's transition overlay (the one to page 5).
+			Prefab(4, "Marlin4b-1", () =>
+			{
+				var marlin = Body("Marlin4b-1", false);
+				Add<AppearDissapear>(marlin);
+				Add<MarlinManagerScene4b>(marlin);
+				return marlin;
+			});
+			Prefab(4, "Marlin4b-2", () =>
+			{
+				var marlin = Fish(Body("Marlin4b-2", false), "Marlin4b-2", "Wet01", "WhiteEyePatch", "IrisFollow");
+				Eyes(marlin, "Marlin4b-2");
+				Add<AppearDissapear>(marlin);
+				Add<Marlin2Scene4b>(marlin);
+				return marlin;
+			});
+			Prefab(4, "Marlin4b-2b", () =>
+			{
+				var marlin = Fish(Body("Marlin4b-2b", false), "Marlin4b-2b", "Wet02", "Wet03", "SadEyePatch", "Eyeballs", "EyesHalf", "EyesClosed");
+				Add<AppearDissapear>(marlin);
+				Add<Marlin2bScene4b>(marlin);
+				return marlin;
+			});
+			Prefab(4, "Marlin4b-3", () =>
+			{
+				var marlin = Body("Marlin4b-3", false);
+				Add<AppearDissapear>(marlin);
+				Add<TransitionFixerScene4b>(marlin);
+				return marlin;
+			});
+			EngineDriver.Prefabs["Prefabs/Scenes/Transitions/Transition4-5"] = () => Picture("Transition4-5", null, 0, 0, 1, 1);
 		}
 
 		static void Prefab(int page, string name, Func<GameObject> build)

@@ -71,11 +71,12 @@ public class MarlinScene1 : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Throws if StartBobWithNemo has not run yet, because bobbingParent is still null.
+	/// Ends the bob; before StartBobWithNemo has run there is none to end.
 	/// </summary>
 	public void ResetFishBob()
 	{
-		bobbingParent.EndBob();
+		if(bobbingParent != null)
+			bobbingParent.EndBob();
 	}
 	
 	PieceCycler[] FindPieceCyclers(string[] identifiers)
