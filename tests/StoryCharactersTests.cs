@@ -103,5 +103,37 @@ namespace Tests
 			Assert.True(Shows("MarlinSwing2"));
 			Assert.Empty(EngineDriver.Exceptions);
 		}
+
+		[Fact]
+		public void PageOneActsAtItsEventTimesAfterAJumpToItselfAndPageFourBShowsOneMarlinPoseAtATime()
+		{
+			using (var run = OpenAt(0))
+			{
+				// The nav bar's page 1 on page 1 restarts it before Marlin's bob has started.
+				run.Do("tap NavBar", "tap ListItem1", "wait 1.4");
+				Assert.True(Shows("Marlin1_FarFinIdle"));
+				// GoToLetGo at 1.3 s, StartBobWithNemo at 1.6 s, Nemo's bubbles at 1.75 s, the shadow faded in from 1 s.
+				run.Do("wait 1.6");
+				Assert.True(Shows("Marlin1_FarFinLetGo"));
+				Assert.Equal("MarlinNemoBob", GameRun.Find("Nemo(Clone)").transform.parent.name);
+				Assert.Contains("bubbling", Line("Bubbles"));
+				Assert.Contains("alpha 0.85", Line("Shadow(Clone)"));
+				Assert.Empty(EngineDriver.Exceptions);
+			}
+			using (var run = OpenAt(4))
+			{
+				// ShowMarlin2 at 0.4 s, its GoToWatching at 0.5 s; ShowMarlin3 at 1 s, its GoToSad2 at 1.2 s closing the eyes.
+				run.Do("wait 0.7");
+				Assert.Equal("    Marlin4b-1(Clone)  (hidden)", Line("Marlin4b-1(Clone)"));
+				Assert.Equal("    Marlin4b-2(Clone)", Line("Marlin4b-2(Clone)"));
+				Assert.True(Shows("Marlin4b-2_IrisFollow"));
+				run.Do("wait 0.65");
+				Assert.Equal("    Marlin4b-2(Clone)  (hidden)", Line("Marlin4b-2(Clone)"));
+				Assert.Equal("    Marlin4b-2b(Clone)", Line("Marlin4b-2b(Clone)"));
+				Assert.True(Shows("Marlin4b-2b_EyesClosed"));
+				Assert.False(Shows("Marlin4b-2b_Eyeballs"));
+				Assert.Empty(EngineDriver.Exceptions);
+			}
+		}
 	}
 }
