@@ -80,7 +80,7 @@ namespace Host
 			void Bubbles(GameObject body) { var bubbles = Obj("Bubbles", body.transform); Add<ParticleEmitter>(bubbles); Add<BubbleEmitter>(bubbles); }
 			string[] Frames(string name, int count) { return Enumerable.Range(0, count).Select(i => name + i).ToArray(); }
 
-			// Page 1: Marlin tugs and lets go, bobbing with Nemo; Nemo looks down and at his dad, tugs and swims off in bubbles; the shadow fades in.
+			// Page 1: Marlin tugs, lets go and then bobs with Nemo; Nemo looks down and at his dad, tugs and swims off in bubbles; the shadow fades in.
 			Prefab(0, "Marlin", () =>
 			{
 				var marlin = Fish(Body("Marlin", false), "Marlin1", "FinOver", "FarFinIdle", "FarFinTugging", "FarFinLetGo", "HeadFin", "DorsalFin", "Tail");
@@ -115,8 +115,8 @@ namespace Host
 				return nemo;
 			});
 
-			// Page 3: Marlin gets angry in bubbles; Nemo swims in and settles; as the page turns his second pose takes his place,
-			// points twice (its big fin's PointEnd), turns and swims off.
+			// Page 3: a tap on Marlin (who turns the page) or Nemo flashes both; Marlin gets angry in bubbles; Nemo swims in and
+			// settles; as the page turns his second pose takes his place, points twice (its big fin's PointEnd) and swims off.
 			Prefab(2, "Marlin", () =>
 			{
 				var marlin = Fish(Body("Marlin", true), "Marlin3", "Dorsal", "Tail", "FinOver", "FinUnderIdle", "FinUnderToAngry", "FinUnderAngry", "FinUnderFromAngry");
