@@ -1,5 +1,7 @@
 // The activities menu: a scrolling list of four panels (whale toy, coloring pages, puzzles, matching game) whose buttons
-// the scene wires to MiniGameLoaderScript, the backer that marks the last activity, and the nav buttons.
+// the scene wires to MiniGameLoaderScript, the backer that marks the last activity, and the nav buttons. The camera keeps
+// the iPad's width on every screen (ForceCameraWidth); the background fills its view, the title switches per device, the
+// music plays with sound on, and EZ GUI input waits a second after the screen wakes.
 using System.Linq;
 using UnityEngine;
 using static Host.SceneKit;
@@ -17,8 +19,22 @@ namespace Host
 		static void ActivitiesHome()
 		{
 			float halfWidth = Screen.width / 2f, halfHeight = Screen.height / 2f;
-			Add<AudioListener>(Camera("Main Camera", 0, 0, halfHeight, 0, "MainCamera").gameObject);
-			Add<UIManager>(Obj("UIManager"));
+			var cam = Camera("Main Camera", 0, 0, halfHeight, 0, "MainCamera");
+			Add<AudioListener>(cam.gameObject);
+			Add<ForceCameraWidth>(cam.gameObject, f => f.Width = 1024);
+			Add<BlockInput>(Add<UIManager>(Obj("UIManager")).gameObject);
+			Add<BGMusicPlayer>(Add<AudioSource>(Obj("BGMusic"), a => a.playOnAwake = false).gameObject, m => m.music = Clip("ActivitiesMusic", 60));
+			// A 10-unit plane facing the camera, behind the panels.
+			var background = GameObject.CreatePrimitive(PrimitiveType.Plane);
+			background.name = "Background";
+			background.transform.SetParent(cam.transform, false);
+			background.transform.localPosition = new Vector3(0, 0, 100);
+			background.transform.localRotation = Quaternion.Euler(-90, 0, 0);
+			background.GetComponent<Renderer>().sharedMaterial = ListMaterial("ActivitiesBackground");
+			Object.DestroyImmediate(background.GetComponent<Collider>());
+			Add<BackgroundSizer>(background);
+			var titles = Obj("Title", null, 0, halfHeight - 60);
+			Add<UISwitcher>(titles, u => { u.iPadUI = Picture("Title_iPad", titles.transform, 0, 0, 400, 80); u.iPhoneUI = Picture("Title_iPhone", titles.transform, 0, 0, 300, 60); });
 			var loader = Add<MiniGameLoaderScript>(Obj("MiniGameLoader"));
 			// Until the script places it, the backer waits below the screen.
 			loader.backer = Picture("Backer", null, 0, -Screen.height, 260, 220);

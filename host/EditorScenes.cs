@@ -58,7 +58,9 @@ namespace Host
 				var text = Obj(name, null, GuiX + x, 260);
 				text.layer = GuiLayer;
 				Add<SpriteText>(text);
+				Add<SpriteTextFontChanger>(text, f => f.FontSize = 24);
 			}
+			CameraPreview();
 
 			// The time bar, with the time marker in front of it (the bar's key icons sit between the two).
 			var marker = Picture("TimeMarker", null, -6, -7, 0.2f, 0.8f, true, -12);
@@ -71,6 +73,26 @@ namespace Host
 				return icon;
 			});
 			Add<KeyFrameManager>(bar, k => { k.mainCamera = main; k.KeyFrameIconPrefab = keyIcon.GetComponent<KeyFrameIcon>(); });
+		}
+
+		/// <summary>A live preview of the story camera's frame at the right: a camera copying CameraView draws into a texture
+		/// that a plane shows (sized to CameraView's pixels), and a toggle cycles the preview and movie planes.</summary>
+		static void CameraPreview()
+		{
+			var texture = new RenderTexture(256, 256, 24) { name = "CameraPreview" };
+			Add<CameraCloneScript>(Add<Camera>(Obj("PreviewCamera", null, 0, 0, -36), c =>
+			{
+				c.fieldOfView = 15; c.depth = -1; c.cullingMask = ~(1 << GuiLayer); c.targetTexture = texture;
+			}).gameObject);
+			var preview = Picture("CameraPreviewPlane", null, GuiX + 400, -200, 200, 150);
+			preview.GetComponent<Renderer>().sharedMaterial.mainTexture = texture;
+			Add<RenderTextureResolutionManager>(preview);
+			var movie = Picture("MoviePlane", null, GuiX + 400, -30, 200, 150);
+			movie.GetComponent<Renderer>().sharedMaterial = ListMaterial("Movie");
+			preview.layer = movie.layer = GuiLayer;
+			var toggle = GuiButton("MovieToggle", null, GuiX + 400, 120);
+			toggle.scriptWithMethodToInvoke = Add<MovieToggleScript>(toggle.gameObject, m => { m.cameraPreviewPlane = preview; m.moviePlane = movie; });
+			toggle.methodToInvoke = "ToggleButtonHit";
 		}
 
 		/// <summary>The icon list's item: an EZ GUI list item whose first child shows the icon's name.</summary>

@@ -320,6 +320,12 @@ namespace Host
 				case Renderer renderer:
 					if (!renderer.enabled || !Camera.allCameras.Any(c => Draws(c, renderer.gameObject))) return "hidden";
 					var material = renderer.sharedMaterial;
+					// A brush mark, seen only by cameras drawing into a texture: its paint colour (0-255) and size.
+					if (material != null && material.mainTexture == null && Camera.allCameras.Where(c => Draws(c, renderer.gameObject)).All(c => c.targetTexture != null))
+					{
+						Color32 paint = material.color;
+						return "colour " + paint.r + "," + paint.g + "," + paint.b + ", size " + renderer.transform.localScale.x.ToString(CultureInfo.InvariantCulture);
+					}
 					float alpha = material != null ? material.color.a : 1f;
 					string picture = material != null && material.mainTexture != null && InView(renderer) ? "picture " + material.mainTexture.name : null;
 					string faded = alpha < 1f ? "alpha " + alpha.ToString("0.00", CultureInfo.InvariantCulture) : null;

@@ -33,6 +33,12 @@ namespace Host
 			var cam = Camera("Main Camera", 0, 0, halfHeight, 0, "MainCamera");
 			Add<AudioListener>(cam.gameObject);
 			Add<UIManager>(Obj("UIManager"));
+			// The backdrop, switched to its wide picture and size on a 16:9 screen.
+			Add<ScaleAndSwitch>(Picture("MenuBackground", null, 0, 0, 1, 1, false, 100), s =>
+			{
+				s.normalScale = new Vector3(1024, 768, 1); s.wideScale = new Vector3(1136, 640, 1);
+				s.normalMaterial = ListMaterial("MenuBackground"); s.wideMaterial = ListMaterial("MenuBackgroundWide");
+			});
 			var menuObj = Obj("MainMenu");
 			var menu = Add<MainMenu_WithArt>(menuObj, m => m.mBGMusic = Clip("MainMenuMusic", 60));
 			float spacing = iphone ? 260 : 250;

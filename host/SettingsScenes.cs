@@ -20,9 +20,12 @@ namespace Host
 			var cam = Camera("Main Camera", 0, 0, Screen.height / 2f, 0, "MainCamera");
 			cam.cullingMask = ~(1 << HiddenLayer);
 			Add<AudioListener>(cam.gameObject);
+			// The screen is laid out 960 units high on every device; ButtonManager stretches the backdrop and the tab
+			// backer 1.34 times on a phone, so each is a mesh of its own size at scale 1.
+			Add<CameraScaler>(cam.gameObject);
 			Add<UIManager>(Obj("UIManager"));
-			Picture("Background", null, 0, 0, 1024, 768);
-			Picture("ButtonBacker", null, 0, 250, 900, 100);
+			Picture("BackgroundArt", Obj("Background").transform, 0, 0, 1280, 960);
+			Picture("ButtonBackerArt", Obj("ButtonBacker", null, 0, 250).transform, 0, 0, 900, 100);
 			var manager = Add<ButtonManager>(Obj("ButtonsManager"));
 			string[] tabs = { "Button_Settings", "Button_Help", "Button_Credits", "Button_MoreApps" };
 			for (int i = 0; i < tabs.Length; i++) Control<UIStateToggleBtn>(tabs[i], null, -300 + 200 * i, 250, 180, 80);
@@ -47,7 +50,16 @@ namespace Host
 			for (int i = 0; i < links.Length; i++)
 				Control<UIButton>(links[i] + "Button", help.transform, -300 + 150 * i, -150, 120, 80, manager, links[i] + "Clicked");
 
-			Add<UIScrollList>(Obj("CreditsScrollList"));
+			// The credits: pages one under another; the list scrolls no further than a quarter of the way.
+			var credits = Add<UIScrollList>(Obj("CreditsScrollList", null, 0, 100), l => { l.itemSpacing = 400; l.viewLength = 400; });
+			credits.sceneItems = new GameObject[4];
+			for (int i = 0; i < 4; i++)
+			{
+				credits.sceneItems[i] = Picture("CreditsPage" + (i + 1), credits.transform, 0, 0, 800, 300, true);
+				credits.sceneItems[i].GetComponent<Renderer>().sharedMaterial = ListMaterial("CreditsPage" + (i + 1));
+				Add<UIListItem>(credits.sceneItems[i]);
+			}
+			Add<ScrollListLimiter>(credits.gameObject);
 			manager.moreAppsScreen = Obj("MoreAppsScreen");
 			SettingsExtras();
 		}

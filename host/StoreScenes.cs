@@ -1,4 +1,4 @@
-// The store and platform extras as the scenes hold them: the main menu's ad warning, leave-app button, website logo and
+// The store and platform extras as the scenes hold them: the main menu's ad warning, leave-app button, website logo, more-apps button and
 // volume check; the settings' back key, email capture, store label, iOS-only gift link and version label; and a tool
 // scene for the ad reader and its web view.
 using System.Collections.Generic;
@@ -32,6 +32,12 @@ namespace Host
 				w.androidAddress = "http://www.storybooks.example/android";
 			});
 			logo.methodToInvoke = "OnClick";
+			// Beside the logo, the more-apps button: made larger and nudged on a phone.
+			var more = Control<UIButton>("MoreAppsButton", null, 440, halfHeight - 120, 80, 80);
+			Picture("MoreAppsArt", more.transform, 0, 0, 80, 80);
+			more.scriptWithMethodToInvoke = Add<ShowMoreCyteraOnClick>(more.gameObject);
+			more.methodToInvoke = "OnClick";
+			Add<ButtonNudger>(more.gameObject);
 
 			var popup = Obj("VolumePopup");
 			var check = Add<VolumeCheck>(Obj("VolumeCheck"), v => v.volumePopup = popup);

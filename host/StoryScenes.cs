@@ -89,12 +89,22 @@ namespace Host
 			var backdrop = Picture("CongratsBackdrop", null, GuiX, 0, Screen.width, Screen.height, false, 200);
 			backdrop.layer = GuiLayer;
 			Add<CongratsScene28>(congrats, c => { c.alphaBG = backdrop; c.GUIPanel = panel; c.guiCamera = gui; });
+
+			// A uGUI side panel on the screen-space canvas, at the left edge: it fills the strip a wide screen shows beside
+			// the page and goes on a 4:3 screen.
+			var sidebar = Obj("StorySidebar", Obj("SidebarCanvas").transform, 65, Screen.height / 2f);
+			Add<RectTransform>(sidebar, r => r.sizeDelta = new Vector2(100, Screen.height));
+			Add<StorySidebarResizer>(sidebar, r => r.reactions = new[]
+			{
+				new ResolutionReaction { minAspectRatio = 1f, maxAspectRatio = 1.4f, destroy = true },
+				new ResolutionReaction { minAspectRatio = 1.4f, maxAspectRatio = 2f, newWidth = 130 },
+			});
 		}
 
 		/// <summary>The read-it-myself bar: narrator and microphone toggles, the my-voice bar with play, record and stop, and the recording's source.</summary>
 		static ReadToMyselfScript PlayBar()
 		{
-			var barObj = Obj("VoiceOptionBar", null, GuiX - 400, 300);
+			var barObj = Obj("VoiceOptionBar", null, GuiX - 400, Screen.height / 2f - 84);
 			barObj.layer = GuiLayer;
 			var narrator = GuiToggle("NarratorBar", barObj.transform, 0, 0);
 			var mic = GuiToggle("MicButton", barObj.transform, -80, 0);
@@ -122,7 +132,8 @@ namespace Host
 		/// panel behind them that keeps taps off the page while the list is down.</summary>
 		static void NavBar(GameObject playBar)
 		{
-			var tab = GuiObject("NavBar", null, GuiX, 350);
+			// The tab sits at the top edge of the screen, whichever its height.
+			var tab = GuiObject("NavBar", null, GuiX, Screen.height / 2f - 34);
 			var panel = Add<UIBistateInteractivePanel>(tab);
 			var home = GuiObject("HomeButton", tab.transform, -150, -80);
 			Add<UIButton>(home, b => { b.scriptWithMethodToInvoke = Add<NavBarHomeButton>(home); b.methodToInvoke = "LoadMainMenu"; });

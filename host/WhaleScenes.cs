@@ -1,5 +1,5 @@
 // The whale toy: the fish that listens at the microphone and talks back, its record indicator, speak prompts,
-// help overlay and the IMGUI control panel.
+// help overlay, the IMGUI control panel and the nav buttons.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -117,6 +117,8 @@ namespace Host
 			var helpButton = Picture("HelpButton", null, halfWidth - 60, halfHeight - 60, 80, 80, true);
 			Add<UIButton>(helpButton, b => { b.scriptWithMethodToInvoke = helpPlane; b.methodToInvoke = "Show"; });
 			ExitButton(null, -halfWidth + 60, halfHeight - 60, 0, 80, 80);
+			NavButton("HomeButton", -halfWidth + 160, halfHeight - 60, 80, "GoHome");
+			NavButton("MainMenuButton", -halfWidth + 260, halfHeight - 60, 80, "GoMainMenu");
 
 			Add<WhaleControlPanel>(Obj("WhaleControlPanel"), p => p.Recorder = recorder);
 		}
