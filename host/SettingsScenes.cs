@@ -51,7 +51,7 @@ namespace Host
 				Control<UIButton>(links[i] + "Button", help.transform, -300 + 150 * i, -150, 120, 80, manager, links[i] + "Clicked");
 
 			// The credits: pages one under another; the list scrolls no further than a quarter of the way.
-			var credits = Add<UIScrollList>(Obj("CreditsScrollList", null, 0, 100), l => { l.itemSpacing = 400; l.viewLength = 400; });
+			var credits = Add<UIScrollList>(Obj("CreditsScrollList", null, 0, 200), l => { l.itemSpacing = 400; l.viewLength = 400; });
 			credits.sceneItems = new GameObject[4];
 			for (int i = 0; i < 4; i++)
 			{

@@ -7,7 +7,7 @@ namespace Tests
 	public class ActivitiesTests
 	{
 		[Fact]
-		public void FromTheMainMenuNothingIsMarkedAndTheMainMenuButtonGoesBack()
+		public void FromTheMainMenuNothingIsMarkedTheWhaleToysHomeComesBackAndTheMainMenuButtonGoesBack()
 		{
 			using var run = new GameRun().Start();
 			run.Do("wait 8", "tap Activities", "wait 2");
@@ -15,6 +15,8 @@ namespace Tests
 			Assert.Null(GameRun.Find("Backer").transform.parent);
 			Assert.Equal(0f, GameRun.Find("DoryPanel").transform.localPosition.x, 3);
 			Assert.Null(GameRun.Find("ExitButton"));
+			run.Do("tap DoryButton", "wait 1", "tap HomeButton", "wait 2");
+			Assert.Equal("ActivitiesHome", Application.loadedLevelName);
 			run.Do("tap MainMenuButton");
 			run.Do("wait 1");
 			Assert.Equal("MainMenu_WithArt", Application.loadedLevelName);

@@ -74,6 +74,7 @@ namespace Tests
 			run.Do("tap Blue", "tap SmallBrush", "drag 400,300 450,300");
 			Assert.Equal(new Color(30 / 255f, 110 / 255f, 220 / 255f, 1).ToString(), Paint(Marks()[0]).ToString());
 			Assert.Equal(2f, Marks()[0].localScale.x);
+			Assert.Contains("(colour 30,110,220, size 2)", Host.GameHost.Look());
 			Assert.Equal(Vector3.zero, GameRun.Find("SmallBrushSelectedButtons").transform.localPosition);
 			Assert.Equal(new Vector3(-100, 0, 0), GameRun.Find("LargeBrushSelectedButtons").transform.localPosition);
 		}

@@ -1,4 +1,5 @@
 // Job 6: the story's nav bar (page list, home, activities) and an activity's exit back to the page.
+using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -8,10 +9,10 @@ namespace Tests
 	public class StoryNavigationTests
 	{
 		/// <summary>The story opened on a page (as an activity's exit opens it), and the nav bar dropped down.</summary>
-		static GameRun OpenNavBar(int page)
+		static GameRun OpenNavBar(int page, params string[] screen)
 		{
 			Globals.CurrentSceneID = page;
-			var run = new GameRun("--scene", "Story").Start();
+			var run = new GameRun(screen.Append("--scene").Append("Story").ToArray()).Start();
 			run.Do("wait 3");
 			run.Do("tap NavBar");
 			return run;
@@ -71,11 +72,11 @@ namespace Tests
 			Assert.Empty(EngineDriver.Exceptions);
 		}
 
-		// A second choice while the first switch runs is not taken: the selector rests for three seconds.
+		// A second choice while the first switch runs is not taken: the selector rests for three seconds. On the phone's screen.
 		[Fact]
 		public void ASecondChoiceWhileTheListSwitchesIsIgnored()
 		{
-			using var run = OpenNavBar(0);
+			using var run = OpenNavBar(0, "--iphone");
 			run.Do("tap ListItem3");
 			run.Do("tap ListItem7");
 			run.Do("wait 4");
