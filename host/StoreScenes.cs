@@ -1,6 +1,6 @@
-// The store and platform extras as the scenes hold them: the main menu's ad warning, leave-app button, website logo, more-apps button and
-// volume check; the settings' back key, email capture, store label, iOS-only gift link and version label; and a tool
-// scene for the ad reader and its web view.
+// The store and platform extras as the scenes hold them: the main menu's ad warning, leave-app button, website logo,
+// more-apps button and volume check; the settings' back key, email capture, store label, iOS-only gift link and version
+// label; and a tool scene for the ad reader and its web view.
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
