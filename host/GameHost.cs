@@ -80,13 +80,13 @@ namespace Host
 					Microphone.SourceFile = Path.GetFullPath(arg);
 					if (!File.Exists(Microphone.SourceFile)) Console.WriteLine("No file '" + arg + "': the microphone hears silence.");
 					break;
-				case "look": Console.Write(Look()); break;
+				case "look": Console.Write(arg == "" ? Look() : Look(arg)); break;
 				case "quit": Stop(); break;
 				default: Console.WriteLine("Unknown command '" + parts[0] + "'. Commands: " + Commands); break;
 			}
 		}
 
-		public const string Commands = "wait SECONDS, tap NAME, press NAME, release [NAME], drag FROM TO, key NAME, shake, type NAME TEXT, answer BUTTON, link URL, mic FILE.wav, look, quit";
+		public const string Commands = "wait SECONDS, tap NAME, press NAME, release [NAME], drag FROM TO, key NAME, shake, type NAME TEXT, answer BUTTON, link URL, mic FILE.wav, look [NAME], quit";
 		Vector2 fingerAt;
 
 		/// <summary>An object's name, or an "x,y" screen point.</summary>
@@ -256,11 +256,31 @@ namespace Host
 			if (EtceteraAndroid.PendingAlert != null) sb.AppendLine("  Alert: " + EtceteraAndroid.PendingAlert);
 			return sb.ToString();
 		}
+		/// <summary>One object and what is under it, each with its place, turn and size (as scripts move them) and its material's texture offset and shadow texture.</summary>
+		public static string Look(string name)
+		{
+			var go = FindOnScreen(name);
+			if (go == null) return "Nothing named '" + name + "' is on screen.\n";
+			var sb = new StringBuilder();
+			Describe(go.transform, 1, sb, true);
+			return sb.ToString();
+		}
+		static string Pose(Transform t)
+		{
+			var material = t.GetComponent<Renderer>()?.sharedMaterial;
+			string pose = "at " + Vec(t.position) + (t.rotation == Quaternion.identity ? "" : ", turned " + Vec(t.eulerAngles)) + ", size " + Vec(t.localScale);
+			if (material != null && material.mainTextureOffset != Vector2.zero) pose += ", offset " + Vec(material.mainTextureOffset);
+			if (material?.GetTexture("_ShadowTex") != null) pose += ", shadow " + material.GetTexture("_ShadowTex").name;
+			return pose;
+		}
+		static string Vec(Vector3 v) { return string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##}, {2:0.##})", v.x + 0f, v.y + 0f, v.z + 0f); }
+		static string Vec(Vector2 v) { return string.Format(CultureInfo.InvariantCulture, "({0:0.###}, {1:0.###})", v.x, v.y); }
 		/// <summary>An IMGUI control's text on one line, as look shows it and tap takes it.</summary>
 		static string Shown(string text) { return string.Join(" ", text.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)); }
-		static void Describe(Transform t, int depth, StringBuilder sb)
+		static void Describe(Transform t, int depth, StringBuilder sb, bool poses = false)
 		{
 			var notes = t.gameObject.GetComponents<Component>().Select(Note).Where(n => n != null).ToList();
+			if (poses) notes.Add(Pose(t));
 			var letters = t.Cast<Transform>().Where(c => c.gameObject.activeSelf).Select(c => c.GetComponent<SpriteText>()).ToList();
 			bool textBlock = letters.Count > 1 && letters.All(l => l != null && l.Text.Length == 1);
 			var manager = t.GetComponent<TextManager>();
@@ -270,7 +290,7 @@ namespace Host
 			sb.Append(new string(' ', depth * 2)).Append(t.name);
 			if (notes.Count > 0) sb.Append("  (").Append(string.Join(", ", notes)).Append(')');
 			sb.AppendLine();
-			if (!textBlock) foreach (Transform child in t) if (child.gameObject.activeSelf && !OutOfTexture(child.gameObject)) Describe(child, depth + 1, sb);
+			if (!textBlock) foreach (Transform child in t) if (child.gameObject.activeSelf && !OutOfTexture(child.gameObject)) Describe(child, depth + 1, sb, poses);
 		}
 		/// <summary>Letters laid out one object each (TextManager's story text), read line by line; the highlighted word in [brackets], lines split by " / ".</summary>
 		static string LetterText(TextManager manager, List<SpriteText> letters)

@@ -13,6 +13,8 @@ namespace Host
 		// Runs after RegisterStory (by name), so page 21's BG, with the tank's script, takes the plain one's place.
 		static void RegisterStoryCharacters()
 		{
+			RegisterPageEffects();
+
 			// Page 3: Marlin turns the page and flashes Nemo with him; Nemo flashes Marlin; the chain clanks.
 			Prefab(2, "Marlin", () => Tapped<TapInteraction>(Body("Marlin", true), "MarlinTap", t => { t.AdvancesScene = true; t.othersInGroup = new[] { "Nemo(Clone)" }; }).gameObject);
 			Prefab(2, "Nemo", () => Tapped<TapInteraction>(Body("Nemo", true), "NemoTap", t => t.othersInGroup = new[] { "Marlin(Clone)" }).gameObject);
@@ -70,6 +72,89 @@ namespace Host
 		static void Prefab(int page, string name, Func<GameObject> build)
 		{
 			EngineDriver.Prefabs["Prefabs/Scenes/Scene_" + page + "/" + name] = build;
+		}
+
+		/// <summary>The story's generic effects, on pages no page script fills: page 5's drifting sky, bobbing waves and flickering
+		/// caustics; page 6's bobbing bag with its fish, a shell that wobbles and a pulsing jellyfish; page 9's Dory (swim frames with
+		/// a blink for each, a fin that follows them, swim sounds on her keyframe events) and a fish school; page 16's fading glow
+		/// and a turtle that carries its rider and ripples as it swims.</summary>
+		static void RegisterPageEffects()
+		{
+			Prefab(5, "Sky", () => { var sky = Body("Sky", false); Add<SkyScroller>(sky); return sky; });
+			Prefab(5, "Waves", () =>
+			{
+				var waves = Body("Waves", false);
+				for (int i = 0; i < 2; i++) Add<WaterBob>(Picture("Wave" + i, waves.transform, i * 0.5f - 0.25f, 0, 0.05f, 0.5f));
+				return waves;
+			});
+			Prefab(5, "Caustics", () =>
+			{
+				var caustics = Body("Caustics", false);
+				var textures = Enumerable.Range(0, 3).Select(i => new Texture2D(4, 4) { name = "Caustic" + i }).ToArray();
+				Add<SpriteFrameAnimator>(caustics, s => { s.SpriteFrameMaterial = caustics.GetComponent<Renderer>().sharedMaterial; s.Textures = textures; s.FPS = 4; });
+				return caustics;
+			});
+
+			Prefab(6, "Bag", () =>
+			{
+				// The bag's front bobs in its icon (which it waits for); the fish inside follows it late, the back at once.
+				var bag = Obj("Bag");
+				var back = Picture("BagBack", bag.transform, 0, 0, 1, 1);
+				var fish = Picture("Fish", bag.transform, 0, 0, 0.5f, 0.3f);
+				Add<BagBob>(Picture("BagFront", bag.transform, 0, 0, 1, 1), b =>
+				{
+					b.BagBack = back; b.Fish = fish; b.FishShouldBob = b.FishShouldRot = b.AutoStart = true;
+					b.BobTime = 2; b.Multiplier = 1; b.BobDistance = 0.4f; b.FishBobDistance = 0.2f; b.BobRotation = 10; b.FishBobFrameDelay = b.FishRotFrameDelay = 10;
+					b.BobAnimationEaseType = new[] { iTween.EaseType.easeInOutSine }; b.RotAnimationEaseType = iTween.EaseType.easeInOutSine;
+				});
+				return bag;
+			});
+			Prefab(6, "Shell", () =>
+			{
+				var shell = Obj("Shell");
+				Add<PunchRotator>(Picture("ShellBody", shell.transform, 0, 0, 1, 1), p => { p.RotateBy = 25; p.RotateTime = 1.5f; p.RotateSpace = Space.Self; });
+				return shell;
+			});
+			Prefab(6, "Jelly", () => Add<Scaler>(Body("Jelly", false), s => { s.ScaleBy = new Vector3(1.15f, 0.9f, 1); s.ScaleTime = 2; s.AutoStart = true; }).gameObject);
+
+			Prefab(9, "Dory", () =>
+			{
+				var dory = Body("Dory", false);
+				Cycler(dory, "Swim", PieceCycler.LoopType.LOOP, "DorySwim0", "DorySwim1", "DorySwim2", "DorySwim3");
+				GameObject[] Eyes(string name) => Enumerable.Range(0, 4).Select(i => Picture(name + i, dory.transform, 0.3f, 0.1f + 0.02f * i, 0.15f, 0.1f)).ToArray();
+				Add<BlinkByFrame>(dory, b => { b.BlinkHalf = Eyes("DoryEyesHalf"); b.BlinkClosed = Eyes("DoryEyesClosed"); b.BlinkDelay = 1; });
+				// The fin swings between its two poses as the swim frames go round (frames 0 and 2).
+				AnimCycleState FinPose(int frame, float y)
+				{
+					var pose = Obj("FinPose" + frame, dory.transform, -0.3f, y);
+					pose.transform.localScale = new Vector3(0.3f, 0.2f, 1);
+					return new AnimCycleState { State = pose, Frame = frame };
+				}
+				var fin = Picture("DoryFin", dory.transform, -0.3f, 0, 0.3f, 0.2f);
+				Add<PieceCyclerAnimationShadower>(dory, s => { s.CyclerName = "Swim"; s.AnimatedObject = fin; s.States = new[] { FinPose(0, -0.2f), FinPose(2, 0.2f) }; });
+				Add<AudioSource>(dory);
+				Add<DorySwimSounds>(dory, d => { d.BigSwimSounds = new[] { Clip("DorySwim0"), Clip("DorySwim1") }; d.SmallSwimSounds = new[] { Clip("DorySmallSwim") }; });
+				return dory;
+			});
+			// The school's box (its keyframed scale) holds the spawned fish; they swim right and start over past x 5.
+			Prefab(9, "School", () =>
+			{
+				var fish = Picture("SchoolFish", null, 0, 0, 0.4f, 0.2f);
+				return Add<FishSchool>(Obj("School"), f => { f.NumFishes = 5; f.FishPrefabs = new[] { fish }; f.MoveSpeed = 0.8f; f.MoveSpeedOffset = 0.3f; f.BoundaryLimit = 5; }).gameObject;
+			});
+
+			Prefab(16, "Glow", () => Add<AlphaFader>(Body("Glow", false), a => { a.FadeTime = 2; a.EndAlpha = 0.8f; }).gameObject);
+			Prefab(16, "Rider", () => Body("Rider", false));
+			Prefab(16, "Turtle", () =>
+			{
+				var turtle = Body("Turtle", false);
+				var ripple = Picture("TurtleRipple", turtle.transform, -0.6f, 0, 0.3f, 0.5f);
+				ripple.SetActive(false);
+				var swim = Cycler(turtle, "Swim", PieceCycler.LoopType.LOOP, "TurtleSwim0", "TurtleSwim1");
+				swim.StateDelay = 0.5f;
+				Add<ToggleOthersOnActive>(swim.Pieces[1], t => t.toToggle = new[] { ripple });
+				return Add<ControlAnotherPosition>(turtle, c => c.otherObject = "Rider(Clone)").gameObject;
+			});
 		}
 
 		/// <summary>A character's body: a unit picture the keyframes scale, with a box collider when it can be tapped.</summary>

@@ -57,7 +57,18 @@ namespace Host
 			var rays = Obj("Light Beam Scenes", lightBeams.transform);
 			var godRays = Add<GodRaySceneManager>(lightBeams, g =>
 			{
-				for (int i = 0; i < Globals.NumberOfScenes; i++) g.SceneGodRays.Add(Picture("Light Beam " + i, rays.transform, 3, 3, 2, 6));
+				for (int i = 0; i < Globals.NumberOfScenes; i++)
+				{
+					// Each beam's god-ray shader values (a pale, flickering shaft fading with distance), turned toward the camera.
+					var beam = Picture("Light Beam " + i, rays.transform, 3, 3, 2, 6);
+					Add<GodRayScript>(beam, r =>
+					{
+						r.GodRayColor = new Color(1, 0.95f, 0.8f, 0.4f); r.NearFadeoutDist = 2; r.FarFadeoutDist = 40; r.ColorMultiplier = 1.5f;
+						r.ONDuration = 4; r.OFFDuration = 2; r.BlinkingTimeOffsetScaleSeconds = 3; r.SizeGrowStartDist = 10; r.SizeGrowEndDist = 40; r.MaxGrowSize = 1.5f; r.NoiseAmount = 0.3f;
+					});
+					Add<LightBeamScript>(beam);
+					g.SceneGodRays.Add(beam);
+				}
 			});
 
 			var particulates = Add<ParticulateSystem>(Obj("Particulates", null, 0, 0, 1), p =>

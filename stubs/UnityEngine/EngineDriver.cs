@@ -225,6 +225,14 @@ namespace UnityEngine
 		static object Remap(object value, Dictionary<Object, Object> map)
 		{
 			if (value is Object o) return map.TryGetValue(o, out var n) ? n : o;
+			// An entry of a game's own serializable class (an inspector array's element) is copied, its references remapped.
+			var type = value?.GetType();
+			if (type != null && type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !type.Assembly.GetName().Name.StartsWith("System") && type.Assembly != typeof(object).Assembly)
+			{
+				var entry = Activator.CreateInstance(type, true);
+				foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public)) f.SetValue(entry, Remap(f.GetValue(value), map));
+				return entry;
+			}
 			if (value is Array arr)
 			{
 				var copy = (Array)arr.Clone();
