@@ -103,5 +103,28 @@ namespace Tests
 			Assert.True(Shows("MarlinSwing2"));
 			Assert.Empty(EngineDriver.Exceptions);
 		}
+
+		[Fact]
+		public void TheSchoolSpawnsItsFishInItsBoxOnItsEventAndDorysFinKeepsToHerSwimFrames()
+		{
+			using var run = OpenAt(9);
+			run.Do("wait 0.5");
+			var school = GameRun.Find("School(Clone)").transform;
+			Assert.Equal(0, school.childCount);
+			run.Do("wait 1");
+			// SpawnFishes at 1 s: five fish inside the school's unit box (they swim along x only).
+			Assert.Equal(5, school.childCount);
+			Assert.All(school.Cast<Transform>(), f => Assert.InRange(school.InverseTransformPoint(f.position).y, -0.5f, 0.5f));
+			// The fin's pose is keyed to frames 0 and 2 of the swim, half-way between on frames 1 and 3.
+			var fin = GameRun.Find("DoryFin").transform;
+			for (int i = 0; i < 8; i++)
+			{
+				run.Do("wait 0.1");
+				float y = Shows("DorySwim0") ? -0.2f : Shows("DorySwim2") ? 0.2f : 0f;
+				Assert.Equal(y, fin.localPosition.y, 2);
+			}
+			Assert.Contains("playing DorySmallSwim", Line("Dory"));
+			Assert.Empty(EngineDriver.Exceptions);
+		}
 	}
 }
