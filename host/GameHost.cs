@@ -308,7 +308,9 @@ namespace Host
 				case SpriteText sprite: return "text \"" + sprite.Text + "\"";
 				case UIStateToggleBtn toggle: return "toggle " + toggle.StateName;
 				case UITextField field: return "text \"" + field.Text + "\"";
-				case UIButton _: return "button";
+				case UIButton button: return button.Color.a < 1f ? "button, alpha " + button.Color.a.ToString("0.00", CultureInfo.InvariantCulture) : "button";
+				case ParticleSystem particles: return particles.isPlaying ? "emitting" : null;
+				case Animation animation: return animation.isPlaying ? "animating" : null;
 				case GUIText label: return "text \"" + label.text + "\"";
 				case AtlasedPuzzlePiece piece: return piece.Placed ? "placed" : null;
 				case PieceScript piece: return piece.isPositioned() ? "placed" : null;

@@ -65,6 +65,123 @@ namespace Host
 				return marlin;
 			});
 			Prefab(26, "Net", () => TwoState(Body("Net", false), PieceCycler.LoopType.HOLD_AT_END, "NetSwing0", "NetSwing1", "NetSwing2"));
+			RegisterPages7To15();
+		}
+
+		/// <summary>Pages 7 to 15: each page script on the icon (or child) its code expects, driven by the page's keyframe events.</summary>
+		static void RegisterPages7To15()
+		{
+			// Page 7: caught Dory switches her frame sets; the peach, once attached, follows the shark's body named "Bruce".
+			Prefab(7, "Dory", () =>
+			{
+				var dory = Body("Dory", false);
+				foreach (var part in new[] { "Body1", "Body2", "CloseFin", "FarFin", "Tail", "EyePatch" })
+					Cycler(dory, part, PieceCycler.LoopType.LOOP, "Dory" + part);
+				Eyes(dory, "Dory");
+				Add<DoryCaughtScene7>(dory);
+				return dory;
+			});
+			Prefab(7, "Shark", () => { var shark = Obj("Shark"); Picture("Bruce", shark.transform, 0, 0, 1, 1); return shark; });
+			Prefab(7, "Peach", () => { var peach = Body("Peach", false); Add<ParentToBruceScene7>(peach); return peach; });
+
+			// Page 8: the glint sprite (an EZ GUI button, for its colour) pulses as the narration passes each glint time.
+			Prefab(8, "Glint", () =>
+			{
+				var glint = Obj("Glint");
+				var sprite = Picture("GlintSprite", glint.transform, 0, 0, 1, 1);
+				var button = Add<UIButton>(sprite);
+				Add<GlintScene8>(sprite, g => { g.button = button; g.glintTimes = new[] { 0.2f, 0.6f }; });
+				return glint;
+			});
+
+			// Page 10: the peach holds its first frame until it peeks.
+			Prefab(10, "Peach", () =>
+			{
+				var peach = Body("Peach", false);
+				Cycler(peach, "", PieceCycler.LoopType.LOOP, "PeachPeek0", "PeachPeek1", "PeachPeek2");
+				Add<PeachScene10>(peach);
+				return peach;
+			});
+
+			// Pages 11 and 12: the volcano's bubbles (a ParticleSystem) blow and stop; page 12's swoosh shows and fades.
+			Prefab(11, "Volcano", () => Volcano<VolcanoScene11>((v, e) => v.BubbleSystem = e));
+			Prefab(12, "Volcano", () => Volcano<VolcanoScene12>((v, e) => v.BubbleSystem = e));
+			Prefab(12, "Swoosh", () =>
+			{
+				var swoosh = Body("Swoosh", false);
+				swoosh.GetComponent<Renderer>().sharedMaterial.color = new Color(1, 1, 1, 0);
+				Add<SwooshScene12>(swoosh);
+				return swoosh;
+			});
+
+			// Page 13: the angler chomps at its timed moments; the lure's glow copies its frame.
+			Prefab(13, "Angler", () =>
+			{
+				var angler = Body("Angler", false);
+				Cycler(angler, "", PieceCycler.LoopType.LOOP, "AnglerChomp0", "AnglerChomp1", "AnglerChomp2");
+				Add<AnglerScene13>(angler);
+				return angler;
+			});
+			Prefab(13, "Glow", () =>
+			{
+				var glow = Body("Glow", false);
+				Cycler(glow, "", PieceCycler.LoopType.LOOP, "Glow0", "Glow1", "Glow2");
+				Add<GlowScene13>(glow);
+				return glow;
+			});
+
+			// Page 14: Dory's node plays its "in" and "out" clips; one of four iris sets shows, hidden while her eyes are closed.
+			Prefab(14, "Dory", () =>
+			{
+				var dory = Body("Dory", false);
+				var anim = Add<Animation>(Obj("DoryNode", dory.transform));
+				foreach (var clip in new[] { "in", "out" }) anim.AddClip(new AnimationClip { name = clip, length = 1f }, clip);
+				for (int i = 1; i <= 4; i++) Cycler(dory, "Ireses0" + i, PieceCycler.LoopType.LOOP, "DoryIris" + i);
+				Eyes(dory, "Dory");
+				Add<DoryScene14>(dory);
+				return dory;
+			});
+
+			// Page 15, in pixel units (its icons are keyed at scale 0.01): Marlin and Dory switch states from their state
+			// XML, the walkie-talkie and Dory's body get their tap areas, and the dark overlay fades in.
+			Prefab(15, "DoryMarlin", () =>
+			{
+				var pair = Obj("DoryMarlin");
+				var marlin = Obj("Marlin", pair.transform, -150, 0);
+				Add<BoxCollider>(marlin, b => b.size = new Vector3(200, 150, 1));
+				foreach (var state in new[] { "Idle", "Swim", "Talk" }) Cycler(marlin, state, PieceCycler.LoopType.LOOP, "Marlin" + state).Pieces[0].transform.localScale = new Vector3(200, 150, 1);
+				Add<MarlinScene15>(marlin);
+				var dory = Obj("Dory", pair.transform, 150, 0);
+				foreach (var state in new[] { "Idle", "Talk" }) Cycler(dory, state, PieceCycler.LoopType.LOOP, "Dory" + state).Pieces[0].transform.localScale = new Vector3(200, 150, 1);
+				Add<BoxCollider>(Obj("Dory_sc15_body_01_(189,98)", dory.transform), b => b.size = new Vector3(200, 150, 1));
+				Add<DoryMarlinScene15>(pair);
+				return pair;
+			});
+			Prefab(15, "WalkieTalkie", () =>
+			{
+				var walkie = Obj("WalkieTalkie");
+				Picture("WalkieTalkiePicture", walkie.transform, 0, 0, 100, 150);
+				Add<BoxCollider>(walkie, b => b.size = new Vector3(100, 150, 1));
+				Add<DoryScene15>(walkie);
+				return walkie;
+			});
+			Prefab(15, "Darkness", () => { var dark = Body("Darkness", false); Add<TheDarknessScene15>(dark); return dark; });
+
+			// A blink's half-closed and closed eyes on the body.
+			void Eyes(GameObject body, string name)
+			{
+				Add<Blink>(body, b => { b.BlinkHalf = Picture(name + "EyesHalf", body.transform, 0, 0.2f, 0.3f, 0.1f); b.BlinkClosed = Picture(name + "EyesClosed", body.transform, 0, 0.2f, 0.3f, 0.1f); });
+			}
+			// A volcano whose script's BubbleSystem is the ShurikenBubbleEmitter, with its ParticleSystem, on its `Bubbles` child.
+			GameObject Volcano<T>(Action<T, ShurikenBubbleEmitter> set) where T : MonoBehaviour
+			{
+				var volcano = Body("Volcano", false);
+				var bubbles = Obj("Bubbles", volcano.transform, 0, 0.5f);
+				Add<ParticleSystem>(bubbles);
+				var emitter = Add<ShurikenBubbleEmitter>(bubbles);
+				Add<T>(volcano, v => set(v, emitter));
+				return volcano;
+			}
 		}
 
 		static void Prefab(int page, string name, Func<GameObject> build)

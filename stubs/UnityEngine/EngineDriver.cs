@@ -396,9 +396,10 @@ namespace UnityEngine
 			return LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>())
 				.Where(m => m.isActiveAndEnabled).ToList();
 		}
+		// A behaviour made since this frame's Starts (by a Start, a touch or a coroutine) waits for its Start next frame.
 		static void CallAll(string message)
 		{
-			foreach (var mb in Running()) if (mb.isActiveAndEnabled) Call(mb, message);
+			foreach (var mb in Running()) if (mb.isActiveAndEnabled && mb.started) Call(mb, message);
 		}
 
 		/// <summary>Runs one frame of FixedStep seconds.</summary>
