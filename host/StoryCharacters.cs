@@ -130,13 +130,13 @@ namespace Host
 				return glow;
 			});
 
-			// Page 14: Dory's node plays its "in" and "out" clips; one of four iris sets shows, hidden while her eyes are closed.
+			// Page 14: Dory's node plays its "in" and "out" clips; one of four iris sets (shown whole) shows, hidden while her eyes are closed.
 			Prefab(14, "Dory", () =>
 			{
 				var dory = Body("Dory", false);
 				var anim = Add<Animation>(Obj("DoryNode", dory.transform));
 				foreach (var clip in new[] { "in", "out" }) anim.AddClip(new AnimationClip { name = clip, length = 1f }, clip);
-				for (int i = 1; i <= 4; i++) Cycler(dory, "Ireses0" + i, PieceCycler.LoopType.LOOP, "DoryIris" + i);
+				for (int i = 1; i <= 4; i++) Cycler(dory, "Ireses0" + i, PieceCycler.LoopType.NONE, "DoryIris" + i);
 				Eyes(dory, "Dory");
 				Add<DoryScene14>(dory);
 				return dory;

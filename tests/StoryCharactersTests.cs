@@ -103,5 +103,34 @@ namespace Tests
 			Assert.True(Shows("MarlinSwing2"));
 			Assert.Empty(EngineDriver.Exceptions);
 		}
+
+		[Fact]
+		public void TheAnglerChompsAtItsTimesWithItsGlowAndPage15sFishSwitchStatesAsTheNightFalls()
+		{
+			using (var run = OpenAt(13))
+			{
+				// Chomps at 0.2 s and 4.44 s: each plays the jaw's frames once and holds the last; the glow copies the frame.
+				run.Do("wait 0.1");
+				Assert.True(Shows("AnglerChomp0") && Shows("Glow0"));
+				run.Do("wait 0.3");
+				Assert.True(Shows("AnglerChomp1") && Shows("Glow1"));
+				run.Do("wait 3");
+				Assert.True(Shows("AnglerChomp2") && Shows("Glow2"));
+				run.Do("wait 1.2");
+				Assert.True(Shows("AnglerChomp1") && Shows("Glow1"));
+			}
+			using (var run = OpenAt(15))
+			{
+				run.Do("wait 1");
+				Assert.True(Shows("MarlinSwim") && Shows("DoryIdle"));
+				Assert.Equal(410, GameRun.Find("WalkieTalkie(Clone)").GetComponent<BoxCollider>().size.x);
+				// "state:Talk" at 2.5 s reaches both fish; "Fade" at 3 s darkens the page.
+				run.Do("wait 2.5");
+				Assert.True(Shows("MarlinTalk") && Shows("DoryTalk"));
+				run.Do("wait 1");
+				Assert.Contains("alpha 0.2", Line("Darkness"));
+				Assert.Empty(EngineDriver.Exceptions);
+			}
+		}
 	}
 }

@@ -70,9 +70,10 @@ public class DoryCaughtScene7 : MonoBehaviour
 
     private void ToggleAnimState()
     {
-        // Blinking is re-enabled on every switch; the non-idle transitions disable it before
+        // Blinking is re-enabled only for idle; the non-idle transitions disable it before
         // toggling, so it stays on only for idle.
-        blinkScript.EnableBlinking();
+        if (nextAnimState == AnimState.IDLE)
+            blinkScript.EnableBlinking();
 
         // Every cycler is disabled, not just the previous state's, because this class keeps no
         // current state.
