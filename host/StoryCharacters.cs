@@ -82,7 +82,7 @@ namespace Host
 				return dory;
 			});
 			Prefab(7, "Shark", () => { var shark = Obj("Shark"); Picture("Bruce", shark.transform, 0, 0, 1, 1); return shark; });
-			Prefab(7, "Peach", () => { var peach = Body("Peach", false); Add<ParentToBruceScene7>(peach); return peach; });
+			Prefab(7, "Peach", () => Scripted<ParentToBruceScene7>("Peach"));
 
 			// Page 8: the glint sprite (an EZ GUI button, for its colour) pulses as the narration passes each glint time.
 			Prefab(8, "Glint", () =>
@@ -95,40 +95,21 @@ namespace Host
 			});
 
 			// Page 10: the peach holds its first frame until it peeks.
-			Prefab(10, "Peach", () =>
-			{
-				var peach = Body("Peach", false);
-				Cycler(peach, "", PieceCycler.LoopType.LOOP, "PeachPeek0", "PeachPeek1", "PeachPeek2");
-				Add<PeachScene10>(peach);
-				return peach;
-			});
+			Prefab(10, "Peach", () => Scripted<PeachScene10>("Peach", "PeachPeek0", "PeachPeek1", "PeachPeek2"));
 
 			// Pages 11 and 12: the volcano's bubbles (a ParticleSystem) blow and stop; page 12's swoosh shows and fades.
 			Prefab(11, "Volcano", () => Volcano<VolcanoScene11>((v, e) => v.BubbleSystem = e));
 			Prefab(12, "Volcano", () => Volcano<VolcanoScene12>((v, e) => v.BubbleSystem = e));
 			Prefab(12, "Swoosh", () =>
 			{
-				var swoosh = Body("Swoosh", false);
+				var swoosh = Scripted<SwooshScene12>("Swoosh");
 				swoosh.GetComponent<Renderer>().sharedMaterial.color = new Color(1, 1, 1, 0);
-				Add<SwooshScene12>(swoosh);
 				return swoosh;
 			});
 
 			// Page 13: the angler chomps at its timed moments; the lure's glow copies its frame.
-			Prefab(13, "Angler", () =>
-			{
-				var angler = Body("Angler", false);
-				Cycler(angler, "", PieceCycler.LoopType.LOOP, "AnglerChomp0", "AnglerChomp1", "AnglerChomp2");
-				Add<AnglerScene13>(angler);
-				return angler;
-			});
-			Prefab(13, "Glow", () =>
-			{
-				var glow = Body("Glow", false);
-				Cycler(glow, "", PieceCycler.LoopType.LOOP, "Glow0", "Glow1", "Glow2");
-				Add<GlowScene13>(glow);
-				return glow;
-			});
+			Prefab(13, "Angler", () => Scripted<AnglerScene13>("Angler", "AnglerChomp0", "AnglerChomp1", "AnglerChomp2"));
+			Prefab(13, "Glow", () => Scripted<GlowScene13>("Glow", "Glow0", "Glow1", "Glow2"));
 
 			// Page 14: Dory's node plays its "in" and "out" clips; one of four iris sets (shown whole) shows, hidden while her eyes are closed.
 			Prefab(14, "Dory", () =>
@@ -165,8 +146,16 @@ namespace Host
 				Add<DoryScene15>(walkie);
 				return walkie;
 			});
-			Prefab(15, "Darkness", () => { var dark = Body("Darkness", false); Add<TheDarknessScene15>(dark); return dark; });
+			Prefab(15, "Darkness", () => Scripted<TheDarknessScene15>("Darkness"));
 
+			// A body with its page script, and its one piece cycler when it has pieces.
+			GameObject Scripted<T>(string name, params string[] pieces) where T : MonoBehaviour
+			{
+				var body = Body(name, false);
+				if (pieces.Length > 0) Cycler(body, "", PieceCycler.LoopType.LOOP, pieces);
+				Add<T>(body);
+				return body;
+			}
 			// A blink's half-closed and closed eyes on the body.
 			void Eyes(GameObject body, string name)
 			{
