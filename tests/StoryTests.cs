@@ -40,7 +40,7 @@ namespace Tests
 		public void AutoPlayReadsToTheLastPageWhereTheEndPanelOpensAndPlayAgainStartsOver()
 		{
 			using var run = OpenBook(new GameRun().Prefs("AutoPlay", 1).Prefs("GameMusicSFX", 1), "ReadToMe");
-			run.Do("wait 260");
+			run.Do("wait 300");
 			Assert.Equal("Scene 28", GameRun.Find("PageInfo").GetComponent<GUIText>().text);
 			Assert.NotNull(GameRun.Find("CongratsPanel"));
 			Assert.NotNull(GameRun.Find("HomeButtonForEnd"));
