@@ -308,7 +308,9 @@ namespace Host
 				case SpriteText sprite: return "text \"" + sprite.Text + "\"";
 				case UIStateToggleBtn toggle: return "toggle " + toggle.StateName;
 				case UITextField field: return "text \"" + field.Text + "\"";
-				case UIButton _: return "button";
+				// An EZ GUI button drawn faded (its colour's alpha below 1).
+				case UIButton button: return button.Color.a < 1f ? "button, alpha " + button.Color.a.ToString("0.00", CultureInfo.InvariantCulture) : "button";
+				case ParticleSystem particles: return particles.isPlaying ? "emitting" : null;
 				case GUIText label: return "text \"" + label.text + "\"";
 				case AtlasedPuzzlePiece piece: return piece.Placed ? "placed" : null;
 				case PieceScript piece: return piece.isPositioned() ? "placed" : null;

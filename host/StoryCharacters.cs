@@ -13,6 +13,7 @@ namespace Host
 		// Runs after RegisterStory (by name), so page 21's BG, with the tank's script, takes the plain one's place.
 		static void RegisterStoryCharacters()
 		{
+			RegisterPages18To27();
 			// Page 3: Marlin turns the page and flashes Nemo with him; Nemo flashes Marlin; the chain clanks.
 			Prefab(2, "Marlin", () => Tapped<TapInteraction>(Body("Marlin", true), "MarlinTap", t => { t.AdvancesScene = true; t.othersInGroup = new[] { "Nemo(Clone)" }; }).gameObject);
 			Prefab(2, "Nemo", () => Tapped<TapInteraction>(Body("Nemo", true), "NemoTap", t => t.othersInGroup = new[] { "Marlin(Clone)" }).gameObject);
@@ -114,6 +115,110 @@ namespace Host
 			Cycler(body, "", loop, pieces);
 			Add<Generic2State>(body);
 			return body;
+		}
+
+		/// <summary>Pages 18 to 27: the characters and props whose page scripts act on their keyframe events, taps and timers.</summary>
+		static void RegisterPages18To27()
+		{
+			// A blink's two eye pictures on a body; a stream of bubbles (a Bubbles child with its particle system).
+			void Blinks(GameObject body) => Add<Blink>(body, b => { b.BlinkHalf = Picture(body.name + "EyesHalf", body.transform, 0, 0.2f, 0.3f, 0.1f); b.BlinkClosed = Picture(body.name + "EyesClosed", body.transform, 0, 0.2f, 0.3f, 0.1f); });
+			ShurikenBubbleEmitter Bubbles(GameObject body) { var bubbles = Obj("Bubbles", body.transform, 0, 0.5f); Add<ParticleSystem>(bubbles); return Add<ShurikenBubbleEmitter>(bubbles); }
+			// One of the scan's movers: its pose markers (one y each) and the object it moves, playing from the start or not.
+			void Mover(GameObject scan, GameObject moved, string identifier, bool playing, AnimationCycler.LoopType loop, params float[] ys)
+			{
+				var mover = scan.AddComponent<AnimationCycler>();
+				mover.Identifier = identifier;
+				mover.IsPlaying = playing;
+				mover.LType = loop;
+				mover.TimeBetweenStates = 0.5f;
+				mover.AnimatedObject = moved;
+				mover.States = ys.Select((y, i) => Obj(identifier + i, scan.transform, 0, y)).ToArray();
+			}
+
+			// Page 18: Nigel rocks; the picture cracks on its event.
+			Prefab(18, "Nigel", () => Add<NigelScene18>(Body("Nigel", false)).gameObject);
+			Prefab(18, "Picture", () =>
+			{
+				var picture = Obj("Picture");
+				Picture("picture_normal", picture.transform, 0, 0, 1, 1);
+				Picture("picture_cracked", picture.transform, 0, 0, 1, 1).SetActive(false);
+				return Add<PictureScene18>(picture).gameObject;
+			});
+
+			// Page 19: the splash fades in and out; the water cycles faster while it splashes.
+			Prefab(19, "Splash", () => { var splash = Body("Splash", false); Add<SplashScene19>(splash, s => { s.button = Add<UIButton>(splash); s.button.SetColor(new Color(1, 1, 1, 0)); }); return splash; });
+			Prefab(19, "Water", () =>
+			{
+				var water = Body("Water", false);
+				var cycler = Cycler(water, "", PieceCycler.LoopType.LOOP, "Water0", "Water1", "Water2");
+				return Add<WaterScene19>(water, w => w.cycler = cycler).gameObject;
+			});
+
+			// Page 20: the scan bobs; on its event it finishes a bob, drops away with its red beam showing and ends the page's transition.
+			Prefab(20, "Scan", () =>
+			{
+				var scan = Obj("Scan");
+				var moved = Picture("Obj", scan.transform, 0, 0, 1, 1);
+				Obj("Bottom", moved.transform, 0, -0.5f);
+				var red = Obj("RedScanBG", scan.transform);
+				Picture("RedScan", red.transform, 0, -1, 0.2f, 2).GetComponent<Renderer>().enabled = false;
+				Obj("Top", red.transform);
+				Mover(scan, moved, "ScanNormal", true, AnimationCycler.LoopType.LOOP, 0.1f, -0.1f);
+				Mover(scan, moved, "TransitionOut", false, AnimationCycler.LoopType.HOLD_AT_END, 0, -2);
+				return Add<ScanScene20>(scan).gameObject;
+			});
+
+			// Page 22: Nemo winks on a tap once the narration is done; the fish jump in after their splashes; the glint spins and glints with the narration.
+			Prefab(22, "Nemo", () =>
+			{
+				var nemo = Body("Nemo", true);
+				Cycler(nemo, "Idle", PieceCycler.LoopType.LOOP, "Nemo22Idle0", "Nemo22Idle1");
+				Cycler(nemo, "Wink", PieceCycler.LoopType.HOLD_AT_END, "Nemo22Wink0", "Nemo22Wink1");
+				return Add<NemoScene22>(nemo, n => n.myTapInteraction = Tapped<TapInteraction>(nemo, "NemoTap")).gameObject;
+			});
+			Prefab(22, "Nigel", () =>
+			{
+				var nigel = Body("Nigel", false);
+				foreach (var (fish, x) in new[] { ("Dory", -0.3f), ("Marlin", 0.3f) })
+				{
+					var body = Picture(fish, nigel.transform, x, 0.4f, 0.4f, 0.3f);
+					Add<BoxCollider>(body);
+					Tapped<TapInteraction>(body, fish + "Tap");
+					Blinks(body);
+					TwoState(Picture(fish + "Splash", nigel.transform, x, 0.2f, 0.4f, 0.2f), PieceCycler.LoopType.HOLD_AT_END, fish + "Splash0", fish + "Splash1");
+				}
+				Picture("Marlin_Dory_Fins00_(205,310)", nigel.transform, 0, 0.5f, 0.6f, 0.1f);
+				return Add<NigelScene22>(nigel).gameObject;
+			});
+			Prefab(22, "Glint", () => { var glint = Body("Glint", false); Add<GlintScene22>(glint, g => { g.button = Add<UIButton>(glint); g.glintTimes = new[] { 0.2f }; }); return glint; });
+
+			// Page 23: Dory shrugs and shrugs back on her events.
+			Prefab(23, "Dory", () =>
+			{
+				var dory = Body("Dory", false);
+				foreach (var id in new[] { "RightIdle", "Tail" }) Cycler(dory, id, PieceCycler.LoopType.LOOP, id + "0", id + "1");
+				foreach (var id in new[] { "RightShrug", "LeftShrug", "RightShrugReverse", "LeftShrugReverse" }) Cycler(dory, id, PieceCycler.LoopType.HOLD_AT_END, id + "0", id + "1");
+				return Add<DoryScene23>(dory).gameObject;
+			});
+
+			// Page 24: the crab's claws snap at their times; the pipe blows bubbles on its events. Page 25: Marlin's bubbles.
+			Prefab(24, "Crab", () =>
+			{
+				var crab = Body("Crab", false);
+				foreach (var claw in new[] { "LeftClaw", "RightClaw" }) Cycler(crab, claw, PieceCycler.LoopType.LOOP, claw + "0", claw + "1", claw + "2");
+				return Add<CrabScene24>(crab).gameObject;
+			});
+			Prefab(24, "Pipe", () => { var pipe = Body("Pipe", false); Add<PipeScene24>(pipe, p => p.BubbleSystem = Bubbles(pipe)); return pipe; });
+			Prefab(25, "Marlin", () => { var marlin = Body("Marlin", false); Add<MarlinScene25>(marlin, m => m.BubbleSystem = Bubbles(marlin)); return marlin; });
+
+			// Page 27: Dory looks at Nemo (with her eye patch and a blink) and back.
+			Prefab(27, "Dory", () =>
+			{
+				var dory = Body("Dory", false);
+				foreach (var id in new[] { "DoryLeft", "DoryRight", "DoryTail", "DoryEyePatch" }) Cycler(dory, id, PieceCycler.LoopType.LOOP, id + "0", id + "1");
+				Blinks(dory);
+				return Add<DoryScene27>(dory).gameObject;
+			});
 		}
 	}
 }
