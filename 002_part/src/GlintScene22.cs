@@ -41,7 +41,7 @@ public class GlintScene22 : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
     {
-        if (StoryPlayer.instance.CurrentScene.Id == 22)
+        if (StoryPlayer.instance && StoryPlayer.instance.CurrentScene.Id == 22)
         {
             if (currentGlint < glintTimes.Length)
             {
