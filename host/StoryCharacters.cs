@@ -161,7 +161,7 @@ namespace Host
 				var moved = Picture("Obj", scan.transform, 0, 0, 1, 1);
 				Obj("Bottom", moved.transform, 0, -0.5f);
 				var red = Obj("RedScanBG", scan.transform);
-				Picture("RedScan", red.transform, 0, -1, 0.2f, 2).GetComponent<Renderer>().enabled = false;
+				Picture("RedBeam", red.transform, 0, -1, 0.2f, 2).GetComponent<Renderer>().enabled = false;
 				Obj("Top", red.transform);
 				Mover(scan, moved, "ScanNormal", true, AnimationCycler.LoopType.LOOP, 0.1f, -0.1f);
 				Mover(scan, moved, "TransitionOut", false, AnimationCycler.LoopType.HOLD_AT_END, 0, -2);

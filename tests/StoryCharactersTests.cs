@@ -103,5 +103,26 @@ namespace Tests
 			Assert.True(Shows("MarlinSwing2"));
 			Assert.Empty(EngineDriver.Exceptions);
 		}
+
+		[Fact]
+		public void TheScanEndsPage20sTransitionEarlyAndOnPage22TheFishJumpInAndTouchedNemoWinks()
+		{
+			using var run = OpenAt(20);
+			run.Do("wait 4");
+			// "TransitionOut" at 1 s of a 6 s transition: the scan ends its bob, shows its red beam and ends the transition.
+			Assert.Equal("        RedBeam", Line("RedBeam"));
+			string stopped = GameRun.Find("TimeInfo").GetComponent<GUIText>().text;
+			Assert.True(float.Parse(stopped, System.Globalization.CultureInfo.InvariantCulture) < 3f);
+			run.Do("wait 0.5");
+			Assert.Equal(stopped, GameRun.Find("TimeInfo").GetComponent<GUIText>().text);
+			run.Do("tap NavBar", "wait 1", "tap ListItem23", "wait 1");
+			Assert.False(Shows("Dory"));
+			run.Do("wait 4");
+			Assert.True(Shows("Dory") && Shows("MarlinSplash1"));
+			run.Do("tap Nemo(Clone)", "wait 0.1");
+			Assert.Equal("    Nemo(Clone)  (flash, playing NemoTap)", Line("Nemo"));
+			Assert.True(Shows("Nemo22Wink0") || Shows("Nemo22Wink1"));
+			Assert.Empty(EngineDriver.Exceptions);
+		}
 	}
 }
