@@ -1,4 +1,4 @@
-// The story's characters: the page prefabs the scene XML of pages 3, 4a, 21 and 26 names
+// The story's characters and page effects: the page prefabs each page's scene XML names
 // (Prefabs/Scenes/Scene_<id>/<name>), as the prefabs hold them: a body with its box collider, its tap interaction
 // (sound, flash materials, group partners, page turn), its piece cyclers with their pieces, its blink and its page script.
 using System;
@@ -32,7 +32,7 @@ namespace Host
 				Cycler(nemo, "Swim", PieceCycler.LoopType.LOOP, "Nemo2Swim0", "Nemo2Swim1");
 				Cycler(nemo, "Turn", PieceCycler.LoopType.HOLD_AT_END, "Nemo2Turn0", "Nemo2Turn1");
 				Cycler(nemo, "Sad", PieceCycler.LoopType.HOLD_AT_END, "Nemo2Sad0", "Nemo2Sad1");
-				Add<Blink>(nemo, b => { b.BlinkHalf = Picture("Nemo2EyesHalf", nemo.transform, 0, 0.2f, 0.3f, 0.1f); b.BlinkClosed = Picture("Nemo2EyesClosed", nemo.transform, 0, 0.2f, 0.3f, 0.1f); });
+				Eyes(nemo, "Nemo2");
 				Add<AppearDissapear>(nemo);
 				Add<Nemo2Scene4a>(nemo);
 				return nemo;
@@ -158,18 +158,11 @@ namespace Host
 				Add<T>(body);
 				return body;
 			}
-			// A blink's half-closed and closed eyes on the body.
-			void Eyes(GameObject body, string name)
-			{
-				Add<Blink>(body, b => { b.BlinkHalf = Picture(name + "EyesHalf", body.transform, 0, 0.2f, 0.3f, 0.1f); b.BlinkClosed = Picture(name + "EyesClosed", body.transform, 0, 0.2f, 0.3f, 0.1f); });
-			}
 			// A volcano whose script's BubbleSystem is the ShurikenBubbleEmitter, with its ParticleSystem, on its `Bubbles` child.
 			GameObject Volcano<T>(Action<T, ShurikenBubbleEmitter> set) where T : MonoBehaviour
 			{
 				var volcano = Body("Volcano", false);
-				var bubbles = Obj("Bubbles", volcano.transform, 0, 0.5f);
-				Add<ParticleSystem>(bubbles);
-				var emitter = Add<ShurikenBubbleEmitter>(bubbles);
+				var emitter = Bubbles(volcano);
 				Add<T>(volcano, v => set(v, emitter));
 				return volcano;
 			}
@@ -184,8 +177,8 @@ namespace Host
 				foreach (var id in identifiers) Cycler(body, id, PieceCycler.LoopType.LOOP, pieces + "_" + id);
 				return body;
 			}
-			void Eyes(GameObject body, string pieces) { Add<Blink>(body, b => { b.BlinkHalf = Picture(pieces + "_EyesHalf", body.transform, 0, 0.2f, 0.3f, 0.1f); b.BlinkClosed = Picture(pieces + "_EyesClosed", body.transform, 0, 0.2f, 0.3f, 0.1f); }); }
-			void Bubbles(GameObject body) { var bubbles = Obj("Bubbles", body.transform); Add<ParticleEmitter>(bubbles); Add<BubbleEmitter>(bubbles); }
+			// Pages 1 to 3 bubble through the legacy particle emitter.
+			void EmitterBubbles(GameObject body) { var bubbles = Obj("Bubbles", body.transform); Add<ParticleEmitter>(bubbles); Add<BubbleEmitter>(bubbles); }
 			string[] Frames(string name, int count) { return Enumerable.Range(0, count).Select(i => name + i).ToArray(); }
 
 			// Page 1: Marlin tugs, lets go and then bobs with Nemo; Nemo looks down and at his dad, tugs and swims off in bubbles; the shadow fades in.
@@ -199,8 +192,8 @@ namespace Host
 			{
 				var nemo = Fish(Body("Nemo", false), "Nemo1", "FinUnderPoint", "DorsalFin", "EyeWhite", "HeadFin", "LookDad", "GoToLookDown", "LookDown", "GoToLookAtDad",
 					"SmallFinIdle", "TailIdle", "BigFinTug1", "BigFinTug2", "SmallFinTug1", "SmallFinTug2", "TailTug1", "FinUnderSwim", "SmallFinSwim", "TailSwim");
-				Eyes(nemo, "Nemo1");
-				Bubbles(nemo);
+				Eyes(nemo, "Nemo1_");
+				EmitterBubbles(nemo);
 				Add<NemoScene1>(nemo);
 				return nemo;
 			});
@@ -217,8 +210,8 @@ namespace Host
 				var nemo = Fish(Body("Nemo", false), "Nemo2", "FullBody", "BigFinSwim", "DorsalFinSwim", "SmallFinSwim", "TailSwim", "DorsalFinTransitionToIdle", "TailSwimToIdle", "DorsalFinIdle", "TailIdle");
 				Cycler(nemo, "TransitionBody", PieceCycler.LoopType.HOLD_AT_END, Frames("Nemo2_TransitionBody", 5)).StateDelay = 0.1f;
 				Fish(nemo, "Nemo2", "EyePatchThinkingToExit", "BigFinExit2", "SmallFinExit2", "DorsalFinTransitionToExit", "TailIdleToExit", "ThinkingToExitBlink", "EyePatchUp", "BigFinExit");
-				Eyes(nemo, "Nemo2");
-				Bubbles(nemo);
+				Eyes(nemo, "Nemo2_");
+				EmitterBubbles(nemo);
 				Add<NemoScene2>(nemo);
 				return nemo;
 			});
@@ -229,7 +222,7 @@ namespace Host
 			{
 				var marlin = Fish(Body("Marlin", true), "Marlin3", "Dorsal", "Tail", "FinOver", "FinUnderIdle", "FinUnderToAngry", "FinUnderAngry", "FinUnderFromAngry");
 				Tapped<TapInteraction>(marlin, "MarlinTap", t => { t.AdvancesScene = true; t.othersInGroup = new[] { "Nemo(Clone)" }; });
-				Bubbles(marlin);
+				EmitterBubbles(marlin);
 				Add<MarlinScene3>(marlin);
 				return marlin;
 			});
@@ -237,8 +230,8 @@ namespace Host
 			{
 				var nemo = Fish(Body("Nemo", true), "Nemo3", "Dorsal", "TailSwim", "FinOverSwim", "LookUp", "TailSwimToIdle", "FinOverTransition", "LookTransition", "TailIdle", "FinOverIdle", "LookDown");
 				Tapped<TapInteraction>(nemo, "NemoTap", t => t.othersInGroup = new[] { "Marlin(Clone)" });
-				Eyes(nemo, "Nemo3");
-				Bubbles(nemo);
+				Eyes(nemo, "Nemo3_");
+				EmitterBubbles(nemo);
 				Add<GyroDeviation>(nemo);
 				Add<AppearDissapear>(nemo);
 				Add<NemoScene3>(nemo);
@@ -250,8 +243,8 @@ namespace Host
 					"BigFinToSwim", "SmallFinToSwim", "LookAngryToSwim", "ForcedAngryToSwimBlink", "TailSwim", "BigFinSwim", "SmallFinSwim", "LookUp");
 				Cycler(nemo, "BigFinAngry", PieceCycler.LoopType.HOLD_AT_END, Frames("NemoPose2_BigFinAngry", 2)).AtEndBroadcast = "PointEnd";
 				Cycler(nemo, "TailAngryToSwim", PieceCycler.LoopType.HOLD_AT_END, Frames("NemoPose2_TailAngryToSwim", 5)).StateDelay = 0.05f;
-				Eyes(nemo, "NemoPose2");
-				Bubbles(nemo);
+				Eyes(nemo, "NemoPose2_");
+				EmitterBubbles(nemo);
 				Add<AppearDissapear>(nemo);
 				Add<Nemo2Scene3>(nemo);
 				return nemo;
@@ -285,7 +278,7 @@ namespace Host
 			Prefab(4, "Marlin4b-2", () =>
 			{
 				var marlin = Fish(Body("Marlin4b-2", false), "Marlin4b-2", "Wet01", "WhiteEyePatch", "IrisFollow");
-				Eyes(marlin, "Marlin4b-2");
+				Eyes(marlin, "Marlin4b-2_");
 				Add<AppearDissapear>(marlin);
 				Add<Marlin2Scene4b>(marlin);
 				return marlin;
@@ -431,6 +424,20 @@ namespace Host
 			return cycler;
 		}
 
+		/// <summary>A blink's half-closed and closed eye pictures on the body, named after the prefix.</summary>
+		static void Eyes(GameObject body, string prefix)
+		{
+			Add<Blink>(body, b => { b.BlinkHalf = Picture(prefix + "EyesHalf", body.transform, 0, 0.2f, 0.3f, 0.1f); b.BlinkClosed = Picture(prefix + "EyesClosed", body.transform, 0, 0.2f, 0.3f, 0.1f); });
+		}
+
+		/// <summary>A stream of bubbles: a `Bubbles` child with its particle system and the emitter a script's BubbleSystem names.</summary>
+		static ShurikenBubbleEmitter Bubbles(GameObject body)
+		{
+			var bubbles = Obj("Bubbles", body.transform, 0, 0.5f);
+			Add<ParticleSystem>(bubbles);
+			return Add<ShurikenBubbleEmitter>(bubbles);
+		}
+
 		/// <summary>A two-state prop (Generic2State): its first piece held still, or its pieces cycling.</summary>
 		static GameObject TwoState(GameObject body, PieceCycler.LoopType loop, params string[] pieces)
 		{
@@ -442,9 +449,6 @@ namespace Host
 		/// <summary>Pages 18 to 27: the characters and props whose page scripts act on their keyframe events, taps and timers.</summary>
 		static void RegisterPages18To27()
 		{
-			// A blink's two eye pictures on a body; a stream of bubbles (a Bubbles child with its particle system).
-			void Blinks(GameObject body) => Add<Blink>(body, b => { b.BlinkHalf = Picture(body.name + "EyesHalf", body.transform, 0, 0.2f, 0.3f, 0.1f); b.BlinkClosed = Picture(body.name + "EyesClosed", body.transform, 0, 0.2f, 0.3f, 0.1f); });
-			ShurikenBubbleEmitter Bubbles(GameObject body) { var bubbles = Obj("Bubbles", body.transform, 0, 0.5f); Add<ParticleSystem>(bubbles); return Add<ShurikenBubbleEmitter>(bubbles); }
 			// One of the scan's movers: its pose markers (one y each) and the object it moves, playing from the start or not.
 			void Mover(GameObject scan, GameObject moved, string identifier, bool playing, AnimationCycler.LoopType loop, params float[] ys)
 			{
@@ -506,7 +510,7 @@ namespace Host
 					var body = Picture(fish, nigel.transform, x, 0.4f, 0.4f, 0.3f);
 					Add<BoxCollider>(body);
 					Tapped<TapInteraction>(body, fish + "Tap");
-					Blinks(body);
+					Eyes(body, body.name);
 					TwoState(Picture(fish + "Splash", nigel.transform, x, 0.2f, 0.4f, 0.2f), PieceCycler.LoopType.HOLD_AT_END, fish + "Splash0", fish + "Splash1");
 				}
 				Picture("Marlin_Dory_Fins00_(205,310)", nigel.transform, 0, 0.5f, 0.6f, 0.1f);
@@ -538,7 +542,7 @@ namespace Host
 			{
 				var dory = Body("Dory", false);
 				foreach (var id in new[] { "DoryLeft", "DoryRight", "DoryTail", "DoryEyePatch" }) Cycler(dory, id, PieceCycler.LoopType.LOOP, id + "0", id + "1");
-				Blinks(dory);
+				Eyes(dory, dory.name);
 				return Add<DoryScene27>(dory).gameObject;
 			});
 		}
