@@ -13,8 +13,6 @@ public class LightBeamScript : MonoBehaviour
 	// Update is called once per frame
 	void Update () {	
 		
-		// A page jump's cross-fade switches the main camera off for a frame: nothing to face then.
-		if (Camera.main == null) return;
 		Vector3 p = Camera.main.transform.position - transform.position;
 		// Looks at the camera at its own height, so it turns only about the vertical axis.
 		p.x = p.z = 0.0f;		

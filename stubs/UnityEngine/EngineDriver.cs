@@ -329,6 +329,8 @@ namespace UnityEngine
 				return;
 			}
 			coroutines.Remove(co);
+			// A coroutine that yielded this one goes on at once, in the same frame.
+			foreach (var waiting in coroutines.Where(c => c.wait == co && !c.done).ToList()) Advance(waiting);
 		}
 		enum Phase { Fixed, Update, EndOfFrame }
 		static bool Ready(Coroutine co, Phase phase)
