@@ -150,14 +150,6 @@ namespace Host
 			});
 			Prefab(15, "Darkness", () => Scripted<TheDarknessScene15>("Darkness"));
 
-			// A body with its page script, and its one piece cycler when it has pieces.
-			GameObject Scripted<T>(string name, params string[] pieces) where T : MonoBehaviour
-			{
-				var body = Body(name, false);
-				if (pieces.Length > 0) Cycler(body, "", PieceCycler.LoopType.LOOP, pieces);
-				Add<T>(body);
-				return body;
-			}
 			// A volcano whose script's BubbleSystem is the ShurikenBubbleEmitter, with its ParticleSystem, on its `Bubbles` child.
 			GameObject Volcano<T>(Action<T, ShurikenBubbleEmitter> set) where T : MonoBehaviour
 			{
@@ -197,12 +189,7 @@ namespace Host
 				Add<NemoScene1>(nemo);
 				return nemo;
 			});
-			Prefab(0, "Shadow", () =>
-			{
-				var shadow = Body("Shadow", false);
-				Add<ShadowScene1>(shadow);
-				return shadow;
-			});
+			Prefab(0, "Shadow", () => Scripted<ShadowScene1>("Shadow"));
 
 			// Page 2: Nemo swims in, thinks, turns (his body's fifth frame flips him) and swims out in bubbles.
 			Prefab(1, "Nemo", () =>
@@ -259,12 +246,7 @@ namespace Host
 				Add<NemoScene4a>(nemo);
 				return nemo;
 			});
-			Prefab(3, "Diver", () =>
-			{
-				var diver = Body("Diver", false);
-				Add<DiverScene4a>(diver);
-				return diver;
-			});
+			Prefab(3, "Diver", () => Scripted<DiverScene4a>("Diver"));
 
 			// Page 4b: the first marlin shows one pose at a time; the watching pose follows with its eyes, the sad one closes
 			// them; the last pose steps back during the page's transition overlay (the one to page 5).
@@ -422,6 +404,15 @@ namespace Host
 			cycler.StateDelay = 0.2f;
 			cycler.Pieces = pieces.Select(p => Picture(p, body.transform, 0, 0, 1, 1)).ToArray();
 			return cycler;
+		}
+
+		/// <summary>A body with its page script, and its one piece cycler when it has pieces.</summary>
+		static GameObject Scripted<T>(string name, params string[] pieces) where T : MonoBehaviour
+		{
+			var body = Body(name, false);
+			if (pieces.Length > 0) Cycler(body, "", PieceCycler.LoopType.LOOP, pieces);
+			Add<T>(body);
+			return body;
 		}
 
 		/// <summary>A blink's half-closed and closed eye pictures on the body, named after the prefix.</summary>
