@@ -182,6 +182,7 @@ namespace Tests
 				// "state:Talk" at 2.5 s reaches both fish; "Fade" at 3 s darkens the page.
 				run.Do("wait 2.5");
 				Assert.True(Shows("MarlinTalk") && Shows("DoryTalk"));
+				Assert.False(Shows("MarlinSwim") || Shows("MarlinIdle") || Shows("DoryIdle"));
 				run.Do("wait 1");
 				Assert.Contains("alpha 0.2", Line("Darkness"));
 				Assert.Empty(EngineDriver.Exceptions);
