@@ -619,6 +619,7 @@ public class AnimatedIcon : MonoBehaviour, Touchable {
 					// When time is before the first keyframe, the index becomes -1, so
 					// UpdatePosition skips interpolation until the first frame is reached.
 					keyFrameIndex		= keyFrameCounter - 1;
+					timeSpentOnCurrentKeyFrame = time;
 					timeLengthBetweenKeyFrames = KeyFrames[CurrentTransition][0].KeyTime;
 					return;
 				}
