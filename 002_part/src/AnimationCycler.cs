@@ -90,7 +90,9 @@ public class AnimationCycler : MonoBehaviour {
 			return;
 		}
 		
-		if (timeOnAnimation >= 1.0f && LType == LoopType.HOLD_AT_END) 
+		// Holds once the step into the last state is done (timeOnAnimation runs 0..1 with easing,
+		// in seconds without).
+		if (LType == LoopType.HOLD_AT_END && targetState.Next == null && timeOnAnimation >= (UseEasing ? 1.0f : TimeBetweenStates))
 			return;
 		
 		if (UseEasing) {
@@ -146,9 +148,10 @@ public class AnimationCycler : MonoBehaviour {
 	 * Switch once the animation has gone back to the start point.
 	 */
 	public IEnumerator SwitchCyclerAtStartOfCycle( string identifier ) {
-		// wait until animation has gone back to start
+		// wait until animation has gone back to start; checked every frame, as the window at the
+		// start can be shorter than a tenth of a second
 		while ( ( currentState != statesList.First ) || (timeOnAnimation > 0.1f) ) {
-			yield return new WaitForSeconds(0.1f);
+			yield return null;
 		}
 		SwitchCycler(identifier);
 		
