@@ -207,9 +207,9 @@ public class PieceCycler : MonoBehaviour
                 }
             }
 
-            // Broadcast fires once because HOLD_AT_END disables the cycler when it reaches the
-            // end.
-            if (LType == LoopType.HOLD_AT_END && StateIndex == Pieces.Length - 1 && AtEndBroadcast != string.Empty)
+            // Broadcast fires once, on the step that reaches the last piece; the step after it
+            // only holds and disables the cycler.
+            if (LType == LoopType.HOLD_AT_END && StateIndex == Pieces.Length - 1 && !disabled && AtEndBroadcast != string.Empty)
             {
                 BroadcastMessage(AtEndBroadcast);
             }
