@@ -174,7 +174,7 @@ public class PieceCyclerAnimationShadower : MonoBehaviour
         {
             if(CibalFrame > currentState.Value.Frame)
             {
-                framesBehind = (currentState.Value.Frame) + (cycler.Pieces.Length - targetState.Value.Frame);
+                framesBehind = (currentState.Value.Frame) + (cycler.Pieces.Length - CibalFrame);
             }
         }
    
