@@ -97,11 +97,13 @@ public class StateAnimationManager : MonoBehaviour
     }
     
     /// <summary>
-    /// Cyclers are appended to each state's list on every call without clearing, so calling this
-    /// again (ShowMe, StartOver) can add the same cycler twice.
+    /// Each state's cycler list is rebuilt on every call (ShowMe, StartOver).
     /// </summary>
     private void RefreshDisplay()
     {
+        foreach (var state in States.Values)
+            state.PieceCyclers.Clear();
+
         // Go thru each one of the Piece Cyclers in this state manager
         foreach (var pieceCycler in pieceCyclers)
         {
@@ -139,7 +141,7 @@ public class StateAnimationManager : MonoBehaviour
     }
     
     /// <summary>
-    /// Replays Start, which also reruns RefreshDisplay and re-adds cyclers to state lists.
+    /// Replays Start, which also reruns RefreshDisplay and rebuilds the state lists.
     /// </summary>
     void StartOver()
     {
@@ -412,7 +414,7 @@ public class StateAnimationManager : MonoBehaviour
         var value = reader.GetAttribute(attributeName);
 
         if (value != null)
-            return (T)Convert.ChangeType(value, typeof(T));
+            return (T)Convert.ChangeType(value, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
 
         return new T();
     }
@@ -460,7 +462,7 @@ public class StateAnimationManager : MonoBehaviour
                 writer.WriteAttributeString("InvertedX",  pair.Value.InvertedX.ToString());
                 writer.WriteAttributeString("InvertFrame",  pair.Value.InvertFrame.ToString());
                 writer.WriteAttributeString("NextState", pair.Value.NextState);
-                writer.WriteAttributeString("NextStateDelay", pair.Value.NextStateDelay.ToString());
+                writer.WriteAttributeString("NextStateDelay", pair.Value.NextStateDelay.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 
                 writer.WriteAttributeString("ForceBlink",      pair.Value.ForceBlink.ToString());
                 writer.WriteAttributeString("ForceBlinkFrame", pair.Value.ForceBlinkFrame.ToString());
