@@ -60,7 +60,7 @@ public class TapInteraction : MonoBehaviour
         OriginalMaterialsMap = new Material[0];
         BlinkMaterials       = new Material[0];
 
-        if (BlinkRenderers == null)
+        if (BlinkRenderers == null || BlinkRenderers.Length == 0)
         {
             BlinkRenderers = GetComponentsInChildren<MeshRenderer>();
         }
@@ -311,8 +311,9 @@ public class TapInteraction : MonoBehaviour
     {
         for (int i = 0; i < BlinkRenderers.Length; ++i)
         {
-            // Restoring sharedMaterial puts back the exact original, since the flash used an
-            // instanced material.
+            // Restoring sharedMaterial puts back the exact original; the instanced material the
+            // flash used is destroyed first, so flashes do not pile up materials.
+            Destroy(BlinkRenderers[i].sharedMaterial);
             BlinkRenderers[i].sharedMaterial = _originalMaterials[i];
         }
     }
