@@ -14,6 +14,7 @@ public class Generic2State : MonoBehaviour
     }
 
     private PieceCycler pieceCycler;
+    private AnimState state;
 
     void Awake()
     {
@@ -34,6 +35,7 @@ public class Generic2State : MonoBehaviour
 
     public void GoToState1()
     {
+        state = AnimState.STATE1;
         // A single-frame cycler is left alone in state 1 and shows frame 0 in state 2.
         if (pieceCycler.Pieces.Length > 1)
         {
@@ -43,6 +45,7 @@ public class Generic2State : MonoBehaviour
 
     public void GoToState2()
     {
+        state = AnimState.STATE2;
         if (pieceCycler.Pieces.Length > 1)
         {
             pieceCycler.EnableCycle();
@@ -55,9 +58,8 @@ public class Generic2State : MonoBehaviour
 
     public AnimState GetState()
     {
-        // Any frame other than 0 counts as state 2, even when the cycle passes back through frame
-        // 0.
-        if (pieceCycler.GetFrame() == 0)
+        // The state last gone to, whichever frame the cycler shows.
+        if (state == AnimState.STATE1)
         {
             return AnimState.STATE1;
         }
