@@ -381,9 +381,9 @@ public class Scene : MonoBehaviour
 			aniIcon = newGameObj.AddComponent<AnimatedIcon>();
 		}
 		
-		// This sets the GameObject name, not PrefabName, so a later call with the same name finds
-		// no match and creates another sprite.
+		// PrefabName is set too, so a later call with the same name finds this sprite.
 		aniIcon.name = name;
+		aniIcon.PrefabName = name;
 		
 		AddAnimatedIcon(aniIcon);
 		
