@@ -1,4 +1,6 @@
 // Job 8: the story's characters react to taps and to their pages' keyframe events.
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -24,6 +26,19 @@ namespace Tests
 		}
 
 		static bool Shows(string piece) { return GameRun.Find(piece) != null; }
+
+		/// <summary>A new object with one component, set up before it wakes (as a prefab's fields are).</summary>
+		static T Built<T>(string name, System.Action<T> set) where T : Component
+		{
+			var go = new GameObject(name);
+			go.SetActive(false);
+			var c = go.AddComponent<T>();
+			set(c);
+			go.SetActive(true);
+			return c;
+		}
+
+		sealed class EndCounter : MonoBehaviour { public int Count; void AtEnd() { Count++; } }
 
 		[Fact]
 		public void TapsFlashWithSoundAndPartnersTheChainClanksAndMarlinTurnsThePageOnceNarrationIsDone()
@@ -208,6 +223,64 @@ namespace Tests
 			Assert.Equal("    Nemo(Clone)  (flash, playing NemoTap)", Line("Nemo"));
 			Assert.True(Shows("Nemo22Wink0") || Shows("Nemo22Wink1"));
 			Assert.Empty(EngineDriver.Exceptions);
+		}
+
+		[Fact]
+		public void AnOutroKeyedFromHalfASecondActsAtItsTimeAfterTheIntroHasPlayed()
+		{
+			using var run = OpenAt(0);
+			run.Do("wait 7");
+			// Nemo's outro without its 0 s key (as the editor's RemoveKeyframe leaves it): he swims off at 0.5 s of the
+			// outro, which starts 2 s after the tap, however long his intro's last step took.
+			var page = StoryPlayer.instance.CurrentScene;
+			page.AnimatedIcons.Single(i => i.PrefabName == "Nemo").KeyFrames[page.TransitionOut].RemoveAt(0);
+			run.Do("tap NextButton", "wait 2.35");
+			Assert.False(Shows("Nemo1_TailSwim"));
+			run.Do("wait 0.4");
+			Assert.True(Shows("Nemo1_TailSwim"));
+			Assert.Empty(EngineDriver.Exceptions);
+		}
+
+		[Fact]
+		public void CyclersHeldAtTheEndReachTheirLastStateAndTellItOnce()
+		{
+			using var run = OpenAt(20);
+			GameObject Pose(float x) { var pose = new GameObject("Pose"); pose.transform.position = new Vector3(x, 0, 0); return pose; }
+			var eased = Built<AnimationCycler>("Eased", a => { a.LType = AnimationCycler.LoopType.HOLD_AT_END; a.UseEasing = true; a.TimeBetweenStates = 0.3f;
+				a.States = new[] { Pose(0), Pose(1), Pose(2) }; a.AnimatedObject = new GameObject("EasedMoved"); });
+			var slow = Built<AnimationCycler>("Slow", a => { a.LType = AnimationCycler.LoopType.HOLD_AT_END; a.TimeBetweenStates = 1.5f;
+				a.States = new[] { Pose(0), Pose(1) }; a.AnimatedObject = new GameObject("SlowMoved"); });
+			var counter = Built<PieceCycler>("Pieces", p => { p.LType = PieceCycler.LoopType.HOLD_AT_END; p.AtEndBroadcast = "AtEnd"; p.Pieces = new[] { Pose(0), Pose(0), Pose(0) }; })
+				.gameObject.AddComponent<EndCounter>();
+			run.Do("wait 2");
+			Assert.Equal(2f, eased.AnimatedObject.transform.position.x, 3);
+			Assert.Equal(1f, slow.AnimatedObject.transform.position.x, 3);
+			Assert.Equal(1, counter.Count);
+			Assert.Empty(EngineDriver.Exceptions);
+		}
+
+		[Fact]
+		public void AStateDelaySavedUnderOneCultureLoadsTheSameUnderAnother()
+		{
+			using var run = OpenAt(3);
+			run.Do("wait 0.5");
+			var states = GameRun.Find("Nemo2(Clone)").GetComponent<StateAnimationManager>();
+			states.States["Turn"].NextStateDelay = 1.5f;
+			var (culture, dataPath) = (CultureInfo.CurrentCulture, Application.dataPath);
+			Application.dataPath = Path.Combine(run.DataDir, "Assets");
+			Directory.CreateDirectory(Path.Combine(Application.dataPath, "Resources"));
+			try
+			{
+				foreach (var (saved, loaded) in new[] { ("de-DE", "en-US"), ("en-US", "de-DE") })
+				{
+					CultureInfo.CurrentCulture = new CultureInfo(saved);
+					states.SaveXML(Path.Combine(Application.dataPath, "Resources", "Nemo2" + saved + ".prefab"));
+					CultureInfo.CurrentCulture = new CultureInfo(loaded);
+					states.LoadXML("Assets/Resources/Nemo2" + saved + ".prefab");
+					Assert.Equal(1.5f, states.States["Turn"].NextStateDelay);
+				}
+			}
+			finally { (CultureInfo.CurrentCulture, Application.dataPath) = (culture, dataPath); }
 		}
 	}
 }
