@@ -89,6 +89,10 @@ public class SceneAudioSystem : MonoBehaviour
     /// </summary>
     private bool shouldLoop = false;
     private bool isLooping = false;
+    /// <summary>
+    /// The last scheduled LoopAudioAfterMusic, stopped when the next page schedules its own.
+    /// </summary>
+    private Coroutine loopCoroutine = null;
     
     /// <summary>
     /// Loads all possible audio clips for a single story into a SceneAudio struct.
@@ -267,9 +271,13 @@ public class SceneAudioSystem : MonoBehaviour
             //Play second part of audio: continous background noise (for end narration)
             if (scene != 28)
             {
-                // The loop is timed off the music-only clip's length, so a null
-                // NoNarrationSceneAudio throws here even when narration was played.
-                g_Instance.StartCoroutine(g_Instance.LoopAudioAfterMusic(audioClip.LoopAudio, audioClip.NoNarrationSceneAudio.length));
+                // The loop is timed off the music-only clip's length; without that clip it starts at
+                // once, as on scene 28. An earlier page's loop still waiting is cancelled first.
+                if (g_Instance.loopCoroutine != null)
+                {
+                    g_Instance.StopCoroutine(g_Instance.loopCoroutine);
+                }
+                g_Instance.loopCoroutine = g_Instance.StartCoroutine(g_Instance.LoopAudioAfterMusic(audioClip.LoopAudio, audioClip.NoNarrationSceneAudio != null ? audioClip.NoNarrationSceneAudio.length : 0));
             }
             else
             {
