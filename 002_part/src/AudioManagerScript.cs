@@ -52,9 +52,9 @@ public class AudioManagerScript : MonoBehaviour
     /// <returns><c>true</c> if this instance is paused; otherwise, <c>false</c>.</returns>
     public static bool IsPaused()
     {
-        // Paused means a clip is loaded, not playing, and its playhead has not reached the end. A
-        // clip that simply finished also reads as paused only if time stayed below length.
-        if (Instance.GetComponent<AudioSource>() && !Instance.GetComponent<AudioSource>().isPlaying && Instance.GetComponent<AudioSource>().clip != null && Instance.GetComponent<AudioSource>().clip.length > Instance.GetComponent<AudioSource>().time)
+        // Paused means a clip is loaded, not playing, and its playhead is past the start and short
+        // of the end; stopping or finishing a clip puts the playhead back to 0.
+        if (Instance.GetComponent<AudioSource>() && !Instance.GetComponent<AudioSource>().isPlaying && Instance.GetComponent<AudioSource>().clip != null && Instance.GetComponent<AudioSource>().time > 0 && Instance.GetComponent<AudioSource>().clip.length > Instance.GetComponent<AudioSource>().time)
         {
             return true;
         }
@@ -74,7 +74,9 @@ public class AudioManagerScript : MonoBehaviour
         }
 
         Instance.GetComponent<AudioSource>().loop = loop;
-        // Volume is reset to full because a previous fade may have left it at zero.
+        // Volume is reset to full because a previous fade may have left it at zero, and a fade
+        // still running is stopped so it cannot lower or pause the new clip.
+        Instance.StopAllCoroutines();
         Instance.GetComponent<AudioSource>().volume = 1;
 
         if (Camera.main != null) {
@@ -133,13 +135,14 @@ public class AudioManagerScript : MonoBehaviour
         float timeSpentFading = 0;
         GetComponent<AudioSource>().Play();
 
-        // The loop ends before the last step, so volume may finish just short of 1.
+        // The loop ends before the last step, so volume is set to full after it.
         while (timeSpentFading < fadeInTime)
         {
             GetComponent<AudioSource>().volume = Mathf.Lerp(0, 1, timeSpentFading/fadeInTime);
             timeSpentFading += Time.deltaTime;
             yield return null;
         }
+        GetComponent<AudioSource>().volume = 1;
     }
 
     /// <summary>
