@@ -81,5 +81,41 @@ namespace Tests
 			Assert.Equal("Scene 1", GameRun.Find("PageInfo").GetComponent<GUIText>().text);
 			Assert.Empty(EngineDriver.Exceptions);
 		}
+
+		static AudioClip Clip(string name, float seconds) { return AudioClip.Create(name, (int)(seconds * 44100), 1, 44100, false); }
+
+		[Fact]
+		public void APageLeftBeforeItsLoopStartsLeavesTheLoopToTheNextPageEvenWithoutMusicOnlyAudio()
+		{
+			using var run = OpenBook(new GameRun().Prefs("GameMusicSFX", 1), "ReadToMe");
+			run.Do("wait 2");
+			// A page with a 3 s intro is left at once for one whose music-only clip is absent.
+			var left = new SceneAudio(null, Clip("Intro", 3), null, Clip("LeftLoop", 1), null, 1);
+			var next = new SceneAudio(null, null, Clip("Narration", 3), Clip("NextLoop", 1), null, 2);
+			SceneAudioSystem.PlayClip(ref left, 1, null, false);
+			SceneAudioSystem.StopClip(ref left, null);
+			SceneAudioSystem.PlayClip(ref next, 2, null, false);
+			run.Do("wait 3");
+			var loop = StoryPlayer.instance.LoopaudioSource;
+			Assert.True(loop.isPlaying);
+			Assert.Same(next.LoopAudio, loop.clip);
+			Assert.Empty(EngineDriver.Exceptions);
+		}
+
+		[Fact]
+		public void NarrationPausedWithAFadeResumesAtFullVolume()
+		{
+			using var run = new GameRun("--scene", "Story").Prefs("GameMusicSFX", 1).Start();
+			run.Do("wait 1");
+			var source = AudioManagerScript.Instance.GetComponent<AudioSource>();
+			AudioManagerScript.PlayClip(Clip("Narration", 10));
+			AudioManagerScript.PauseAudio(0.5f);
+			run.Do("wait 1");
+			Assert.False(source.isPlaying);
+			AudioManagerScript.ResumeAudio(1, 0.5f);
+			run.Do("wait 1");
+			Assert.True(source.isPlaying);
+			Assert.Equal(1f, source.volume);
+		}
 	}
 }
