@@ -67,14 +67,14 @@ public class AudioAdjuster : MonoBehaviour
 						if(( increasing && next.Previous.Value > next.Value ) || ( !increasing && next.Previous.Value < next.Value)) {
 								tcount++;
 						} else {
-								// Difference between the value that ended the run and the newest
-								// value; e.g. newest 0.2, breaking value 0.5 gives 0.3, so pitch
-								// moves by 0.15.
-								waveDifference = next.Value - waveDifference;
 								break;
 						}
 						next = next.Previous;
 				}
+				// Difference between the value that ended the run (the oldest one when every value
+				// moves one way) and the newest value; e.g. newest 0.2, breaking value 0.5 gives 0.3,
+				// so pitch moves by 0.15.
+				waveDifference = next.Value - waveDifference;
 				float a = GetComponent<AudioSource>().pitch;
 				if (!increasing) {
 						a -= Mathf.Abs (waveDifference) / 2;
