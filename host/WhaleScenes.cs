@@ -61,7 +61,7 @@ namespace Host
 			});
 
 			// The fish: its animations, voice, mouth and body joints, and the collider its taps land on. Syllable
-			// buckets go from the longest limit down, as the last bucket that fits is the one chosen.
+			// buckets go from the shortest limit up, the first being the shortest syllables.
 			var dory = Obj("Dory", null, 0, 20);
 			Add<BoxCollider>(dory, b => b.size = new Vector3(420, 260, 10));
 			Add<AudioSource>(dory, a => a.playOnAwake = false);
@@ -87,9 +87,9 @@ namespace Host
 				d.SyllableInAnimation = "syllable in"; d.SyllableOutAnimation = "syllable out";
 				d.SyllableAnimations = new[]
 				{
-					new SyllableAnimation { AnimationNames = new[] { "syllable long" }, MaxSyllableLength = 1f },
-					new SyllableAnimation { AnimationNames = new[] { "syllable medium" }, MaxSyllableLength = 0.5f },
 					new SyllableAnimation { AnimationNames = new[] { "syllable short 1", "syllable short 2" }, MaxSyllableLength = 0.25f },
+					new SyllableAnimation { AnimationNames = new[] { "syllable medium" }, MaxSyllableLength = 0.5f },
+					new SyllableAnimation { AnimationNames = new[] { "syllable long" }, MaxSyllableLength = 1f },
 				};
 			});
 			Add<DoryTap>(dory, t => { t.TapCamera = cam; t.SendMessageTo = animator; });

@@ -465,13 +465,13 @@ public class DoryAnimator : MonoBehaviour
                 }
                 else if (talkTime < shortestAnimationLength)
                 {
-                    int talkSamples = (int)(talkTime * audioPlayback.clip.frequency);
+                    int shortestSamples = (int)(shortestAnimationLength * audioPlayback.clip.frequency);
                     // A short opening is stretched to the shortest first-syllable length unless
                     // the next opening starts sooner, in which case it is closed when the next one
                     // opens.
-                    if (mouthIndex == MicRecorder.MouthOpenClosePositions.Count - 2 || MicRecorder.MouthOpenClosePositions[mouthIndex + 2] > openPosition + talkSamples)
+                    if (mouthIndex == MicRecorder.MouthOpenClosePositions.Count - 2 || MicRecorder.MouthOpenClosePositions[mouthIndex + 2] > openPosition + shortestSamples)
                     {
-                        closePosition = openPosition + (int)(shortestAnimationLength * audioPlayback.clip.frequency);
+                        closePosition = openPosition + shortestSamples;
                         MicRecorder.MouthOpenClosePositions[mouthIndex + 1] = closePosition;
 
                     }
@@ -496,14 +496,16 @@ public class DoryAnimator : MonoBehaviour
                 // Find out what syllable animation is needed
                 float talkTime = (float)(closePosition - openPosition) / (float)audioPlayback.clip.frequency;
                 AnimationState talkState = null;
-                // Later buckets win, so the last bucket whose limit exceeds talkTime is chosen; the
-                // split above keeps talkTime within 1.1 times the second-to-last limit.
+                // Buckets go from the shortest limit up, so the first bucket whose limit exceeds
+                // talkTime is chosen; the split above keeps talkTime within 1.1 times the
+                // second-to-last limit.
                 foreach (var syllable in SyllableAnimations)
                 {
                     if (talkTime < syllable.MaxSyllableLength)
                     {
                         string animationName = GetRandomAnimation(syllable.AnimationNames);
                         talkState = GetComponent<Animation>()[animationName];
+                        break;
                     }
                 }
                 // Guards the speed division against zero-length openings.
