@@ -117,10 +117,11 @@ namespace Tests
 			var first = Recorder.ChunkManipulations[0].Manipulations[0];
 			Assert.Equal((2500, -3), (first.ChunkDuration, first.PitchSemitones));
 			Assert.Equal(5, Recorder.ChunkManipulations[0].Manipulations.Count);
-			// A file that isn't there leaves one default step to play back with.
+			// A file that isn't there keeps the steps loaded before.
 			run.Do("type Numbers1 Missing");
 			run.Do("tap Load");
-			Assert.Equal(1000, Recorder.ChunkManipulations[0].Manipulations.Single().ChunkDuration);
+			Assert.Equal(5, Recorder.ChunkManipulations[0].Manipulations.Count);
+			Assert.Equal(2500, Recorder.ChunkManipulations[0].Manipulations[0].ChunkDuration);
 		}
 	}
 }

@@ -59,6 +59,7 @@ public class DynamicMicRecorder : MonoBehaviour
 		MicrophoneDevice = string.Empty;
 		MicBufferLength = 15;
 		DecibelChunkSamples = 1000;
+		MouthDecibleChunkSamples = 1000;
 		BeginRecordChunks = 3;
 		EndRecordChunks = 12;
 		BeginRecordDecibelThreshold = 0;
@@ -228,6 +229,8 @@ public class DynamicMicRecorder : MonoBehaviour
 						{
 							recordStartSample += _listenClip.samples;
 						}
+						// Later chunks read in the same frame must not move the start past the onset.
+						break;
 					}
 					
 					lastDecibels.Dequeue();
@@ -694,7 +697,8 @@ public class DynamicMicRecorder : MonoBehaviour
 
 		try
 		{
-			ChunkManipulations[0].Manipulations.Clear();
+			// Read into a new list, so a missing or malformed file keeps the steps already there.
+			List<AudioManipulationParameters> loaded = new List<AudioManipulationParameters>();
 			using (StringReader reader = new StringReader(File.ReadAllText(path)))
 			{
 				string line;
@@ -713,12 +717,14 @@ public class DynamicMicRecorder : MonoBehaviour
 					parameters.GlideMilliseconds = int.Parse(splitString[2]);
 					parameters.ChunkDuration = int.Parse(splitString[3]);
 
-					ChunkManipulations[0].Manipulations.Add(parameters);
+					loaded.Add(parameters);
 				}
 			}
+			ChunkManipulations[0].Manipulations = loaded;
 		}
-		catch
+		catch (Exception e)
 		{
+			Debug.LogError("Could not load " + path + ": " + e.Message);
 			// On a read or parse failure, the list is guaranteed at least one default step,
 			// because playback indexes Manipulations[0].
 			while (ChunkManipulations[0].Manipulations.Count < 1)
