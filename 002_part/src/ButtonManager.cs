@@ -70,9 +70,14 @@ public class ButtonManager : MonoBehaviour
         }
 
         // Opens with the Settings tab: everything is hidden and all tabs set Off, then the
-        // settings page is shown and tab 0 is set On.
+        // settings page is shown (without the recording toggle on low-memory devices) and tab 0
+        // is set On.
         ClearOtherScreens();
         mButtonParent.SetActiveRecursively(true);
+        if (StoryPlayer.IsLowMemoryDevice())
+        {
+            GameObject.Find("Settings_Button_MyRec").active = false;
+        }
         mButtons[0].GetComponent<UIStateToggleBtn>().SetToggleState("On");
     }
     
