@@ -71,12 +71,12 @@ public class DoryMicPrompter : MonoBehaviour
         }
 
         // Only landscape readings update the remembered orientation; face up, portrait and others
-        // keep the last side.
+        // keep the last side. A prompt already showing moves to the new side.
         if (Input.deviceOrientation == DeviceOrientation.LandscapeLeft || Input.deviceOrientation == DeviceOrientation.LandscapeRight)
         {
             bool changed = _lastLandscapeOrientation != Input.deviceOrientation;
             _lastLandscapeOrientation = Input.deviceOrientation;
-            if (changed)
+            if (changed && (PromptLeft.active || PromptRight.active))
             {
                 ShowPrompt();
             }
