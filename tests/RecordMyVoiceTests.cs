@@ -18,13 +18,13 @@ namespace Tests
 			return new GameRun();
 		}
 
-		/// <summary>A 440 Hz tone of the given length at 44000 Hz (the game's recording rate), written as a 16-bit WAV; returns its samples.</summary>
+		/// <summary>A 440 Hz tone of the given length at 44100 Hz (the game's recording rate), written as a 16-bit WAV; returns its samples.</summary>
 		static float[] ToneBurst(string wav, float seconds)
 		{
-			var samples = new float[(int)(44000 * seconds)];
+			var samples = new float[(int)(44100 * seconds)];
 			using var w = new BinaryWriter(File.Create(wav));
 			w.Write(0x46464952); w.Write(36 + samples.Length * 2); w.Write(0x45564157);
-			w.Write(0x20746d66); w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(44000); w.Write(88000); w.Write((short)2); w.Write((short)16);
+			w.Write(0x20746d66); w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(44100); w.Write(88200); w.Write((short)2); w.Write((short)16);
 			w.Write(0x61746164); w.Write(samples.Length * 2);
 			for (int i = 0; i < samples.Length; i++)
 			{

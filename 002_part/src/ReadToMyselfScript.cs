@@ -150,7 +150,7 @@ public class ReadToMyselfScript : MonoBehaviour
             int minFreq;
             int maxFreq;
             Microphone.GetDeviceCaps(Microphone.devices[0], out minFreq, out maxFreq);
-            recordingClip = Microphone.Start(null, false, clipLength, 44000);
+            recordingClip = Microphone.Start(null, false, clipLength, 44100);
         }
     }
 
@@ -213,7 +213,7 @@ public class ReadToMyselfScript : MonoBehaviour
 
         File.WriteAllBytes(SceneAudioSystem.g_RecordingsPath + name + ".mysound", bytes);
         
-        // The rebuilt clip is mono at 44100 Hz, while recording ran at 44000 Hz.
+        // The rebuilt clip is mono at 44100 Hz, the rate the recording ran at.
         AudioClip newClip = AudioClip.Create("LoadedClip", trim_samples.Length, 1, 44100, false, false);
         newClip.SetData(trim_samples, 0);
 
