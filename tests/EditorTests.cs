@@ -125,5 +125,27 @@ namespace Tests
 			Assert.Contains("Stress Object Mem - 0", objects);
 			Assert.Empty(EngineDriver.Exceptions);
 		}
+
+		[Fact]
+		public void TheOverlayPagesForwardWithNothingLoadedYet()
+		{
+			using var run = new GameRun("--scene", "AgeGateTest").Start();
+			new GameObject("DebugSystem").AddComponent<DebugSystem>();
+			// The object list's forward button, then the page list's.
+			run.Do("wait 0.1", "tap Show", "wait 0.1", "press 420,693", "release", "wait 0.1", "tap >", "wait 0.1");
+			Assert.Contains("[Button] Hide", GameHost.Look());
+			Assert.Empty(EngineDriver.Exceptions);
+		}
+
+		[Fact]
+		public void TheOverlayDropsTheObjectsOfAPageThatGoesThoughAnotherPageSharesTheirNames()
+		{
+			Globals.CurrentSceneID = 0;
+			using var run = new GameRun("--scene", "StoryDebug").Start();
+			run.Do("wait 4", "tap NavBar", "wait 1", "tap ListItem5", "wait 6", "tap NavBar", "wait 1", "tap ListItem2", "wait 6");
+			run.Do("tap Show", "wait 0.1", "tap Log");
+			var log = File.ReadAllLines(Path.Combine(run.DataDir, "DebugLog"));
+			Assert.Equal(new[] { "BG(Clone) Mem - 0", "Nemo(Clone) Mem - 0" }, log.SkipWhile(l => l != "----Object List----").Skip(1));
+		}
 	}
 }

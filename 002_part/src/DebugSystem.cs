@@ -149,8 +149,8 @@ public class DebugSystem : MonoBehaviour
 				{
 					continue;
 				}
-				// Compare by name
-				if (_singleton._loadedObjects[i].ObjectReference.name == item.name)
+				// Compare by object, as several entries may share a name
+				if (_singleton._loadedObjects[i].ObjectReference == item)
 				{
 					_singleton._memoryUsed -= _singleton._loadedObjects[i].MemoryUsed;
 					_singleton._loadedObjects.RemoveAt(i);
@@ -275,6 +275,8 @@ public class DebugSystem : MonoBehaviour
 				
 		CalculateNumItemsPerPage();
 		CalculateNumSceneItemsPerPage();
+		CalculateMaxPages();
+		CalculateMaxScenePages();
 		// Set last so static calls made from now on see fully built lists.
 		_singleton = this;
 	}
@@ -569,16 +571,18 @@ public class DebugSystem : MonoBehaviour
 			File.Delete(file);
 		}
 
-		StreamWriter writer = File.CreateText(file);
-		writer.WriteLine("Objects Loaded - " + _loadedObjects.Count);
-		writer.WriteLine("Mem used(kb) - " + _memoryUsed);
-		writer.WriteLine("\n\n");
-		writer.WriteLine("----Object List----");
-		for (var i = 0; i < _loadedObjects.Count; ++i)
+		// Disposing the writer closes the file even when a line throws.
+		using (StreamWriter writer = File.CreateText(file))
 		{
-			writer.WriteLine(_loadedObjects[i].DebugString());
+			writer.WriteLine("Objects Loaded - " + _loadedObjects.Count);
+			writer.WriteLine("Mem used(kb) - " + _memoryUsed);
+			writer.WriteLine("\n\n");
+			writer.WriteLine("----Object List----");
+			for (var i = 0; i < _loadedObjects.Count; ++i)
+			{
+				writer.WriteLine(_loadedObjects[i].DebugString());
+			}
 		}
-		writer.Close();
 
 	}
 		
