@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -121,6 +122,21 @@ namespace Tests
 			run.Do("type Numbers1 Missing");
 			run.Do("tap Load");
 			Assert.Equal(1000, Recorder.ChunkManipulations[0].Manipulations.Single().ChunkDuration);
+		}
+
+		[Fact]
+		public void ControlPanelRowsRemovedAndAddedComeBackAsShownOnTheNextStart()
+		{
+			using var first = new GameRun("--scene", "WhaleTranslator").Prefs("Duration 0", 2500).Prefs("Duration 1", 1500)
+				.Prefs("Duration 2", 1200).Prefs("Duration 3", 1100).Prefs("Duration 4", 900).Start();
+			first.Do("tap Open Control Panel", "wait 0.1", "tap -");
+			// The frame of the tap still lays out the whole panel.
+			Assert.Contains("[Button] Save", GameHost.Look());
+			first.Do("tap Add chunk manipulation");
+			using var second = new GameRun("--scene", "WhaleTranslator");
+			File.Copy(Path.Combine(first.DataDir, "PlayerPrefs.txt"), Path.Combine(second.DataDir, "PlayerPrefs.txt"));
+			second.Start();
+			Assert.Equal(new[] { 1500, 1200, 1100, 900, 1000 }, Recorder.ChunkManipulations[0].Manipulations.Select(m => m.ChunkDuration));
 		}
 	}
 }

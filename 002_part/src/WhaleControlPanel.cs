@@ -233,9 +233,10 @@ public class WhaleControlPanel : MonoBehaviour
                                                              newManip.Tempo.ToString(),
                                                              newManip.GlideMilliseconds.ToString(),
                                                              newManip.ChunkDuration.ToString()));
-            // Keeps the saved count in step so LoadValues rebuilds the added row next session.
+            // Keeps the saved count and the added row's keys in step so LoadValues rebuilds the
+            // added row next session, not the values of a row once saved at its index.
             PlayerPrefs.SetInt("Num manipulations", _manipulationStrings.Count);
-            PlayerPrefs.Save();
+            SaveManipulationsFrom(_manipulationStrings.Count - 1);
         }
         GUILayout.Label("Remove a loop syllable by pressing the [-] button");
         // Removal is deferred until after the loop so the indices used inside it stay valid. If
@@ -251,6 +252,8 @@ public class WhaleControlPanel : MonoBehaviour
         {
             Recorder.ChunkManipulations[0].Manipulations.RemoveAt(indexForRemoval);
             _manipulationStrings.RemoveAt(indexForRemoval);
+            // The rows after the removed one move down an index, and so do their saved keys.
+            SaveManipulationsFrom(indexForRemoval);
         }
 
         GUILayout.EndScrollView();
@@ -301,6 +304,22 @@ public class WhaleControlPanel : MonoBehaviour
         return Application.persistentDataPath + "/" + _filename + ".txt";
     }
 
+    /// <summary>
+    /// Saves the keys of each row from firstIndex on under its current index, as LoadValues reads them.
+    /// </summary>
+    private void SaveManipulationsFrom(int firstIndex)
+    {
+        List<AudioManipulationParameters> manipulations = Recorder.ChunkManipulations[0].Manipulations;
+        for (int i = firstIndex; i < manipulations.Count; i++)
+        {
+            PlayerPrefs.SetInt("Pitch change " + i, manipulations[i].PitchSemitones);
+            PlayerPrefs.SetFloat("Tempo scale " + i, manipulations[i].Tempo);
+            PlayerPrefs.SetInt("Glide time " + i, manipulations[i].GlideMilliseconds);
+            PlayerPrefs.SetInt("Duration " + i, manipulations[i].ChunkDuration);
+        }
+        PlayerPrefs.Save();
+    }
+
     private void InactiveControls()
     {
         if (GUI.Button(_openClosePosition, "Open Control Panel"))
@@ -318,6 +337,7 @@ public class WhaleControlPanel : MonoBehaviour
             // The count is saved before the caller removes the row, hence Count - 1.
             PlayerPrefs.SetInt("Num manipulations", _manipulationStrings.Count - 1);
             PlayerPrefs.Save();
+            GUILayout.EndHorizontal();
             return false;
         }
         // Callers must keep manipulationIndex below both list counts, because the two lists are
