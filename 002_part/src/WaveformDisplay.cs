@@ -14,6 +14,8 @@ public class WaveformDisplay : MonoBehaviour
 
 	private void Start()
 	{
+		// GenerateTexture may have run it already; Unity still calls it once more.
+		if (_hasStarted) return;
 		_texture = new Texture2D(TextureWidth, TextureHeight, TextureFormat.RGB24, false);
 		_texture.wrapMode = TextureWrapMode.Clamp;
 		ResetTexture();
@@ -95,6 +97,7 @@ public class WaveformDisplay : MonoBehaviour
 	public void AddMarker(float position, Color32 color)
 	{
 		if (!gameObject.active && !UpdateIfNotActive) return;
+		if (!_hasStarted) Start();
 		if (position < 0 || position > 1) return;
 		// Position 1 is clamped into the last column.
 		int index = Mathf.Min((int) (position * TextureWidth), TextureWidth - 1);
@@ -109,6 +112,7 @@ public class WaveformDisplay : MonoBehaviour
 	public void AddHeightMarker(float height, float position, float length, Color32 color)
 	{
 		if (!gameObject.active && !UpdateIfNotActive) return;
+		if (!_hasStarted) Start();
 		// The run is written along a single row, so position + length must stay within 1. Even a
 		// zero length draws one pixel.
 		if (position < 0 || position > 1 || height < 0 || height > 1 || position + length > 1) return;
@@ -127,6 +131,7 @@ public class WaveformDisplay : MonoBehaviour
 	public void ApplyTexture()
 	{
 		if (!gameObject.active && !UpdateIfNotActive) return;
+		if (!_hasStarted) Start();
 		_texture.SetPixels32(_pixels);
 		_texture.Apply();
 	}
