@@ -141,7 +141,7 @@ public class BagBob : MonoBehaviour
 		if(BobSpace == Space.World)
 			InSceneNow = Vector3.Distance(transform.position, _originalBagPos + scene.transform.position) > (BobDistance*2);
 		else
-			InSceneNow = Vector3.Distance(transform.localPosition, _originalBagPos + scene.transform.localPosition) > (BobDistance*2);
+			InSceneNow = Vector3.Distance(transform.localPosition, _originalBagPos) > (BobDistance*2);
 		
 		// More than twice BobDistance from the rest point counts as having been moved elsewhere,
 		// so the pose is kept.
@@ -149,20 +149,26 @@ public class BagBob : MonoBehaviour
 			return;
 		
 		if(BobSpace == Space.World)
-			transform.position = _originalBagPos;
+			transform.position = _originalBagPos + scene.transform.position;
 		else
 			transform.localPosition = _originalBagPos;
 		
-		transform.rotation = _originalBagRot;
+		if(BobSpace == Space.World)
+			transform.rotation = _originalBagRot;
+		else
+			transform.localRotation = _originalBagRot;
 		
 		if(Fish)
 		{
 			if(BobSpace == Space.World)
-				Fish.transform.position = _originalFishPos;
+				Fish.transform.position = _originalFishPos + scene.transform.position;
 			else
 				Fish.transform.localPosition = _originalFishPos;
 			
-			Fish.transform.rotation = _originalFishRot;
+			if(BobSpace == Space.World)
+				Fish.transform.rotation = _originalFishRot;
+			else
+				Fish.transform.localRotation = _originalFishRot;
 		}
 	}
 	
@@ -173,7 +179,7 @@ public class BagBob : MonoBehaviour
 		// its final placement.
 		AnimatedIcon icon = gameObject.GetComponent<AnimatedIcon>();
 		
-		if(icon == null)
+		if(icon == null && transform.parent != null)
 			icon = transform.parent.GetComponent<AnimatedIcon>();
 		
 		if(icon != null)
