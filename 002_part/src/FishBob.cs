@@ -111,6 +111,7 @@ public class FishBob : MonoBehaviour
 				)
 			);
 			NextBobEaseIndex();
+			this._isBobbing = true;
 		}
 		
 		if (this.BobRotation != 0)
@@ -150,8 +151,6 @@ public class FishBob : MonoBehaviour
 			}
 			NextRotEaseIndex();
 			
-			// Only set when rotation runs, so a fish that bobs with BobRotation 0 still reports
-			// IsRunning as false.
 			this._isBobbing = true;
 		}
 	}
@@ -170,7 +169,7 @@ public class FishBob : MonoBehaviour
 		for (int i = 0; i < tweens.Length; i++) iTween.Stop(this.transform.gameObject, true);
 		
 		// end bob at original position
-		if (Vector3.Distance(this.transform.position, this._originalPos) > this.BobDistance*2) return;
+		if (Vector3.Distance(this.BobSpace == Space.World ? this.transform.position : this.transform.localPosition, this._originalPos) > this.BobDistance*2) return;
 		if (this.EndBackAtOriginalPos == true)
 		{
 			if (this.BobSpace == Space.World)
@@ -195,9 +194,11 @@ public class FishBob : MonoBehaviour
 		this._resetToOriginalPos = true;
 		this._currentResetTime = this._resetTime = lerpTime;
 		
-		// Turned off so EndBob does not snap back at once and undo the smooth return.
+		// Turned off for this call so EndBob does not snap back at once and undo the smooth return.
+		bool endBack = this.EndBackAtOriginalPos;
 		this.EndBackAtOriginalPos = false;
 		this.EndBob();
+		this.EndBackAtOriginalPos = endBack;
 		
 		if (this.BobSpace == Space.World)
 		{
