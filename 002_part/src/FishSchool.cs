@@ -55,7 +55,7 @@ public class FishSchool : MonoBehaviour
 			FishData nFish = new FishData();
 			nFish.Fish = (GameObject) Object.Instantiate(FishPrefabs[fishIndex]);
 			nFish.Fish.transform.position = spawnPoint;
-			nFish.OriginalPosition = spawnPoint;
+			nFish.OriginalPosition = spawnPoint - this.transform.parent.position;
 			nFish.Speed = speed;
 			
 			nFish.Fish.transform.parent = this.transform;
@@ -131,8 +131,7 @@ public class FishSchool : MonoBehaviour
 	{
 		for (int i = 0; i < _fishes.Count; ++i)
 		{
-			// OriginalPosition holds a world position, yet the parent's position is added to it
-			// again, so the reset point moves along when the parent is away from the origin.
+			// OriginalPosition is kept relative to the parent, so the reset point moves along with it.
 			_fishes[i].Fish.transform.position = _fishes[i].OriginalPosition + this.transform.parent.position;
 			
 		}
