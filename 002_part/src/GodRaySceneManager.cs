@@ -69,7 +69,7 @@ public class GodRaySceneManager : MonoBehaviour {
 	
 	public void DetachFromBG()
 	{
-		if(_currentScene < SceneGodRays.Count && _currentScene > 0 && SceneGodRays[_currentScene])
+		if(_currentScene < SceneGodRays.Count && _currentScene >= 0 && SceneGodRays[_currentScene])
 		{
 			Vector3 poz = SceneGodRays[_currentScene].transform.localPosition;
 			SceneGodRays[_currentScene].transform.parent = _LightBeamParent;
