@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class TheDarknessScene15 : MonoBehaviour
 {
-		private float firstFadeAlpha;
+		private float firstFadeAlpha = 0.5f;
 
 		private Color color;
 		private float timeSinceStart;
@@ -45,7 +45,6 @@ public class TheDarknessScene15 : MonoBehaviour
 				} else if(timeSinceStart < audioTimedFirstFade) {
 					timeSinceStart += Time.deltaTime;
 				} else {
-					// firstFadeAlpha is never assigned, so this stage stays at alpha 0.
 					color.a = Mathf.Lerp(0f,firstFadeAlpha,fadeTime/timeToFade);
 					fadeTime += Time.deltaTime;
 				}
