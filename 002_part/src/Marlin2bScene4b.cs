@@ -4,8 +4,7 @@ using System;
 public class Marlin2bScene4b : MonoBehaviour
 {
 	/// <summary>
-	/// Static, so the countdown is shared by every instance and is not reset when the scene
-	/// reloads.
+	/// Static, so the countdown is shared by every instance; GoToSad2 starts it again.
 	/// </summary>
 	static int frameDelay = 1;
 
@@ -111,6 +110,7 @@ public class Marlin2bScene4b : MonoBehaviour
 	
 	void GoToSad2()
 	{
+		frameDelay = 1;
 		nextAnimState = AnimState.SAD2;
 		ToggleAnimState();
 	}
