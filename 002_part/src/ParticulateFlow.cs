@@ -39,9 +39,7 @@ public class ParticulateFlow : MonoBehaviour
 		{
 			particles[i].position = new Vector3(particles[i].position.x, particles[i].position.y, this.transform.position.z);
 			particles[i].velocity = new Vector3(particles[i].velocity.x, particles[i].velocity.y, 0);
-			// Normalize works on a copy of the struct that the getter returns, so the stored
-			// velocity is not normalized.
-			particles[i].velocity.Normalize();
+			particles[i].velocity = particles[i].velocity.normalized;
 			
 			// HandleAccelerometerInput reads this array using indices taken from the current
 			// particles, so the particle count must stay the same or the lookup goes past the end.
