@@ -232,8 +232,8 @@ public class ParticulateSystem : MonoBehaviour
         {
             _particleCopy = _particulates[i];
             // Velocity is recomputed each frame rather than accumulated, so speed stays constant
-            // for a steady tilt and position moves by (accel + tilt) * dt squared.
-            _particleCopy.Velocity = (_particleCopy.Acceleration + _accelOffset) * dt;
+            // for a steady tilt and position moves by (accel + tilt) * dt.
+            _particleCopy.Velocity = _particleCopy.Acceleration + _accelOffset;
             _particleCopy.Position = _particleCopy.Position + _particleCopy.Velocity * dt;
 
             _particulates[i] = _particleCopy;
