@@ -47,8 +47,9 @@ public class ScanScene20 : MonoBehaviour
 		if(!isLoaded) return;
 		
 		Quaternion temp = background.transform.rotation;
-		// Copies only the raw quaternion z component, not an angle.
+		// Copies the quaternion's z and w together, so the background takes the scan object's turn about z.
 		temp.z = scanObj.transform.rotation.z;
+		temp.w = scanObj.transform.rotation.w;
 		background.transform.rotation = temp;
 		
 		
