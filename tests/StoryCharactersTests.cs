@@ -160,6 +160,81 @@ namespace Tests
 		}
 
 		[Fact]
+		public void BagsAndFishBobWhereverTheyAreAndEndBackAtTheirRestPlace()
+		{
+			using var run = OpenAt(5);
+			run.Do("wait 1");
+			BagBob rootBag = null, ownBag = null, sceneBag = null;
+			FishBob fish = null;
+			EngineDriver.Build(() =>
+			{
+				BagBob Bag(string name, Transform parent, float x, Space space) => SceneKit.Add<BagBob>(SceneKit.Picture(name, parent, x, 1, 1, 1), b =>
+				{
+					b.Fish = SceneKit.Picture(name + "Fish", parent, x, 1, 0.5f, 0.3f); b.FishShouldBob = b.FishShouldRot = b.AutoStart = true;
+					b.BobSpace = space; b.BobTime = 2; b.Multiplier = 1; b.BobDistance = 0.4f; b.FishBobDistance = 0.2f; b.BobRotation = 10;
+				});
+				// A bag with no icon at the root, one bobbing in its own space and one in world space, in a scene away from the origin.
+				rootBag = Bag("RootBag", null, -4, Space.World);
+				var far = SceneKit.Obj("Scene Far", null, 3, -2);
+				ownBag = Bag("OwnBag", far.transform, 1, Space.Self);
+				sceneBag = Bag("FarBag", far.transform, 2, Space.World);
+				fish = SceneKit.Add<FishBob>(SceneKit.Picture("BobFish", far.transform, 3, 1, 1, 1), f => { f.BobDistance = 0.4f; f.BobRotation = 5; f.AutoStart = true; });
+			});
+			run.Do("wait 1.2");
+			Assert.NotEqual(1f, rootBag.transform.position.y, 2);
+			Assert.NotEqual(1f, fish.transform.localPosition.y, 2);
+			ownBag.EndBob();
+			sceneBag.EndBob();
+			fish.EndBob();
+			Assert.Equal(new Vector3(1, 1, 0), ownBag.transform.localPosition);
+			Assert.Equal(new Vector3(5, -1, 0), sceneBag.transform.position);
+			Assert.Equal(new Vector3(5, -1, 0), sceneBag.Fish.transform.position);
+			Assert.Equal(new Vector3(3, 1, 0), fish.transform.localPosition);
+			Assert.Empty(EngineDriver.Exceptions);
+		}
+
+		[Fact]
+		public void ASchoolAwayFromTheOriginStartsOverInItsBoxAndPage1sGodRayLeavesItsBackground()
+		{
+			using var run = OpenAt(0);
+			run.Do("wait 2");
+			// Page 1 is scene 0: its god ray goes under the page's background and back to the beams.
+			var rays = Object.FindObjectOfType<GodRaySceneManager>();
+			var ray = rays.SceneGodRays[0].transform;
+			rays.AttachToBG();
+			Assert.Equal("BG(Clone)", ray.parent.name);
+			rays.DetachFromBG();
+			Assert.Equal("Light Beam Scenes", ray.parent.name);
+			Assert.Equal(new Vector3(3, 3, 0), ray.position);
+			// Three fish swim right at 3 a second from x 2..4 and start over once all are past x 6.
+			FishSchool school = null;
+			EngineDriver.Build(() =>
+			{
+				var reef = SceneKit.Obj("Reef", null, 3, -2);
+				var fish = EngineDriver.BuildPrefab(() => SceneKit.Picture("ReefFish", null, 0, 0, 0.4f, 0.2f));
+				school = SceneKit.Add<FishSchool>(SceneKit.Picture("ReefSchool", reef.transform, 0, 0, 2, 1), f => { f.NumFishes = 3; f.FishPrefabs = new[] { fish }; f.MoveSpeed = 3; f.BoundaryLimit = 3; });
+			});
+			school.SendMessage("SpawnFishes");
+			run.Do("wait 2");
+			Assert.All(school.transform.Cast<Transform>(), f =>
+			{
+				Assert.InRange(f.position.x, 2f, 7f);
+				Assert.InRange(school.transform.InverseTransformPoint(f.position).y, -0.5f, 0.5f);
+			});
+			Assert.Empty(EngineDriver.Exceptions);
+		}
+
+		[Fact]
+		public void Page15sDarknessFallsAfterItsDelayWithoutTheOutro()
+		{
+			using var run = OpenAt(15);
+			var dark = SceneKit.Add<TheDarknessScene15>(SceneKit.Picture("Dusk", null, 0, 0, 1, 1));
+			run.Do("wait 14.5");
+			Assert.True(dark.GetComponent<Renderer>().material.color.a > 0.1f);
+			Assert.Empty(EngineDriver.Exceptions);
+		}
+
+		[Fact]
 		public void TheAnglerChompsAtItsTimesWithItsGlowAndPage15sFishSwitchStatesAsTheNightFalls()
 		{
 			using (var run = OpenAt(13))
