@@ -107,7 +107,7 @@ public class AnimatedCamera: AnimatedIcon
 				isSingleTouching = true;
 			}
 			
-			else if(Input.touchCount == 0 && isSingleTouching && !Input.GetMouseButton(0))
+			else if(Input.touchCount == 0 && (isSingleTouching || isZooming) && !Input.GetMouseButton(0))
 			{
 				OnTouchEnd(0);
 				isZooming = false;
