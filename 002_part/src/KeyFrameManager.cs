@@ -121,9 +121,8 @@ public class KeyFrameManager : MonoBehaviour, Touchable {
 	#endregion
 
 	void Update() {
-		// Holding Control drags the active icon along the bar. This needs an active icon, since
-		// activeKeyFrameIcon is read without a check.
-		if (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)) {
+		// Holding Control drags the active icon along the bar, once an icon is active.
+		if ((Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)) && activeKeyFrameIcon != null) {
 			float minX = this.transform.position.x - (LengthOfBar / 2f);
 			float maxX = minX + LengthOfBar;
 			Vector3 screenPosition = InputManager.GetInput();
