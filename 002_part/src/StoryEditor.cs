@@ -87,9 +87,13 @@ public class StoryEditor : StoryPlayer {
 	}
 
 	public void ChangeSceneLength () {
-		// float.Parse throws on empty or non-numeric text, and a zero length breaks the time and
-		// position mapping.
-		float newLength = float.Parse(GameObject.Find("SceneTime").GetComponent<UITextField>().Text);
+		// Empty, non-numeric and non-positive text is not taken (a zero length breaks the time and
+		// position mapping); the field shows the current length again.
+		float newLength;
+		if (!float.TryParse(GameObject.Find("SceneTime").GetComponent<UITextField>().Text, out newLength) || !(newLength > 0)) {
+			UpdateSceneLengthText();
+			return;
+		}
 		CurrentScene.CurrentTransition.Length = newLength;
 		// Icons are redrawn because their positions scale with the length.
 		CurrentScene.KeyFrameManager.DrawKeyFramePoints(CurrentScene.FocusedAnimatedIcon.KeyFrames[CurrentScene.CurrentTransition]);
