@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -28,8 +29,8 @@ public class Transition
         // Read out XML attributes to start this particular Transition
         TransitionType = (TransitionMethod)Enum.Parse(typeof(TransitionMethod), reader.GetAttribute("Type"));
         Phase = (Phase)Enum.Parse(typeof(Phase), reader.GetAttribute("Phase"));
-        // Parsed with the current culture, like the ToString used in SaveXML.
-        Length = float.Parse(reader.GetAttribute("Length"));
+        // Parsed with the invariant culture (a dot decimal), like the ToString used in SaveXML.
+        Length = float.Parse(reader.GetAttribute("Length"), CultureInfo.InvariantCulture);
         
         // Read through each one of the AnimatedIcons of this transition
         while (reader.Read())
@@ -102,7 +103,7 @@ public class Transition
         writer.WriteStartElement("Transition");
         writer.WriteAttributeString("Type", TransitionType.ToString());
         writer.WriteAttributeString("Phase", Phase.ToString());
-        writer.WriteAttributeString("Length", Length.ToString());
+        writer.WriteAttributeString("Length", Length.ToString(CultureInfo.InvariantCulture));
         
         // Write out all our AnimatedIcon's
         writer.WriteStartElement("AnimatedIcons");
