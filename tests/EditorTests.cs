@@ -1,4 +1,5 @@
 // Jobs 14 and 15: the story editor, opened from the IMGUI scene picker, and the debug overlay.
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Host;
@@ -99,6 +100,78 @@ namespace Tests
 			run.Do("drag TimeMarker 1000,63");
 			Assert.Equal("2.00 /", TimeText());
 			Assert.Equal(-36f, frame.position.z, 3);
+		}
+
+		// A pinch whose two fingers lift in the same frame ends the zoom, so the next pinch zooms from its own spread.
+		[Fact]
+		public void APinchLiftedWithBothFingersAtOnceLeavesTheNextPinchToZoomFromItsOwnSpread()
+		{
+			using var run = new GameRun("--scene", "MainMenu");
+			Picker(run, Path.Combine(run.DataDir, "Assets"));
+			Assert.IsType<AnimatedCamera>(Page().FocusedAnimatedIcon);
+			var frame = GameRun.Find("CameraView").transform;
+			void Pinch(params (TouchPhase phase, int spread)[] steps)
+			{
+				foreach (var (phase, spread) in steps)
+				{
+					Input.QueueTouch(0, new Vector2(512 - spread, 384), phase);
+					Input.QueueTouch(1, new Vector2(512 + spread, 384), phase);
+					EngineDriver.Step();
+				}
+				run.Do("wait 0.1");
+			}
+			Pinch((TouchPhase.Began, 100), (TouchPhase.Moved, 150), (TouchPhase.Ended, 150));
+			// Spread by 100 pixels: the frame moves 12 units back.
+			Assert.Equal(-50f, frame.position.z, 3);
+			Pinch((TouchPhase.Began, 50), (TouchPhase.Ended, 50));
+			Assert.Equal(-50f, frame.position.z, 3);
+		}
+
+		// Holding Control with no key selected (the focused icon's last key removed) does nothing; a length that is empty,
+		// not a number or zero is not taken and the field shows the length again.
+		[Fact]
+		public void ControlWithNoSelectedKeyAndABadSceneLengthLeaveTheEditorAsItWas()
+		{
+			using var run = new GameRun("--scene", "MainMenu");
+			Picker(run, Path.Combine(run.DataDir, "Assets"));
+			var bar = GameRun.Find("KeyFrameManager").GetComponent<KeyFrameManager>();
+			bar.RemoveKeyframe();
+			bar.RemoveKeyframe();
+			Assert.Empty(Page().FocusedAnimatedIcon.KeyFrames[Page().TransitionIn]);
+			run.Do("key LeftControl");
+			foreach (var text in new[] { "", "abc", "0" })
+			{
+				run.Do("type SceneTime " + text);
+				run.Do("tap ChangeSceneLength");
+				Assert.Equal(2f, Page().TransitionIn.Length);
+				Assert.Equal("2", GameRun.Find("SceneTime").GetComponent<UITextField>().Text);
+			}
+			Assert.Empty(EngineDriver.Exceptions);
+		}
+
+		// A page saved where the decimal point is a dot loads with the same length where it is a comma.
+		[Fact]
+		public void ASceneLengthSavedWithADotLoadsTheSameUnderACommaLocale()
+		{
+			var (culture, uiCulture) = (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture);
+			try
+			{
+				CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = CultureInfo.GetCultureInfo("en-US");
+				using var first = new GameRun("--scene", "MainMenu");
+				string assets = Path.Combine(first.DataDir, "Assets");
+				Picker(first, assets);
+				first.Do("type SceneTime 3.5");
+				first.Do("tap ChangeSceneLength");
+				first.Do("tap Save");
+				CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = CultureInfo.GetCultureInfo("de-DE");
+				using var second = Picker(new GameRun("--scene", "MainMenu"), assets);
+				Assert.Equal(3.5f, Page().TransitionIn.Length);
+				Assert.Equal("3,5", GameRun.Find("SceneTime").GetComponent<UITextField>().Text);
+			}
+			finally
+			{
+				(CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture) = (culture, uiCulture);
+			}
 		}
 
 		[Fact]
