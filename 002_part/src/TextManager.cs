@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.IO;
+using System.Globalization;
 using System.Collections.Generic;
 
 public class TextManager : MonoBehaviour
@@ -181,23 +182,23 @@ public class TextManager : MonoBehaviour
 				// passage. A '#' inside a passage is a line break.
 				string[] temp = line.Split('|');
 				
-				textData[index].delay1 = float.Parse(temp[0]);
+				textData[index].delay1 = float.Parse(temp[0], CultureInfo.InvariantCulture);
 				
 				if(GlobalChecks.IsOnIpad())
 				{
-					textData[index].displayPos = new Vector3(float.Parse(temp[7]), float.Parse(temp[8]), float.Parse(temp[9]));
+					textData[index].displayPos = new Vector3(float.Parse(temp[7], CultureInfo.InvariantCulture), float.Parse(temp[8], CultureInfo.InvariantCulture), float.Parse(temp[9], CultureInfo.InvariantCulture));
 				}
 				else
 				{
-					textData[index].displayPos = new Vector3(float.Parse(temp[1]), float.Parse(temp[2]), float.Parse(temp[3]));
+					textData[index].displayPos = new Vector3(float.Parse(temp[1], CultureInfo.InvariantCulture), float.Parse(temp[2], CultureInfo.InvariantCulture), float.Parse(temp[3], CultureInfo.InvariantCulture));
 				}
 				
-				textData[index].startPos = new Vector3(float.Parse(temp[4]), float.Parse(temp[5]), float.Parse(temp[6]));
+				textData[index].startPos = new Vector3(float.Parse(temp[4], CultureInfo.InvariantCulture), float.Parse(temp[5], CultureInfo.InvariantCulture), float.Parse(temp[6], CultureInfo.InvariantCulture));
 			
 				textData[index].text1 = temp[10];
 				if (temp.Length > 11)
 				{
-					textData[index].delay2 = float.Parse(temp[11]);
+					textData[index].delay2 = float.Parse(temp[11], CultureInfo.InvariantCulture);
 					textData[index].text2 = temp[12];
 				}
 				else
@@ -236,11 +237,11 @@ public class TextManager : MonoBehaviour
 					{
 						if(index2 == 0)
 						{
-							timingData[index].timinglist.Add(float.Parse(timings[k]));
+							timingData[index].timinglist.Add(float.Parse(timings[k], CultureInfo.InvariantCulture));
 						}
 						else
 						{
-							timingData[index].timinglist2.Add(float.Parse(timings[k]));
+							timingData[index].timinglist2.Add(float.Parse(timings[k], CultureInfo.InvariantCulture));
 						}
 					}
 					
@@ -896,7 +897,7 @@ public class TextManager : MonoBehaviour
 				}
 			}
 		}
-		gatherTimer = gatherTime;
+		gatherTimer = secondFlockInTime;
 		
 		Color col = new Color(1, 1, 1, 0);
 		textMatNormal.color = col;
