@@ -1,4 +1,5 @@
 // Job 5: reading the story, page after page, to the end of the book.
+using System.Globalization;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -34,6 +35,33 @@ namespace Tests
 			Assert.Contains("PageInfo  (text \"Scene 2\"", page2);
 			Assert.Contains("TextManager  (text \"Page 2 begins here. / Placeholder [words.]\"", page2);
 			Assert.Empty(EngineDriver.Exceptions);
+		}
+
+		// Under a comma-decimal locale the story's text and timing files (written with dots) read as anywhere; once the
+		// first passage flocks out, the second gathers in over its half second.
+		[Fact]
+		public void ReadToMeUnderACommaLocaleHighlightsAsAnywhereAndTheSecondPassageGathersInOverHalfASecond()
+		{
+			var (culture, uiCulture) = (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture);
+			try
+			{
+				CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = CultureInfo.GetCultureInfo("de-DE");
+				using var run = OpenBook(new GameRun(), "ReadToMe");
+				run.Do("wait 1.5");
+				Assert.Contains("TextManager  (text \"Page 1 begins here. / Placeholder [words.]\"", GameHost.Look());
+				var text = TextManager.instance;
+				for (int i = 0; i < 300 && text.State != TextManager.TextManagerState.FLOCKOUT; i++) run.Do("wait 0.03");
+				for (int i = 0; i < 30 && text.State == TextManager.TextManagerState.FLOCKOUT; i++) run.Do("wait 0.03");
+				Assert.Equal(TextManager.TextManagerState.GATHERIN, text.State);
+				run.Do("wait 0.6");
+				Assert.Equal(TextManager.TextManagerState.DELAY2, text.State);
+				Assert.Contains("TextManager  (text \"The second part of page 1.\"", GameHost.Look());
+				Assert.Empty(EngineDriver.Exceptions);
+			}
+			finally
+			{
+				(CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture) = (culture, uiCulture);
+			}
 		}
 
 		[Fact]
