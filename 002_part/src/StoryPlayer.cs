@@ -584,9 +584,8 @@ public class StoryPlayer : MonoBehaviour
 
 			yield return null;
 			
-			// Started rather than waited on, so IsSwitchingScenes is cleared below while the fade
-			// runs; CrossFadeToNextScene sets it again itself.
-			StartCoroutine (this.CrossFadeToNextScene ( 0.8f ));
+			// Waited on, so IsSwitchingScenes stays set while the fade runs.
+			yield return StartCoroutine (this.CrossFadeToNextScene ( 0.8f ));
 		}
 		
 		IsSwitchingScenes = false;
