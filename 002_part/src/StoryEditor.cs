@@ -77,7 +77,9 @@ public class StoryEditor : StoryPlayer {
 
 	public void UpdateSceneWithNewKeyTime(float time) {
 		CurrentScene.MoveAllAnimatedIconsToExactTime(time);
-		KeyFrame key = CurrentScene.FocusedAnimatedIcon.GetKeyFrameAtTime(time);
+		// The key is only read: GetKeyFrameAtTime would add one where there is none (for the
+		// camera, at the editor's own view rather than the frame's).
+		KeyFrame key = CurrentScene.FocusedAnimatedIcon.HasKeyFrameAtTime(time) ? CurrentScene.FocusedAnimatedIcon.GetKeyFrameAtTime(time) : null;
 		// Keys without an event name clear the field, so a stale name is not shown.
 		if (key != null && key.EventName != null) {
 			eventTextField.Text = key.EventName;
