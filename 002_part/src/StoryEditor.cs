@@ -77,7 +77,9 @@ public class StoryEditor : StoryPlayer {
 
 	public void UpdateSceneWithNewKeyTime(float time) {
 		CurrentScene.MoveAllAnimatedIconsToExactTime(time);
-		KeyFrame key = CurrentScene.FocusedAnimatedIcon.GetKeyFrameAtTime(time);
+		// The key is only read: GetKeyFrameAtTime would add one where there is none (for the
+		// camera, at the editor's own view rather than the frame's).
+		KeyFrame key = CurrentScene.FocusedAnimatedIcon.HasKeyFrameAtTime(time) ? CurrentScene.FocusedAnimatedIcon.GetKeyFrameAtTime(time) : null;
 		// Keys without an event name clear the field, so a stale name is not shown.
 		if (key != null && key.EventName != null) {
 			eventTextField.Text = key.EventName;
@@ -87,9 +89,13 @@ public class StoryEditor : StoryPlayer {
 	}
 
 	public void ChangeSceneLength () {
-		// float.Parse throws on empty or non-numeric text, and a zero length breaks the time and
-		// position mapping.
-		float newLength = float.Parse(GameObject.Find("SceneTime").GetComponent<UITextField>().Text);
+		// Empty, non-numeric and non-positive text is not taken (a zero length breaks the time and
+		// position mapping); the field shows the current length again.
+		float newLength;
+		if (!float.TryParse(GameObject.Find("SceneTime").GetComponent<UITextField>().Text, out newLength) || !(newLength > 0)) {
+			UpdateSceneLengthText();
+			return;
+		}
 		CurrentScene.CurrentTransition.Length = newLength;
 		// Icons are redrawn because their positions scale with the length.
 		CurrentScene.KeyFrameManager.DrawKeyFramePoints(CurrentScene.FocusedAnimatedIcon.KeyFrames[CurrentScene.CurrentTransition]);
