@@ -81,5 +81,19 @@ namespace Tests
 			Assert.Equal("Scene 1", GameRun.Find("PageInfo").GetComponent<GUIText>().text);
 			Assert.Empty(EngineDriver.Exceptions);
 		}
+
+		[Fact]
+		public void CloseWhileTheEndPanelSlidesInTurnsItBackFromWhereItIs()
+		{
+			Globals.CurrentSceneID = 28;
+			using var run = new GameRun("--scene", "Story").Start();
+			for (int i = 0; i < 200 && GameRun.Find("CongratsPanel") == null; i++) run.Do("wait 0.1");
+			run.Do("wait 0.2");
+			var panel = GameRun.Find("CongratsPanel").transform;
+			float x = panel.position.x;
+			run.Do("tap CloseButton", "wait 0.1");
+			Assert.InRange(panel.position.x, x - 100f, x);
+			Assert.InRange(GameRun.Find("CongratsBackdrop").GetComponent<Renderer>().material.color.a, 0.1f, 0.5f);
+		}
 	}
 }

@@ -101,9 +101,8 @@ public class CongratsScene28 : MonoBehaviour
 			transitioningOut = true;
 			
 			// Reversing mid-way mirrors the elapsed time so the panel turns back from where it is;
-			// for example 0.3 s into an 0.8 s pan restarts the way out at 0.7. This only lines up
-			// when PanTime is 1.
-			timeSpentPanning = 1f - timeSpentPanning;
+			// for example 0.3 s into an 0.8 s pan restarts the way out at 0.5.
+			timeSpentPanning = PanTime - timeSpentPanning;
 			
 			GUIPanel.PrepareForTransitionOut();
 		}else{
