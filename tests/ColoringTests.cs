@@ -95,5 +95,20 @@ namespace Tests
 			run.Do("drag 500,400 560,400");
 			Assert.NotEmpty(Marks());
 		}
+
+		[Fact]
+		public void APixelCanvasPaintsOnlyWhereTheMouseIsOverItsOwnMesh()
+		{
+			using var run = new GameRun("--scene", "Coloring").Start();
+			var sheet = GameObject.CreatePrimitive(PrimitiveType.Quad);
+			sheet.transform.position = new Vector3(15, 0, 50);
+			sheet.transform.localScale = new Vector3(200, 150, 1);
+			sheet.AddComponent<DrawCanvaseScript>();
+			run.Do("wait 1", "press Red", "wait 0.1", "release");
+			var texture = (Texture2D)sheet.GetComponent<Renderer>().material.mainTexture;
+			Assert.DoesNotContain(texture.GetPixels32(), p => p.r == 0);
+			run.Do("press 400,300", "wait 0.1", "release");
+			Assert.Contains(texture.GetPixels32(), p => p.r == 0);
+		}
 	}
 }

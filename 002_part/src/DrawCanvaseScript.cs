@@ -37,8 +37,9 @@ public class DrawCanvaseScript : MonoBehaviour
         {
             RaycastHit hit;
 
-            // Hits without a mesh collider report zero texture coordinates.
-            if (!Physics.Raycast(mainCamera.ScreenPointToRay(Input.mousePosition), out hit))
+            // Only a hit on this object's own mesh collider gives texture coordinates on this canvas;
+            // other objects' hits (zero coordinates without a mesh collider) paint nothing.
+            if (!Physics.Raycast(mainCamera.ScreenPointToRay(Input.mousePosition), out hit) || hit.collider != GetComponent<MeshCollider>())
             {
                 return;
             }
