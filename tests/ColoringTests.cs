@@ -110,5 +110,20 @@ namespace Tests
 			run.Do("press 400,300", "wait 0.1", "release");
 			Assert.Contains(texture.GetPixels32(), p => p.r == 0);
 		}
+
+		[Fact]
+		public void TwoFingersNeedingMoreMarksThanThePoolHasDropTheRest()
+		{
+			using var run = new GameRun("--scene", "Coloring").Start();
+			run.Do("wait 1");
+			Input.QueueTouch(0, new Vector2(190, 100), TouchPhase.Began);
+			Input.QueueTouch(1, new Vector2(500, 200), TouchPhase.Began);
+			EngineDriver.Step();
+			Input.QueueTouch(0, new Vector2(950, 670), TouchPhase.Moved);
+			Input.QueueTouch(1, new Vector2(520, 200), TouchPhase.Moved);
+			EngineDriver.Step();
+			Assert.Empty(EngineDriver.Exceptions);
+			Assert.Equal(400, Marks().Length);
+		}
 	}
 }

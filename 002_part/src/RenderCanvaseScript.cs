@@ -82,7 +82,7 @@ public class RenderCanvaseScript : MonoBehaviour {
 			// Each finger keeps its own stroke state by fingerId so simultaneous fingers do not
 			// join into one line.
 			foreach (Touch t in Input.touches) {
-				if (t.phase == TouchPhase.Ended) {
+				if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) {
 					if (lastTouchPositions.ContainsKey (t.fingerId)) {
 						lastTouchPositions.Remove (t.fingerId);
 					}
@@ -129,10 +129,12 @@ public class RenderCanvaseScript : MonoBehaviour {
 					float mag = dir.magnitude;
 
 					float currentMag = 0.0f;
+					if (pmIndex > poolSize - 1)
+						break;
 					PaintMarkers [pmIndex++].transform.position = a;
 					// When a equals b, mag is 0 and 0/0 is NaN, so the loop body never runs and
 					// only the start mark is placed.
-					while (currentMag / mag <= 1.0f) {
+					while (pmIndex < poolSize && currentMag / mag <= 1.0f) {
 						float lerpValue = currentMag / mag;
 						PaintMarkers [pmIndex].transform.position = Vector3.Lerp (a, b, lerpValue);
 						pmIndex++;
