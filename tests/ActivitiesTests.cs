@@ -42,5 +42,17 @@ namespace Tests
 			Assert.Equal(activity, PlayerPrefs.GetInt("ActivityIndex"));
 			if (key != null) Assert.Equal(index, PlayerPrefs.GetInt(key));
 		}
+
+		[Fact]
+		public void AnInputBlockerGoneBeforeItsTimeLeavesTheButtonsWorking()
+		{
+			using var run = new GameRun("--scene", "ActivitiesHome").Prefs("ActivityIndex", 13).Start();
+			run.Do("wait 1.5");
+			var blocker = new GameObject("Blocker").AddComponent<BlockInput>();
+			run.Do("wait 0.5");
+			Object.Destroy(blocker.gameObject);
+			run.Do("wait 1", "tap DoryButton", "wait 1");
+			Assert.Equal("WhaleTranslator", Application.loadedLevelName);
+		}
 	}
 }

@@ -7,6 +7,8 @@ using System.Collections;
 /// </summary>
 public class BlockInput : MonoBehaviour {
     public float BlockTime = 1.0f;
+	// The UIManager locked by the coroutine, until it is unlocked.
+	UIManager lockedUI;
 	// Use this for initialization
 	void Start () {
 	}
@@ -21,10 +23,17 @@ public class BlockInput : MonoBehaviour {
 	
     IEnumerator LockInputCoroutine()
     {
-		UIManager.instance.LockInput();
-		// If the object is destroyed or disabled during this wait, the coroutine stops and
-		// UnlockInput is never reached.
+		lockedUI = UIManager.instance;
+		lockedUI.LockInput();
+		// If the object is destroyed or disabled during this wait, the coroutine stops before
+		// this point, and OnDisable unlocks instead.
 		yield return new WaitForSeconds(BlockTime);
-		UIManager.instance.UnlockInput();
+		OnDisable();
     }
+
+	void OnDisable()
+	{
+		if (lockedUI) lockedUI.UnlockInput();
+		lockedUI = null;
+	}
 }
