@@ -77,6 +77,19 @@ namespace Tests
 		}
 
 		[Fact]
+		public void APieceSentToASpotBringsItsOffCentreColliderThere()
+		{
+			using var run = new GameRun("--scene", "Puzzle(1.5)-Puzzle1").Start();
+			run.Do("wait 1");
+			var piece = GameRun.Find("Pieces1_Easy");
+			piece.GetComponent<BoxCollider>().center = new Vector3(10, 5, 0);
+			piece.GetComponent<AtlasedPuzzlePiece>().SetTargetPos(new Vector3(-150, 0, 0));
+			run.Do("wait 3");
+			var centre = piece.GetComponent<Collider>().bounds.center;
+			Assert.Equal((-150f, 0f), ((float)Math.Round(centre.x, 2), (float)Math.Round(centre.y, 2)));
+		}
+
+		[Fact]
 		public void TheOlderPuzzleSnapsEasyPiecesShowsTheFinishedPictureAndGoesOnToMedium()
 		{
 			using var run = new GameRun("--scene", "PuzzleStart").Start();

@@ -92,6 +92,7 @@ public class AtlasedPuzzlePiece : MonoBehaviour, Touchable {
 				// with no placement check.
 				mBeingTouched = false;
 				mTouchIndex = -1;	
+				PuzzleGameManager.PieceDragging = false;
 				worldVec = transform.position;
 			}
 		}
@@ -159,9 +160,9 @@ public class AtlasedPuzzlePiece : MonoBehaviour, Touchable {
 	
 	public void SetTargetPos(Vector3 pos)
 	{
-		// The target is shifted by the collider's scaled centre so the collider, not the pivot,
-		// lands on pos.
-		mCurrentTargetPos = pos - getOffsetPosition();
+		// The target is shifted by the collider's scaled centre (already negated by
+		// getOffsetPosition) so the collider, not the pivot, lands on pos.
+		mCurrentTargetPos = pos + getOffsetPosition();
 	}
 	
 	//Touchable Implementation
