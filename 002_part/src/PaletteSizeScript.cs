@@ -52,7 +52,7 @@ public class PaletteSizeScript : MonoBehaviour, Touchable
             Color pencilColor = canvaseScript.GetPaintColor();
 
             // Inverting the paint color makes the backing contrast with the selected color.
-            backerObject.GetComponent<MeshRenderer>().material.color = new Color(255 - pencilColor.r, 255 - pencilColor.g, 255 - pencilColor.b);
+            backerObject.GetComponent<MeshRenderer>().material.color = new Color(1f - pencilColor.r, 1f - pencilColor.g, 1f - pencilColor.b);
         }
     }
 
