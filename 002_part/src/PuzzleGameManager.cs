@@ -19,6 +19,9 @@ public class PuzzleGameManager : MonoBehaviour
 	/// </summary>
 	private int mCongratsIndex;
 	
+	//the delayed congrats screen PlayFinishedPuzzle started, stopped when a level starts.
+	private Coroutine mShowCongrats;
+	
 	//our various Puzzle Setups for the different difficulties,
 	//including the pieces of the different puzzles.
 	private List<GameObject> mEasyPieces = new List<GameObject>();
@@ -480,9 +483,11 @@ public class PuzzleGameManager : MonoBehaviour
 		}
 	}
 	
-    // resets the finished puzzle, not needed anymore (was needed when it was an image and not just a plane)
+    // resets the finished puzzle: a level started during the delay hides the picture and keeps the congrats screen from showing
 	private void ResetFinishedPuzzle ()
 	{
+		if (mShowCongrats != null) StopCoroutine (mShowCongrats);
+		mFinishedPuzzle.active = false;
 	}
 	
     // Shows the finished puzzle plane and the congrats screen after a delay
@@ -493,7 +498,7 @@ public class PuzzleGameManager : MonoBehaviour
 		mFinishedPuzzle.active = true;
 		// The congrats screen appears 1.5 s after the finished picture. Its mode is read when the
 		// delay ends, not now.
-		StartCoroutine (ShowCongratsDelayed());
+		mShowCongrats = StartCoroutine (ShowCongratsDelayed());
 	}
 	
 	/// <summary>
