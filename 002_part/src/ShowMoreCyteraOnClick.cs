@@ -17,8 +17,10 @@ public class ShowMoreCyteraOnClick : MonoBehaviour {
 			if (isNetworkAvailable ()) 
 			{
 				EtceteraAndroid.showAlert("Confirm", "Do you wish to leave the app?", "Yes", "No");
-				// Subscribes per prompt and unsubscribes on the first answer, so one answer is
-				// never handled twice.
+				// Subscribes per prompt and unsubscribes on the first answer; a subscription left by
+				// a prompt dismissed without an answer is dropped first, so one answer is never
+				// handled twice.
+				EtceteraAndroidManager.alertButtonClickedEvent -= alertViewClickedButton;
 				EtceteraAndroidManager.alertButtonClickedEvent += alertViewClickedButton;
 			} 
 	}
@@ -39,7 +41,7 @@ public class ShowMoreCyteraOnClick : MonoBehaviour {
 				AndroidJavaObject launchCyteraStore = new AndroidJavaObject("android.content.Intent", new object[2]{currentActivity, new AndroidJavaClass("com.mobilenetwork.referralstore.DMNReferralStoreActivity")});
 		
 				// Adding the FLAG_ACTIVITY_BROUGHT_TO_FRONT flag.  To make sure we don't have to close the referral store when we switch back to the application
-				int FLAG_ACTIVITY_BROUGHT_TO_FRONT = 0x00010000;
+				int FLAG_ACTIVITY_BROUGHT_TO_FRONT = 0x00400000;
 		        launchCyteraStore.Call<AndroidJavaObject>("addFlags", new object[1]{FLAG_ACTIVITY_BROUGHT_TO_FRONT});
 				
 				// Passes this activity's class name so the store can return to the app.
