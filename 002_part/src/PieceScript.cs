@@ -166,6 +166,11 @@ public class PieceScript : MonoBehaviour, Touchable
     }
     void OnMouseUp()
     {
+        // Only a piece being dragged is dropped.
+        if (tracking == false)
+        {
+            return;
+        }
         Vector3 targetPoint = (targetLocation - transform.position);
         float len = targetPoint.magnitude;
         // Success only within tolerance world units of the target; otherwise the piece stays
