@@ -56,7 +56,7 @@ public class AgeGate : MonoBehaviour {
 		
 		for (int i = 0; i < clueCount; i++) 
 		{
-			clues[i] = Random.Range(0, 9);
+			clues[i] = Random.Range(0, clueList.Length);
 			// Every Text under clueText, including one on clueText itself, gets the same clue
 			// string.
 			foreach(Text aLabel in clueText.GetComponentsInChildren<Text>())
