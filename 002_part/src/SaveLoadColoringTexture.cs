@@ -31,6 +31,7 @@ public class SaveLoadColoringTexture : MonoBehaviour {
 			tex.Apply ();
 
 			byte[] bytes = tex.EncodeToPNG();
+			Destroy (tex);
 
 			textName = "1";
 			File.WriteAllBytes (path+ textName +".image", bytes);
