@@ -55,7 +55,7 @@ public class CyteraAdReader : MonoBehaviour, IWebViewReceiver
 		private void OnGUI()
 		{
 				float webViewX = 88;
-				float webViewWidth = 0.8450704f;
+				float webViewWidth = Screen.width * 0.8450704f;
 
 				Rect location = new Rect(webViewX, WebViewAreaIPhone.y, webViewWidth, WebViewAreaIPhone.height);
 				GUI.Button(location, "iPhone");
@@ -132,6 +132,7 @@ public class CyteraAdReader : MonoBehaviour, IWebViewReceiver
 				sb.Append("<img src=\"");
 				sb.Append(SecurityElement.Escape(ad.ImageUrl));
 				sb.Append("\" />");
+				sb.Append("</a>");
 				sb.Append("</body></html>");
 
 				return sb.ToString();
