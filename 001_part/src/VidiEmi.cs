@@ -32,6 +32,6 @@ public class VidiEmi : MonoBehaviour
     {
         return Regex.IsMatch(
                 emailAddress,
-                @"[A-Za-z0-9._%+-]+@[A-Za-z0-9.-]+\.[A-Za-z]{2,4}");
+                @"^[A-Za-z0-9._%+-]+@[A-Za-z0-9.-]+\.[A-Za-z]{2,4}$");
     }
 }
