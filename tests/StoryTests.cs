@@ -144,6 +144,21 @@ namespace Tests
 			run.Do("wait 1");
 			Assert.True(source.isPlaying);
 			Assert.Equal(1f, source.volume);
+			Assert.Empty(EngineDriver.Exceptions);
+		}
+
+		[Fact]
+		public void CloseWhileTheEndPanelSlidesInTurnsItBackFromWhereItIs()
+		{
+			Globals.CurrentSceneID = 28;
+			using var run = new GameRun("--scene", "Story").Start();
+			for (int i = 0; i < 200 && GameRun.Find("CongratsPanel") == null; i++) run.Do("wait 0.1");
+			run.Do("wait 0.2");
+			var panel = GameRun.Find("CongratsPanel").transform;
+			float x = panel.position.x;
+			run.Do("tap CloseButton", "wait 0.1");
+			Assert.InRange(panel.position.x, x - 100f, x);
+			Assert.InRange(GameRun.Find("CongratsBackdrop").GetComponent<Renderer>().material.color.a, 0.1f, 0.5f);
 		}
 	}
 }
