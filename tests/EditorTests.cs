@@ -149,9 +149,9 @@ namespace Tests
 			Assert.Empty(EngineDriver.Exceptions);
 		}
 
-		// A page saved where the decimal point is a dot loads with the same length where it is a comma.
+		// A page saved where the decimal point is a dot loads with the same length where it is a comma, and saved there keeps its dots.
 		[Fact]
-		public void ASceneLengthSavedWithADotLoadsTheSameUnderACommaLocale()
+		public void ASceneSavedWithADotLoadsTheSameUnderACommaLocaleAndIsSavedWithDotsThere()
 		{
 			var (culture, uiCulture) = (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture);
 			try
@@ -167,6 +167,12 @@ namespace Tests
 				using var second = Picker(new GameRun("--scene", "MainMenu"), assets);
 				Assert.Equal(3.5f, Page().TransitionIn.Length);
 				Assert.Equal("3,5", GameRun.Find("SceneTime").GetComponent<UITextField>().Text);
+				// Saved again there, its keyframes keep their dots and load back the same.
+				var keys = Page().AnimatedIcons.SelectMany(i => i.KeyFrames[Page().TransitionIn]).Select(k => k.KeyTime).ToList();
+				second.Do("tap Save");
+				using var third = Picker(new GameRun("--scene", "MainMenu"), assets);
+				Assert.Equal(keys, Page().AnimatedIcons.SelectMany(i => i.KeyFrames[Page().TransitionIn]).Select(k => k.KeyTime));
+				Assert.Empty(EngineDriver.Exceptions);
 			}
 			finally
 			{

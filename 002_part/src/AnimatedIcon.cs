@@ -154,11 +154,11 @@ public class AnimatedIcon : MonoBehaviour, Touchable {
 		if(iconWidth != null && iconHeight != null) {
 			IsAEIcon = true;
 			
-			IconWidth = float.Parse(iconWidth);
-			IconHeight = float.Parse(iconHeight);
+			IconWidth = float.Parse(iconWidth, System.Globalization.CultureInfo.InvariantCulture);
+			IconHeight = float.Parse(iconHeight, System.Globalization.CultureInfo.InvariantCulture);
 			
-			CompositionWidth = float.Parse(compWidth);
-			CompositionHeight = float.Parse(compHeight);
+			CompositionWidth = float.Parse(compWidth, System.Globalization.CultureInfo.InvariantCulture);
+			CompositionHeight = float.Parse(compHeight, System.Globalization.CultureInfo.InvariantCulture);
 			
 			if(PrefabName == "Main Camera") {
 				IsAECamera = true;
@@ -253,7 +253,7 @@ public class AnimatedIcon : MonoBehaviour, Touchable {
 			}
 			else if(reader.Name == "Comment") {
 				IconComment comment = new IconComment();
-				comment.Time = float.Parse(reader.GetAttribute("time"));
+				comment.Time = float.Parse(reader.GetAttribute("time"), System.Globalization.CultureInfo.InvariantCulture);
 				// ReadInnerXml advances the reader past the Comment element, so the outer loop
 				// continues at the next node.
 				comment.Comment = (string)reader.ReadInnerXml();

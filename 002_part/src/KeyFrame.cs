@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -117,25 +118,25 @@ public class KeyFrame
 				writer.WriteElementString("Event", EventName);
 			}
 			writer.WriteElementString("EaseType", EaseType.ToString());
-			writer.WriteElementString("KeyTime", KeyTime.ToString());
+			writer.WriteElementString("KeyTime", KeyTime.ToString(CultureInfo.InvariantCulture));
 
 			writer.WriteStartElement("Position");
-			writer.WriteElementString("X", Position.x.ToString());
-			writer.WriteElementString("Y", Position.y.ToString());
-			writer.WriteElementString("Z", Position.z.ToString());
+			writer.WriteElementString("X", Position.x.ToString(CultureInfo.InvariantCulture));
+			writer.WriteElementString("Y", Position.y.ToString(CultureInfo.InvariantCulture));
+			writer.WriteElementString("Z", Position.z.ToString(CultureInfo.InvariantCulture));
 			writer.WriteEndElement();
 
 			writer.WriteStartElement("Rotation");
-			writer.WriteElementString("W", Rotation.w.ToString());
-			writer.WriteElementString("X", Rotation.x.ToString());
-			writer.WriteElementString("Y", Rotation.y.ToString());
-			writer.WriteElementString("Z", Rotation.z.ToString());
+			writer.WriteElementString("W", Rotation.w.ToString(CultureInfo.InvariantCulture));
+			writer.WriteElementString("X", Rotation.x.ToString(CultureInfo.InvariantCulture));
+			writer.WriteElementString("Y", Rotation.y.ToString(CultureInfo.InvariantCulture));
+			writer.WriteElementString("Z", Rotation.z.ToString(CultureInfo.InvariantCulture));
 			writer.WriteEndElement();
 
 			writer.WriteStartElement("Scale");
-			writer.WriteElementString("X", Mathf.Abs(Scale.x).ToString());
-			writer.WriteElementString("Y", Scale.y.ToString());
-			writer.WriteElementString("Z", Scale.z.ToString());
+			writer.WriteElementString("X", Mathf.Abs(Scale.x).ToString(CultureInfo.InvariantCulture));
+			writer.WriteElementString("Y", Scale.y.ToString(CultureInfo.InvariantCulture));
+			writer.WriteElementString("Z", Scale.z.ToString(CultureInfo.InvariantCulture));
 			writer.WriteEndElement();
 
 			// Always writes an explicit closing tag rather than a self-closing one.

@@ -10,7 +10,9 @@ public class LeaveAppButton : MonoBehaviour
 		{
 			EtceteraAndroid.showAlert ("Confirm", "Do you wish to exit the app?", "Yes", "No");
 			// The handler is added after the alert is shown and removes itself on the first
-			// answer, so the dialog's reply is handled once.
+			// answer; one left by an alert dismissed without an answer is dropped first, so the
+			// dialog's reply is handled once.
+			EtceteraAndroidManager.alertButtonClickedEvent -= alertViewClickedButton;
 			EtceteraAndroidManager.alertButtonClickedEvent += alertViewClickedButton;
 		}
 		else

@@ -37,6 +37,9 @@ public class OpenWebsiteOnClick : MonoBehaviour
 		if(Application.platform == RuntimePlatform.Android)
 		{
 			EtceteraAndroid.showAlert ("Confirm", "Do you wish to leave the app?", "Yes", "No");
+			// A handler left by an alert dismissed without an answer is dropped first, so one
+			// answer opens the address once.
+			EtceteraAndroidManager.alertButtonClickedEvent -= alertViewClickedButton;
 			EtceteraAndroidManager.alertButtonClickedEvent += alertViewClickedButton;
 		}else
 		return;

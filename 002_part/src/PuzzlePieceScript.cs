@@ -223,9 +223,9 @@ public class PuzzlePieceScript : MonoBehaviour, Touchable
     /// <param name="pos">Position.</param>
     public void SetTargetPos (Vector3 pos)
 	{
-        // The collider-center offset is subtracted so the visible piece, not its pivot, lands on
-        // the slot.
-        mCurrentTargetPos = pos - getOffsetPosition();
+        // The collider-center offset (already negated by getOffsetPosition) is added so the
+        // visible piece, not its pivot, lands on the slot.
+        mCurrentTargetPos = pos + getOffsetPosition();
     }
     #endregion
     #region Touchable
