@@ -42,14 +42,9 @@ public class CyteraAdReader : MonoBehaviour, IWebViewReceiver
 				//
 				Ad ad = PickAd(www.text);
 
-				//
-				// Calculate rect for the native webview.
-
-				Rect webViewArea = WebViewAreaIPhone;
-
 				// An empty list gives the default Ad: nothing to show.
 				if (ad.ImageUrl != null || ad.LinkUrl != null)
-					_webViewPtr = WebView.ShowWebViewWithPage(webViewArea, BuildHtmlForAd(ad));
+					_webViewPtr = WebView.ShowWebViewWithPage(WebViewAreaIPhone, BuildHtmlForAd(ad));
 		}
 
 		private void OnGUI()

@@ -11,10 +11,8 @@ public class WebView : MonoBehaviour
 
     private void OnEnable()
     {
-		string url = iPhoneURL;
-		
         // The handle is kept so OnDisable hides this same view.
-        _webViewPtr = ShowWebView(new Rect(ScreenRect.x, ScreenRect.y, ScreenRect.width, ScreenRect.height), url);
+        _webViewPtr = ShowWebView(ScreenRect, iPhoneURL);
     }
 
     private void OnDisable()
@@ -26,13 +24,13 @@ public class WebView : MonoBehaviour
     {
         Debug.Log("Show Web View | Area: " + area + ", URL: " + url);
         // Returns a zero handle; HideWebView never reads it.
-        return new IntPtr(0);
+        return IntPtr.Zero;
     }
 
     public static IntPtr ShowWebViewWithPage(Rect area, string page)
     {
         Debug.Log("Show Web View | Area: " + area + ", Page:\n" + page);
-        return new IntPtr(0);
+        return IntPtr.Zero;
     }
 
     public static void HideWebView(IntPtr webView)
