@@ -764,7 +764,7 @@ public class Scene : MonoBehaviour
 			newListItem.AddInputDelegate(AnimatedIconClickDelegate);
 			newListItem.Data = icon;
 			newListItem.Text = icon.PrefabName;
-			SpriteText newItemText = newListItem.transform.GetChild(0).GetComponent<SpriteText>() as SpriteText;
+			SpriteText newItemText = newListItem.transform.GetChild(0).GetComponent<SpriteText>();
 			newItemText.SetCharacterSize(30.0f);
 			newItemText.SetColor(Color.red);
 		}
@@ -1037,7 +1037,7 @@ public class Scene : MonoBehaviour
 			if(focusedAnimatedIconText != null)
 				focusedAnimatedIconText.SetColor(Color.red);
 			
-			focusedAnimatedIconText = pointer.targetObj.transform.GetChild(0).GetComponent<SpriteText>() as SpriteText;
+			focusedAnimatedIconText = pointer.targetObj.transform.GetChild(0).GetComponent<SpriteText>();
 			focusedAnimatedIconText.SetColor(Color.green);
 		}
 	}
