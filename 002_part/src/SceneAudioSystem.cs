@@ -371,8 +371,8 @@ public class SceneAudioSystem : MonoBehaviour
         }
         int clipLength = floats.Length;
         // Treated as mono at 44100 Hz, so 441000 floats give a 10 second clip.
-        int samples = 44100;
-        AudioClip audioClip = AudioClip.Create("LoadedClip", clipLength, 1, samples, false,false);
+        int frequency = 44100;
+        AudioClip audioClip = AudioClip.Create("LoadedClip", clipLength, 1, frequency, false,false);
         audioClip.SetData(floats, 0);
         return audioClip;
     }
