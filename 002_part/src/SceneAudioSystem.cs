@@ -490,7 +490,7 @@ public class SceneAudioSystem : MonoBehaviour
             AudioListener[] audioArray = (AudioListener[])FindObjectsOfType(typeof(AudioListener));
             foreach (AudioListener au in audioArray)
             {
-                if (PlayerPrefs.GetInt(Globals.SettingsUseMusicSFXString, 1) == 1)
+                if (PlayerPrefs.GetInt(Globals.SettingsUseMusicSFXString, Globals.SettingsDefaultUseMusicSFXValue) == 1)
                 {
                     au.enabled = true;
                 }
