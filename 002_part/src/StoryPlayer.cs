@@ -314,8 +314,7 @@ public class StoryPlayer : MonoBehaviour
 		else if(IsLowMemoryDevice())
 		{
 			// Pre-increments so the low-memory path goes straight to the following scene id.
-			int id = ++CurrentSceneId;
-			LowMemorySwitchDirectlyToScene(id);
+			LowMemorySwitchDirectlyToScene(++CurrentSceneId);
 			yield break;
 		}
 	}
