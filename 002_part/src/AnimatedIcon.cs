@@ -69,7 +69,7 @@ public class AnimatedIcon : MonoBehaviour, Touchable {
 
 		GameObject keyFrameManagerObject = GameObject.Find("KeyFrameManager");
 		if(keyFrameManagerObject != null) {
-			keyFrameManager = (KeyFrameManager) keyFrameManagerObject.GetComponent<KeyFrameManager>();
+			keyFrameManager = keyFrameManagerObject.GetComponent<KeyFrameManager>();
 		}
 	}
 
@@ -256,7 +256,7 @@ public class AnimatedIcon : MonoBehaviour, Touchable {
 				comment.Time = float.Parse(reader.GetAttribute("time"), System.Globalization.CultureInfo.InvariantCulture);
 				// ReadInnerXml advances the reader past the Comment element, so the outer loop
 				// continues at the next node.
-				comment.Comment = (string)reader.ReadInnerXml();
+				comment.Comment = reader.ReadInnerXml();
 				IconComments.Add(comment);
 			}
 		}
@@ -419,7 +419,7 @@ public class AnimatedIcon : MonoBehaviour, Touchable {
 		}
 		
 		float totalKeyFrameTime 	= endKeyFrame.KeyTime - startKeyFrame.KeyTime;
-		float t 					= (float) GetLerpTimeBetweenKeyFrames(startKeyFrame, endKeyFrame, currentTime, totalKeyFrameTime);
+		float t 					= GetLerpTimeBetweenKeyFrames(startKeyFrame, endKeyFrame, currentTime, totalKeyFrameTime);
 		
 		HasAnchorPoint = true;
 		AEAnchorPoint = Vector3.Lerp(startKeyFrame.AnchorPoint, endKeyFrame.AnchorPoint, t);
@@ -454,7 +454,7 @@ public class AnimatedIcon : MonoBehaviour, Touchable {
 		}
 		
 		float totalKeyFrameTime 	= endKeyFrame.KeyTime - startKeyFrame.KeyTime;
-		float t 					= (float) GetLerpTimeBetweenKeyFrames(startKeyFrame, endKeyFrame, currentTime, totalKeyFrameTime);
+		float t 					= GetLerpTimeBetweenKeyFrames(startKeyFrame, endKeyFrame, currentTime, totalKeyFrameTime);
 		
 		SetPositionWithAnchorPoint(Vector3.Lerp(startKeyFrame.Position, endKeyFrame.Position, t));
 	}
@@ -488,7 +488,7 @@ public class AnimatedIcon : MonoBehaviour, Touchable {
 		}
 		
 		float totalKeyFrameTime 	= endKeyFrame.KeyTime - startKeyFrame.KeyTime;
-		float t 					= (float) GetLerpTimeBetweenKeyFrames(startKeyFrame, endKeyFrame, currentTime, totalKeyFrameTime);
+		float t 					= GetLerpTimeBetweenKeyFrames(startKeyFrame, endKeyFrame, currentTime, totalKeyFrameTime);
 		
 		transform.rotation = Quaternion.Slerp(startKeyFrame.Rotation, endKeyFrame.Rotation, t);
 	}
@@ -522,7 +522,7 @@ public class AnimatedIcon : MonoBehaviour, Touchable {
 		}
 		
 		float totalKeyFrameTime 	= endKeyFrame.KeyTime - startKeyFrame.KeyTime;
-		float t 					= (float) GetLerpTimeBetweenKeyFrames(startKeyFrame, endKeyFrame, currentTime, totalKeyFrameTime);
+		float t 					= GetLerpTimeBetweenKeyFrames(startKeyFrame, endKeyFrame, currentTime, totalKeyFrameTime);
 
 		// Scale is interpolated only when both ends carry a nonzero scale.
 		if(endKeyFrame.Scale != Vector3.zero && startKeyFrame.Scale != Vector3.zero) {
@@ -559,7 +559,7 @@ public class AnimatedIcon : MonoBehaviour, Touchable {
 		}
 		
 		float totalKeyFrameTime 	= endKeyFrame.KeyTime - startKeyFrame.KeyTime;
-		float t 					= (float) GetLerpTimeBetweenKeyFrames(startKeyFrame, endKeyFrame, currentTime, totalKeyFrameTime);
+		float t 					= GetLerpTimeBetweenKeyFrames(startKeyFrame, endKeyFrame, currentTime, totalKeyFrameTime);
 		
 		GetComponentInChildren<UISprite>().alpha = Mathf.Lerp(startKeyFrame.Opacity, endKeyFrame.Opacity, t);
 	}
@@ -586,7 +586,7 @@ public class AnimatedIcon : MonoBehaviour, Touchable {
 					t = (float) Cubic.EaseInOut(currentTime, 0, 1, length);
 				}
 			} else {
-				t = (float) currentTime / (float) length;
+				t = currentTime / length;
 			}
 		}
 		
