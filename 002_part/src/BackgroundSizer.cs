@@ -9,12 +9,12 @@ public class BackgroundSizer : MonoBehaviour
 	{
 		// Sizes the object to fill the orthographic view; the divide by 10 suits a mesh 10 units
 		// wide, such as a Unity plane, which is why y and z carry width and height.
-		float distance = 2.0f * Camera.main.orthographicSize;
-		float height = distance * Camera.main.aspect;
+		float height = 2.0f * Camera.main.orthographicSize;
+		float width = height * Camera.main.aspect;
 		
-		distance /= 10;
 		height /= 10;
-		transform.localScale = new Vector3(height, 1, distance);
+		width /= 10;
+		transform.localScale = new Vector3(width, 1, height);
 		
 		if (PlaceInBack) {
 			
