@@ -158,23 +158,23 @@ public class PieceCyclerAnimationShadower : MonoBehaviour
         }
 
         //get frame percent for Primary Cycler
-        int CibalFrame = cycler.GetFrame();
+        int cyclerFrame = cycler.GetFrame();
         // Progress is frames past the current state over the frames needed to reach the target,
         // giving the lerp fraction; equal state frames divide by zero.
-        float framesBehind = Mathf.Abs(currentState.Value.Frame - CibalFrame);
+        float framesBehind = Mathf.Abs(currentState.Value.Frame - cyclerFrame);
 
         if(cycler.LoopForward)
         {
-            if(CibalFrame < currentState.Value.Frame)
+            if(cyclerFrame < currentState.Value.Frame)
             {
-                framesBehind = (cycler.Pieces.Length - currentState.Value.Frame) + CibalFrame;
+                framesBehind = (cycler.Pieces.Length - currentState.Value.Frame) + cyclerFrame;
             }
         }
         else
         {
-            if(CibalFrame > currentState.Value.Frame)
+            if(cyclerFrame > currentState.Value.Frame)
             {
-                framesBehind = (currentState.Value.Frame) + (cycler.Pieces.Length - CibalFrame);
+                framesBehind = (currentState.Value.Frame) + (cycler.Pieces.Length - cyclerFrame);
             }
         }
    
