@@ -275,8 +275,8 @@ public class PuzzlePieceScript : MonoBehaviour, Touchable
             
             // This is a plain world distance, not a squared one, compared against mTolerance in
             // world units.
-            float sqrLength = (transform.position - mPlacedPosition).magnitude;
-            if (sqrLength < mTolerance) {
+            float distance = (transform.position - mPlacedPosition).magnitude;
+            if (distance < mTolerance) {
                 transform.position = mPlacedPosition;
                 mPiecePlaced = true;
             
