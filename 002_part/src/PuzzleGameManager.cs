@@ -110,9 +110,7 @@ public class PuzzleGameManager : MonoBehaviour
     /// </summary>
 	private void ApplyTextureToFadedPuzzle ()
 	{
-		GameObject obj = GameObject.Find ("FinishedPuzzlePlane");
-		
-		mFinishedPuzzle = obj;
+		mFinishedPuzzle = GameObject.Find ("FinishedPuzzlePlane");
 		// The plane starts hidden. PlayFinishedPuzzle shows it again when a puzzle is completed.
 		mFinishedPuzzle.active = false;
 	}
