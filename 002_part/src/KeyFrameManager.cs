@@ -241,9 +241,9 @@ public class KeyFrameManager : MonoBehaviour, Touchable {
 	public void OnTouchBegin(int fingerID) {
 		RaycastHit hit = new RaycastHit();
 		float time = 0f;
-		// Despite the name, this mask selects only the Touchable layer for the raycast.
-		int layersToIgnore = 1 << LayerMask.NameToLayer("Touchable");
-		if (Physics.Raycast(mainCamera.ScreenPointToRay(InputManager.GetInput()), out hit, this.transform.position.z - mainCamera.transform.position.z + 10f, layersToIgnore)) {
+		// This mask selects only the Touchable layer for the raycast.
+		int touchableLayerMask = 1 << LayerMask.NameToLayer("Touchable");
+		if (Physics.Raycast(mainCamera.ScreenPointToRay(InputManager.GetInput()), out hit, this.transform.position.z - mainCamera.transform.position.z + 10f, touchableLayerMask)) {
 			if (hit.collider.GetComponent<KeyFrameManager>() == null) {
 				return;
 			}
