@@ -60,14 +60,12 @@ public class GyroDeviation : MonoBehaviour
 			accelModifier = -1.0f;
 		}
 	
-		var screenRatio1 = .75f;
+		var ipadScreenRatio = .75f;
 		// Height is divided by width, so a 4:3 landscape screen gives 0.75. Any other ratio cuts
 		// the horizontal clamp to a fifth of its value.
-		int screenRatioWidth = Screen.height;
-		int screenRatioHeight = Screen.width;
-		var screenRatio2 = screenRatioWidth / (float)screenRatioHeight;
+		var screenRatio = Screen.height / (float)Screen.width;
 	
-		if(screenRatio1 != screenRatio2)
+		if(ipadScreenRatio != screenRatio)
 		{
 			shiftIphoneMultiplier = .2f;
 		}
