@@ -118,8 +118,7 @@ public class GyroDeviation : MonoBehaviour
 		// other scripts may move it.
 		if (this.lockLeftRight)
 		{
-			Vector3 temp = this.transform.localPosition;
-			this.basePosition.x = temp.x;
+			this.basePosition.x = this.transform.localPosition.x;
 		}
 
 		if (!this.isRunning || this.resettingBeforeOutro)
