@@ -131,11 +131,11 @@ public class MainMenu_WithArt : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Forces a shell that has opened before back to state 2 once it has stayed in state 0 for over
+	/// Forces a shell that has opened before back to state 2 once it has stayed in state 1 for over
 	/// 0.8 seconds with no fingers on the screen. Any other state, or a touch, resets its timer.
 	/// </summary>
 	private void UpdateShell( UIButton shell) {
-		if (shell.GetComponent<Generic2State>().GetState() == 0
+		if (shell.GetComponent<Generic2State>().GetState() == Generic2State.AnimState.STATE1
 			&& shell.GetComponent<MainMenuButtonScript>().HasOpened 
 			&& Input.touchCount == 0)
 		{
