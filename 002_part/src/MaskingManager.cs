@@ -174,7 +174,7 @@ public class MaskingManager : MonoBehaviour
             // loop through each color to check
             for (int j = 0; j < mEasyMaskingColors.Count; j++)
             {
-                if (equal(pixel, mEasyMaskingColors[j]))
+                if (notEqual(pixel, mEasyMaskingColors[j]))
                 {
                     mEasyColorArrays[j][i].a = 0;
                 }
@@ -185,7 +185,7 @@ public class MaskingManager : MonoBehaviour
             // loop through each color to check
             for (int j = 0; j < mMediumMaskingColors.Count; j++)
             {
-                if (equal(pixel, mMediumMaskingColors[j]))
+                if (notEqual(pixel, mMediumMaskingColors[j]))
                 {
                     mMediumColorArrays[j][i].a = 0;
                 }
@@ -196,7 +196,7 @@ public class MaskingManager : MonoBehaviour
             // loop through each color to check
             for (int j = 0; j < mHardMaskingColors.Count; j++)
             {
-                if (equal(pixel, mHardMaskingColors[j]))
+                if (notEqual(pixel, mHardMaskingColors[j]))
                 {
                     mHardColorArrays[j][i].a = 0;
                 }
@@ -249,7 +249,7 @@ public class MaskingManager : MonoBehaviour
         }
     }
     
-    Boolean equal(Color32 a, Color32 b)
+    Boolean notEqual(Color32 a, Color32 b)
     {
         return (a.r != b.r || a.g != b.g || a.b != b.b);
     }
