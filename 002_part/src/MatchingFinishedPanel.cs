@@ -59,7 +59,7 @@ public class MatchingFinishedPanel : MonoBehaviour {
         mChildren[0].SetActiveRecursively(true);
 		
 		// 3 is HARD. The last level offers replay instead of a next level.
-		if( manager.Difficulty == 3 ){
+		if( manager.Difficulty == MatchGameManager.HARD ){
 			GameObject.Find( "NextLevel" ).active = false;
 			GameObject.Find( "PlayAgain" ).active = true;
 		}
@@ -89,7 +89,7 @@ public class MatchingFinishedPanel : MonoBehaviour {
 	/// second time at the new difficulty and hides the panel.
 	/// </summary>
 	public void PlayNextLevel(){
-		if( manager.Difficulty < 3 ){
+		if( manager.Difficulty < MatchGameManager.HARD ){
 			PlayLevel(manager.Difficulty + 1);
 		}
 		else{
@@ -104,13 +104,13 @@ public class MatchingFinishedPanel : MonoBehaviour {
 	}
 	
 	public void PlayLevel(int level){
-		if( level == 1 ){
+		if( level == MatchGameManager.EASY ){
 			diffButtons.SetUpEasyGame();
 		}
-		else if( level == 2){
+		else if( level == MatchGameManager.MEDIUM){
 			diffButtons.SetUpMediumGame();
 		}
-		else if( level == 3 ){
+		else if( level == MatchGameManager.HARD ){
 			diffButtons.SetUpHardGame();
 		}
 	}
