@@ -7,7 +7,7 @@ public class NavBarScrollListManager : MonoBehaviour {
 	public UIScrollList list;
 	public GameObject listItem;
 	public UIBistateInteractivePanel ParentTween;
-	private int SceneCount = 29;
+	private int SceneCount = Globals.NumberOfScenes;
 	private StoryPlayer player;
 	private UIScrollList scrollList;
 	public AudioClip mSceneSelectSound;
