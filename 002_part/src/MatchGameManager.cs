@@ -243,7 +243,7 @@ public class MatchGameManager : MonoBehaviour {
 			hitBox.CoveredItem.transform.position = hitBox.transform.position + new Vector3(0.03f, 0.1f, 0);
 			if (PlayerPrefs.GetInt(Globals.SettingsUseMusicSFXString) == 1)
 			{
-				AudioClip tempAudio = (AudioClip)Resources.Load ("Audio/Matching/SFX_Matching_Shell_Open") as AudioClip;
+				AudioClip tempAudio = (AudioClip)Resources.Load ("Audio/Matching/SFX_Matching_Shell_Open");
 				AudioManagerScript.PlayClip(tempAudio);
 			}
 		
@@ -259,7 +259,7 @@ public class MatchGameManager : MonoBehaviour {
 				|| mTouchedCovers[0].CoveredId == hitBox.CoveredId - (mCovers.Count / 2) ){
 				if (PlayerPrefs.GetInt(Globals.SettingsUseMusicSFXString) == 1)
 				{
-					AudioClip tempAudio = (AudioClip)Resources.Load ("Audio/Puzzle/SFX_UI_Pair_Matched") as AudioClip;
+					AudioClip tempAudio = (AudioClip)Resources.Load ("Audio/Puzzle/SFX_UI_Pair_Matched");
 					AudioManagerScript.PlayClip(tempAudio);
 					hitBox.CoveredItem.PlayClip();
 				}
@@ -286,10 +286,10 @@ public class MatchGameManager : MonoBehaviour {
 			if (PlayerPrefs.GetInt(Globals.SettingsUseMusicSFXString) == 1)
 			{
 				// Pushing sounds to queue
-				AudioClip tempAudio = (AudioClip)Resources.Load ("Audio/Puzzle/SFX_UI_WrongAnswer") as AudioClip;
+				AudioClip tempAudio = (AudioClip)Resources.Load ("Audio/Puzzle/SFX_UI_WrongAnswer");
 				AudioManagerScript.PlayClip(tempAudio);
 				
-				AudioClip tempAudio2 = (AudioClip)Resources.Load ("Audio/Matching/SFX_Matching_Shell_CLose") as AudioClip;
+				AudioClip tempAudio2 = (AudioClip)Resources.Load ("Audio/Matching/SFX_Matching_Shell_CLose");
 				AudioManagerScript.PushClipToStack(tempAudio2);
 			}
 
@@ -309,7 +309,7 @@ public class MatchGameManager : MonoBehaviour {
         {
 			if (PlayerPrefs.GetInt(Globals.SettingsUseMusicSFXString) == 1)
 			{
-				AudioClip mCompletedClip = (AudioClip) Resources.Load("Audio/Puzzle/SFX_Puzzle_Completed") as AudioClip;
+				AudioClip mCompletedClip = (AudioClip) Resources.Load("Audio/Puzzle/SFX_Puzzle_Completed");
 				AudioManagerScript.PlayClip(mCompletedClip);
 			}
 

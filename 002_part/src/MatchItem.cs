@@ -15,7 +15,7 @@ public class MatchItem : MonoBehaviour {
 	/// then stays silent.
 	/// </summary>
 	public void LoadClip( string name ){
-		mClip = (AudioClip) Resources.Load( "Audio/CharacterNames/" + name ) as AudioClip;
+		mClip = (AudioClip) Resources.Load( "Audio/CharacterNames/" + name );
 	}
 
     // Update is called once per frame
