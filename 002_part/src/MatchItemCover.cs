@@ -29,8 +29,7 @@ public class MatchItemCover : MonoBehaviour, Touchable {
 	void Update(){
 		if( hit == true ){
 			// Eases 10% per frame toward one unit above the start position once hit is set.
-			Vector3 pos = Vector3.Lerp(transform.position, startPosition + hitPath, 0.1f);
-			transform.position = pos;
+			transform.position = Vector3.Lerp(transform.position, startPosition + hitPath, 0.1f);
 		}
 	}
 	

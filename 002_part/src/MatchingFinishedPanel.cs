@@ -45,8 +45,7 @@ public class MatchingFinishedPanel : MonoBehaviour {
 		float y = Random.Range(-Mag, Mag);
 		float z = Random.Range(-Mag, Mag);
 		
-		Vector3 retVec = new Vector3(x, y, z);
-		return retVec;
+		return new Vector3(x, y, z);
 	}
 	
 	public void ShowPanel(){

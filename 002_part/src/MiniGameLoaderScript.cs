@@ -159,9 +159,7 @@ public class MiniGameLoaderScript : MonoBehaviour {
 			path += "_sml";
 		}
 		
-		Texture2D aTexture = Resources.Load(path) as Texture2D;
-
-		ColoringForgroundImage.Texture = aTexture;
+		ColoringForgroundImage.Texture = Resources.Load(path) as Texture2D;
 	}
 	
 	IEnumerator LoadColoring(int index)

@@ -132,8 +132,7 @@ public class NavBarScrollListManager : MonoBehaviour {
 		Camera.main.GetComponent<AudioSource>().volume = 0f;
 		mEffectsSource.GetComponent<AudioSource>().clip = mSlideUpSound;
 		mEffectsSource.GetComponent<AudioSource>().Play();
-		float time = mSlideUpSound.length;
-		yield return new WaitForSeconds(time);
+		yield return new WaitForSeconds(mSlideUpSound.length);
 		Camera.main.GetComponent<AudioSource>().volume = 1f;
 		yield return null;
 	}
@@ -142,8 +141,7 @@ public class NavBarScrollListManager : MonoBehaviour {
 		Camera.main.GetComponent<AudioSource>().volume = 0f;
 		mEffectsSource.GetComponent<AudioSource>().clip = mDropDownSound;
 		mEffectsSource.GetComponent<AudioSource>().Play();
-		float time = mDropDownSound.length;
-		yield return new WaitForSeconds(time);
+		yield return new WaitForSeconds(mDropDownSound.length);
 		Camera.main.GetComponent<AudioSource>().volume = 1f;
 		yield return null;
 	}
