@@ -39,8 +39,8 @@ public class MatchItemCover : MonoBehaviour, Touchable {
 			{ gameManager.BoxHit( this ); }
 	}
 	
-	public void SetCoveringItem(MatchItem i_GameObject){
-		mCoveringItem = i_GameObject;
+	public void SetCoveringItem(MatchItem i_Item){
+		mCoveringItem = i_Item;
 		// Records the rest position. This must run after the cover has been placed.
 		startPosition = transform.position;
 	}
