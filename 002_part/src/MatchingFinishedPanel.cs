@@ -19,8 +19,7 @@ public class MatchingFinishedPanel : MonoBehaviour {
 		manager = GameObject.Find( "MatchGameManager" ).GetComponent< MatchGameManager >();
 		diffButtons = GameObject.Find( "DifficultyManager" ).GetComponent< DifficultyButton_Script >();
 		mStartPosition = this.transform.position;
-		Transform[] temp = GetComponentsInChildren<Transform>(true);
-		foreach( Transform tr in temp ){
+		foreach( Transform tr in GetComponentsInChildren<Transform>(true) ){
 			if( tr.name == ("ControlPanel") ){
 				mChildren.Add(tr.gameObject);
 				mPositions.Add(tr.position);
