@@ -29,8 +29,7 @@ public class MatchItemCover : MonoBehaviour, Touchable {
 	void Update(){
 		if( hit == true ){
 			// Eases 10% per frame toward one unit above the start position once hit is set.
-			Vector3 pos = Vector3.Lerp(transform.position, startPosition + hitPath, 0.1f);
-			transform.position = pos;
+			transform.position = Vector3.Lerp(transform.position, startPosition + hitPath, 0.1f);
 		}
 	}
 	
@@ -40,8 +39,8 @@ public class MatchItemCover : MonoBehaviour, Touchable {
 			{ gameManager.BoxHit( this ); }
 	}
 	
-	public void SetCoveringItem(MatchItem i_GameObject){
-		mCoveringItem = i_GameObject;
+	public void SetCoveringItem(MatchItem i_Item){
+		mCoveringItem = i_Item;
 		// Records the rest position. This must run after the cover has been placed.
 		startPosition = transform.position;
 	}

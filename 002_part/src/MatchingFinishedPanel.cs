@@ -19,8 +19,7 @@ public class MatchingFinishedPanel : MonoBehaviour {
 		manager = GameObject.Find( "MatchGameManager" ).GetComponent< MatchGameManager >();
 		diffButtons = GameObject.Find( "DifficultyManager" ).GetComponent< DifficultyButton_Script >();
 		mStartPosition = this.transform.position;
-		Transform[] temp = GetComponentsInChildren<Transform>(true);
-		foreach( Transform tr in temp ){
+		foreach( Transform tr in GetComponentsInChildren<Transform>(true) ){
 			if( tr.name == ("ControlPanel") ){
 				mChildren.Add(tr.gameObject);
 				mPositions.Add(tr.position);
@@ -45,8 +44,7 @@ public class MatchingFinishedPanel : MonoBehaviour {
 		float y = Random.Range(-Mag, Mag);
 		float z = Random.Range(-Mag, Mag);
 		
-		Vector3 retVec = new Vector3(x, y, z);
-		return retVec;
+		return new Vector3(x, y, z);
 	}
 	
 	public void ShowPanel(){
@@ -59,7 +57,7 @@ public class MatchingFinishedPanel : MonoBehaviour {
         mChildren[0].SetActiveRecursively(true);
 		
 		// 3 is HARD. The last level offers replay instead of a next level.
-		if( manager.Difficulty == 3 ){
+		if( manager.Difficulty == MatchGameManager.HARD ){
 			GameObject.Find( "NextLevel" ).active = false;
 			GameObject.Find( "PlayAgain" ).active = true;
 		}
@@ -89,7 +87,7 @@ public class MatchingFinishedPanel : MonoBehaviour {
 	/// second time at the new difficulty and hides the panel.
 	/// </summary>
 	public void PlayNextLevel(){
-		if( manager.Difficulty < 3 ){
+		if( manager.Difficulty < MatchGameManager.HARD ){
 			PlayLevel(manager.Difficulty + 1);
 		}
 		else{
@@ -104,13 +102,13 @@ public class MatchingFinishedPanel : MonoBehaviour {
 	}
 	
 	public void PlayLevel(int level){
-		if( level == 1 ){
+		if( level == MatchGameManager.EASY ){
 			diffButtons.SetUpEasyGame();
 		}
-		else if( level == 2){
+		else if( level == MatchGameManager.MEDIUM){
 			diffButtons.SetUpMediumGame();
 		}
-		else if( level == 3 ){
+		else if( level == MatchGameManager.HARD ){
 			diffButtons.SetUpHardGame();
 		}
 	}
