@@ -408,7 +408,7 @@ public class DynamicMicRecorder : MonoBehaviour
 		}
 
 		MouthOpenClosePositions.Clear();
-		bool flag54 = false;
+		bool isMouthOpen = false;
 		
 		float[] transTran                  = new float[_translateClip.samples];
 		_translateClip.GetData(transTran,0);
@@ -418,22 +418,22 @@ public class DynamicMicRecorder : MonoBehaviour
 		float max_val_temp = 0.3f;
 		for (int counterTemp=0; counterTemp<_translateClip.samples/MouthDecibleChunkSamples; counterTemp++)
 		{
-			if (Math.Abs(transTran[(counterTemp)*MouthDecibleChunkSamples])>max_val_temp && flag54)
+			if (Math.Abs(transTran[(counterTemp)*MouthDecibleChunkSamples])>max_val_temp && isMouthOpen)
 			{
 				Debug.Log("Close mouth");
 				MouthOpenClosePositions.Add((counterTemp)*MouthDecibleChunkSamples);
-				flag54 = false;
+				isMouthOpen = false;
 			}
-			else if (Math.Abs(transTran[(counterTemp)*MouthDecibleChunkSamples])<max_val_temp && !flag54)
+			else if (Math.Abs(transTran[(counterTemp)*MouthDecibleChunkSamples])<max_val_temp && !isMouthOpen)
 			{
 				Debug.Log("Open mouth");
 				MouthOpenClosePositions.Add((counterTemp)*MouthDecibleChunkSamples);
-				flag54 = true;
+				isMouthOpen = true;
 			}
 		}
 
 		// Closes a trailing open span at the clip end so the positions always pair up.
-		if (flag54)
+		if (isMouthOpen)
 		{
 			Debug.Log("Close mouth");
 			MouthOpenClosePositions.Add(transTran.Length);
