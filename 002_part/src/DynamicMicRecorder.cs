@@ -410,21 +410,21 @@ public class DynamicMicRecorder : MonoBehaviour
 		MouthOpenClosePositions.Clear();
 		bool isMouthOpen = false;
 		
-		float[] transTran                  = new float[_translateClip.samples];
-		_translateClip.GetData(transTran,0);
+		float[] translateSamples                  = new float[_translateClip.samples];
+		_translateClip.GetData(translateSamples,0);
 		// Samples are checked every MouthDecibleChunkSamples. A span opens when the amplitude
 		// drops below 0.3 and closes when it rises above it, so the list alternates open and close
 		// positions.
 		float max_val_temp = 0.3f;
 		for (int counterTemp=0; counterTemp<_translateClip.samples/MouthDecibleChunkSamples; counterTemp++)
 		{
-			if (Math.Abs(transTran[(counterTemp)*MouthDecibleChunkSamples])>max_val_temp && isMouthOpen)
+			if (Math.Abs(translateSamples[(counterTemp)*MouthDecibleChunkSamples])>max_val_temp && isMouthOpen)
 			{
 				Debug.Log("Close mouth");
 				MouthOpenClosePositions.Add((counterTemp)*MouthDecibleChunkSamples);
 				isMouthOpen = false;
 			}
-			else if (Math.Abs(transTran[(counterTemp)*MouthDecibleChunkSamples])<max_val_temp && !isMouthOpen)
+			else if (Math.Abs(translateSamples[(counterTemp)*MouthDecibleChunkSamples])<max_val_temp && !isMouthOpen)
 			{
 				Debug.Log("Open mouth");
 				MouthOpenClosePositions.Add((counterTemp)*MouthDecibleChunkSamples);
@@ -436,7 +436,7 @@ public class DynamicMicRecorder : MonoBehaviour
 		if (isMouthOpen)
 		{
 			Debug.Log("Close mouth");
-			MouthOpenClosePositions.Add(transTran.Length);
+			MouthOpenClosePositions.Add(translateSamples.Length);
 		}
 		
 		return _translateClip;
