@@ -515,8 +515,7 @@ public class DoryAnimator : MonoBehaviour
                 }
                 // Speeds the clip up or down to fill the opening exactly; e.g. a 0.4 s clip over
                 // 0.2 s plays at speed 2.
-                var difference = talkState.length / talkTime;
-                talkState.speed = difference;
+                talkState.speed = talkState.length / talkTime;
 
                 yield return new TalkAnimation(openPosition, talkState.name);
             }
