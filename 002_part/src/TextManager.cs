@@ -426,11 +426,11 @@ public class TextManager : MonoBehaviour
 				
 				if (finishedWithText1 == true)
 				{
-					text1.transform.localPosition = spriteText.ixroliaTargetPos;
+					text1.transform.localPosition = spriteText.TargetPos;
 				}
 				else
 				{
-					text1.transform.localPosition = Vector3.Lerp(spriteText.ixroliaStartPos, spriteText.ixroliaTargetPos, Mathf.SmoothStep(0, 1, Mathf.SmoothStep(0, 1, alphaColor)));
+					text1.transform.localPosition = Vector3.Lerp(spriteText.StartPos, spriteText.TargetPos, Mathf.SmoothStep(0, 1, Mathf.SmoothStep(0, 1, alphaColor)));
 				}
 				
 				
@@ -450,7 +450,7 @@ public class TextManager : MonoBehaviour
 						randomFactor *= 0.01f;
 					}
 					
-					spriteText.ixroliaBumpVector = new Vector3(UnityEngine.Random.Range(-randomFactor, randomFactor), 
+					spriteText.BumpVector = new Vector3(UnityEngine.Random.Range(-randomFactor, randomFactor), 
 													 UnityEngine.Random.Range(-randomFactor, randomFactor), 
 													 UnityEngine.Random.Range(-randomFactor, randomFactor));
 					
@@ -464,7 +464,7 @@ public class TextManager : MonoBehaviour
 					}
 				}
 				
-				text1.transform.localPosition += spriteText.ixroliaBumpVector;
+				text1.transform.localPosition += spriteText.BumpVector;
 					
 				// Clears the flutter at the end of the gather so the letters rest unrotated at
 				// scale 1.
@@ -473,7 +473,7 @@ public class TextManager : MonoBehaviour
 					spriteText.flutterRotation = 0;
 					spriteText.flutterScale = 1;
 				}
-				text1.transform.localPosition = spriteText.ixroliaTargetPos;
+				text1.transform.localPosition = spriteText.TargetPos;
 			}
 			
 			if (bumpTimer <= 0)
@@ -556,11 +556,11 @@ public class TextManager : MonoBehaviour
 				
 				if (delayTimer2 != -1 && finishedWithText1 == false)
 				{
-					text1.transform.localPosition = spriteText.ixroliaTargetPos;
+					text1.transform.localPosition = spriteText.TargetPos;
 				}
 				else
 				{
-					text1.transform.localPosition = Vector3.Lerp(spriteText.ixroliaTargetPos, spriteText.ixroliaStartPos, Mathf.SmoothStep(0, scale, Mathf.SmoothStep(0, scale, alphaColor)));
+					text1.transform.localPosition = Vector3.Lerp(spriteText.TargetPos, spriteText.StartPos, Mathf.SmoothStep(0, scale, Mathf.SmoothStep(0, scale, alphaColor)));
 				}
 				
 				
@@ -576,7 +576,7 @@ public class TextManager : MonoBehaviour
 					{
 						randomFactor *= 0.01f;
 					}
-					spriteText.ixroliaBumpVector = new Vector3(UnityEngine.Random.Range(-randomFactor, randomFactor), 
+					spriteText.BumpVector = new Vector3(UnityEngine.Random.Range(-randomFactor, randomFactor), 
 																	 UnityEngine.Random.Range(-randomFactor, randomFactor), 
 																	 UnityEngine.Random.Range(-randomFactor, randomFactor));
 					spriteText.flutterRotation = alphaColor * UnityEngine.Random.Range(-75f, 75f);
@@ -589,14 +589,14 @@ public class TextManager : MonoBehaviour
 					}
 				}
 				
-				text1.transform.localPosition += spriteText.ixroliaBumpVector;
+				text1.transform.localPosition += spriteText.BumpVector;
 					
 				if (gatherTimer <= 0)
 				{
 					spriteText.flutterRotation = 0;
 					spriteText.flutterScale = 1;
 				}
-				text1.transform.localPosition = spriteText.ixroliaTargetPos;
+				text1.transform.localPosition = spriteText.TargetPos;
 			}
 			
 			if (gatherTimer > 0)
@@ -744,7 +744,7 @@ public class TextManager : MonoBehaviour
 					// Parenting comes before reading localPosition, so the target is stored
 					// relative to this block.
 					text1.transform.parent = transform;
-					spriteText.ixroliaTargetPos = text1.transform.localPosition;
+					spriteText.TargetPos = text1.transform.localPosition;
 					
 					spriteText.Color = regularTextColor;
 					spriteText.GetComponent<Renderer>().material	= textMatNormal;
@@ -752,21 +752,21 @@ public class TextManager : MonoBehaviour
 					CurrentText.Add(spriteText);
 					
 					
-					Vector3 startPosVec = new Vector3(spriteText.ixroliaTargetPos.x + UnityEngine.Random.Range(-0.4f, 0.8f),
-						spriteText.ixroliaTargetPos.y + UnityEngine.Random.Range(-0.4f, 0.1f),
-						spriteText.ixroliaTargetPos.z + UnityEngine.Random.Range(-2.0f, 2.0f));
+					Vector3 startPosVec = new Vector3(spriteText.TargetPos.x + UnityEngine.Random.Range(-0.4f, 0.8f),
+						spriteText.TargetPos.y + UnityEngine.Random.Range(-0.4f, 0.1f),
+						spriteText.TargetPos.z + UnityEngine.Random.Range(-2.0f, 2.0f));
 					
 					text1.transform.localPosition	= startPosVec;
-					spriteText.ixroliaStartPos		= text1.transform.localPosition;
+					spriteText.StartPos		= text1.transform.localPosition;
 					
 					float delta							= 0.2f;
-					spriteText.ixroliaBumpVector 			= new Vector3(UnityEngine.Random.Range(-delta, delta), 
+					spriteText.BumpVector 			= new Vector3(UnityEngine.Random.Range(-delta, delta), 
 									 							  UnityEngine.Random.Range(-delta, delta), 
 									 							  UnityEngine.Random.Range(-delta, delta));
 					
 					
-					text1.transform.localPosition	= spriteText.ixroliaTargetPos;
-					spriteText.ixroliaStartPos		= spriteText.ixroliaTargetPos;
+					text1.transform.localPosition	= spriteText.TargetPos;
+					spriteText.StartPos		= spriteText.TargetPos;
 				}
 			}
 		}
@@ -839,8 +839,8 @@ public class TextManager : MonoBehaviour
 					SpriteText spriteText 					= text.GetComponent<SpriteText>();
 					spriteText.Text 						= flockText2[index].ToString();
 					
-					spriteText.ixroliaTargetPos				= new Vector3(width, height, 0);
-					spriteText.ixroliaStartPos 				= text.transform.localPosition;
+					spriteText.TargetPos				= new Vector3(width, height, 0);
+					spriteText.StartPos 				= text.transform.localPosition;
 					spriteText.Color 						= regularTextColor;
 					spriteText.GetComponent<Renderer>().material	= textMatNormal;
 					CurrentText.Add(spriteText);
@@ -879,15 +879,15 @@ public class TextManager : MonoBehaviour
 					width 					+= spriteText.GetWidth(spriteText.Text);
 					
 					text1.transform.parent 	= transform;
-					spriteText.ixroliaTargetPos =  text1.transform.localPosition;
+					spriteText.TargetPos =  text1.transform.localPosition;
 					
 					
-					Vector3 startPosVec = new Vector3(spriteText.ixroliaTargetPos.x + UnityEngine.Random.Range(-0.4f, 0.8f),
-											spriteText.ixroliaTargetPos.y + UnityEngine.Random.Range(-0.4f, 0.1f),
-											spriteText.ixroliaTargetPos.z + UnityEngine.Random.Range(-2.0f, 2.0f));
+					Vector3 startPosVec = new Vector3(spriteText.TargetPos.x + UnityEngine.Random.Range(-0.4f, 0.8f),
+											spriteText.TargetPos.y + UnityEngine.Random.Range(-0.4f, 0.1f),
+											spriteText.TargetPos.z + UnityEngine.Random.Range(-2.0f, 2.0f));
 					
 					text1.transform.localPosition	= startPosVec;
-					spriteText.ixroliaStartPos		= text1.transform.localPosition;
+					spriteText.StartPos		= text1.transform.localPosition;
 					
 					spriteText.Color = regularTextColor;
 					spriteText.GetComponent<Renderer>().material = textMatNormal;
@@ -995,14 +995,14 @@ public class TextManager : MonoBehaviour
 			
 			foreach (SpriteText st in CurrentText)
 			{
-				st.ixroliaTargetPos += deltaPos;
+				st.TargetPos += deltaPos;
 			}
 			
 			yield return new WaitForSeconds(1);
 			
 			foreach (SpriteText st in CurrentText)
 			{
-				st.ixroliaStartPos += deltaPos;
+				st.StartPos += deltaPos;
 			}
 		}
 	}

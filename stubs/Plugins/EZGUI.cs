@@ -145,7 +145,7 @@ public class UIBistateInteractivePanel : UIControl
 public class SpriteText : MonoBehaviour
 {
 	public float characterSize = 1f;
-	public Vector3 ixroliaTargetPos, ixroliaStartPos, ixroliaBumpVector;
+	public Vector3 TargetPos, StartPos, BumpVector;
 	public float flutterRotation, flutterScale = 1f;
 	string text = "";
 	Color color = Color.white;
