@@ -229,13 +229,13 @@ public class TextManager : MonoBehaviour
 				// space-separated clip times in seconds.
 				string[] 	lines 		= line2.Split('|');
 				
-				int index2 	= 0;
+				int segmentIndex 	= 0;
 				foreach(string timingLines in lines)
 				{
 					string[] timings = timingLines.Split(' ');
 					for(int k = 0 ; k < timings.Length ; ++k)
 					{
-						if(index2 == 0)
+						if(segmentIndex == 0)
 						{
 							timingData[index].timinglist.Add(float.Parse(timings[k], CultureInfo.InvariantCulture));
 						}
@@ -246,7 +246,7 @@ public class TextManager : MonoBehaviour
 					}
 					
 					
-					index2++;
+					segmentIndex++;
 				}
 			
 				index++;
@@ -421,16 +421,16 @@ public class TextManager : MonoBehaviour
 			
 			for(int i = 0 ; i < transform.GetChildCount() ; ++i)
 			{
-				GameObject text1 = transform.GetChild(i).gameObject;
-				SpriteText spriteText = text1.GetComponent<SpriteText>();
+				GameObject letter = transform.GetChild(i).gameObject;
+				SpriteText spriteText = letter.GetComponent<SpriteText>();
 				
 				if (finishedWithText1 == true)
 				{
-					text1.transform.localPosition = spriteText.TargetPos;
+					letter.transform.localPosition = spriteText.TargetPos;
 				}
 				else
 				{
-					text1.transform.localPosition = Vector3.Lerp(spriteText.StartPos, spriteText.TargetPos, Mathf.SmoothStep(0, 1, Mathf.SmoothStep(0, 1, alphaColor)));
+					letter.transform.localPosition = Vector3.Lerp(spriteText.StartPos, spriteText.TargetPos, Mathf.SmoothStep(0, 1, Mathf.SmoothStep(0, 1, alphaColor)));
 				}
 				
 				
@@ -464,7 +464,7 @@ public class TextManager : MonoBehaviour
 					}
 				}
 				
-				text1.transform.localPosition += spriteText.BumpVector;
+				letter.transform.localPosition += spriteText.BumpVector;
 					
 				// Clears the flutter at the end of the gather so the letters rest unrotated at
 				// scale 1.
@@ -473,7 +473,7 @@ public class TextManager : MonoBehaviour
 					spriteText.flutterRotation = 0;
 					spriteText.flutterScale = 1;
 				}
-				text1.transform.localPosition = spriteText.TargetPos;
+				letter.transform.localPosition = spriteText.TargetPos;
 			}
 			
 			if (bumpTimer <= 0)
@@ -551,16 +551,16 @@ public class TextManager : MonoBehaviour
 			
 			for(int i = 0 ; i < transform.GetChildCount() ; ++i)
 			{
-				GameObject text1 = transform.GetChild(i).gameObject;
-				SpriteText spriteText = text1.GetComponent<SpriteText>();
+				GameObject letter = transform.GetChild(i).gameObject;
+				SpriteText spriteText = letter.GetComponent<SpriteText>();
 				
 				if (delayTimer2 != -1 && finishedWithText1 == false)
 				{
-					text1.transform.localPosition = spriteText.TargetPos;
+					letter.transform.localPosition = spriteText.TargetPos;
 				}
 				else
 				{
-					text1.transform.localPosition = Vector3.Lerp(spriteText.TargetPos, spriteText.StartPos, Mathf.SmoothStep(0, scale, Mathf.SmoothStep(0, scale, alphaColor)));
+					letter.transform.localPosition = Vector3.Lerp(spriteText.TargetPos, spriteText.StartPos, Mathf.SmoothStep(0, scale, Mathf.SmoothStep(0, scale, alphaColor)));
 				}
 				
 				
@@ -589,14 +589,14 @@ public class TextManager : MonoBehaviour
 					}
 				}
 				
-				text1.transform.localPosition += spriteText.BumpVector;
+				letter.transform.localPosition += spriteText.BumpVector;
 					
 				if (gatherTimer <= 0)
 				{
 					spriteText.flutterRotation = 0;
 					spriteText.flutterScale = 1;
 				}
-				text1.transform.localPosition = spriteText.TargetPos;
+				letter.transform.localPosition = spriteText.TargetPos;
 			}
 			
 			if (gatherTimer > 0)
@@ -714,26 +714,26 @@ public class TextManager : MonoBehaviour
 				}
 				else
 				{
-					GameObject text1;
+					GameObject letter;
 					
 					// Takes letters from the pool first and instantiates new ones only when the
 					// pool is empty.
 					if(CharacterPool.Count > 0)
 					{
-						text1 = CharacterPool[0];
+						letter = CharacterPool[0];
 						CharacterPool.RemoveAt(0);
 						
-						text1.SetActive(true);
-						text1.transform.position = new Vector3(transform.localPosition.x + width, transform.localPosition.y + height, transform.localPosition.z);
+						letter.SetActive(true);
+						letter.transform.position = new Vector3(transform.localPosition.x + width, transform.localPosition.y + height, transform.localPosition.z);
 					}
 					else
 					{
-						text1 = Instantiate(character, new Vector3(transform.localPosition.x + width, transform.localPosition.y + height, transform.localPosition.z), Quaternion.identity) as GameObject;
+						letter = Instantiate(character, new Vector3(transform.localPosition.x + width, transform.localPosition.y + height, transform.localPosition.z), Quaternion.identity) as GameObject;
 					}
 					
-					text1.transform.localScale = Vector3.one;
+					letter.transform.localScale = Vector3.one;
 				
-					SpriteText spriteText = text1.GetComponent<SpriteText>();
+					SpriteText spriteText = letter.GetComponent<SpriteText>();
 					
 					spriteText.Text = currentText.ToString();
 					
@@ -743,8 +743,8 @@ public class TextManager : MonoBehaviour
 					
 					// Parenting comes before reading localPosition, so the target is stored
 					// relative to this block.
-					text1.transform.parent = transform;
-					spriteText.TargetPos = text1.transform.localPosition;
+					letter.transform.parent = transform;
+					spriteText.TargetPos = letter.transform.localPosition;
 					
 					spriteText.Color = regularTextColor;
 					spriteText.GetComponent<Renderer>().material	= textMatNormal;
@@ -756,8 +756,8 @@ public class TextManager : MonoBehaviour
 						spriteText.TargetPos.y + UnityEngine.Random.Range(-0.4f, 0.1f),
 						spriteText.TargetPos.z + UnityEngine.Random.Range(-2.0f, 2.0f));
 					
-					text1.transform.localPosition	= startPosVec;
-					spriteText.StartPos		= text1.transform.localPosition;
+					letter.transform.localPosition	= startPosVec;
+					spriteText.StartPos		= letter.transform.localPosition;
 					
 					float delta							= 0.2f;
 					spriteText.BumpVector 			= new Vector3(UnityEngine.Random.Range(-delta, delta), 
@@ -765,7 +765,7 @@ public class TextManager : MonoBehaviour
 									 							  UnityEngine.Random.Range(-delta, delta));
 					
 					
-					text1.transform.localPosition	= spriteText.TargetPos;
+					letter.transform.localPosition	= spriteText.TargetPos;
 					spriteText.StartPos		= spriteText.TargetPos;
 				}
 			}
@@ -867,27 +867,27 @@ public class TextManager : MonoBehaviour
 				}
 				else
 				{
-					GameObject text1 		= Instantiate(character, new Vector3(transform.localPosition.x + width, 
+					GameObject letter 		= Instantiate(character, new Vector3(transform.localPosition.x + width, 
 																			transform.localPosition.y + height, 
 																			transform.localPosition.z), Quaternion.identity) as GameObject;
 					
-					SpriteText spriteText 	= text1.GetComponent<SpriteText>();
+					SpriteText spriteText 	= letter.GetComponent<SpriteText>();
 					
 					spriteText.Text 		= flockText2[index].ToString();
 					
 					
 					width 					+= spriteText.GetWidth(spriteText.Text);
 					
-					text1.transform.parent 	= transform;
-					spriteText.TargetPos =  text1.transform.localPosition;
+					letter.transform.parent 	= transform;
+					spriteText.TargetPos =  letter.transform.localPosition;
 					
 					
 					Vector3 startPosVec = new Vector3(spriteText.TargetPos.x + UnityEngine.Random.Range(-0.4f, 0.8f),
 											spriteText.TargetPos.y + UnityEngine.Random.Range(-0.4f, 0.1f),
 											spriteText.TargetPos.z + UnityEngine.Random.Range(-2.0f, 2.0f));
 					
-					text1.transform.localPosition	= startPosVec;
-					spriteText.StartPos		= text1.transform.localPosition;
+					letter.transform.localPosition	= startPosVec;
+					spriteText.StartPos		= letter.transform.localPosition;
 					
 					spriteText.Color = regularTextColor;
 					spriteText.GetComponent<Renderer>().material = textMatNormal;
