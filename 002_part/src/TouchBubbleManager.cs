@@ -118,11 +118,10 @@ public class TouchBubbleManager : MonoBehaviour {
 	{
 		Vector3 input = InputManager.GetInput();
 		
-		float desiredPosZ = BubblesPositionZ;
 
 		// The bubble emitter is placed BubblesPositionZ units along the ray from the camera
 		// through the touch point.
-		input = (Camera.main.ScreenPointToRay(input)).GetPoint( desiredPosZ);
+		input = (Camera.main.ScreenPointToRay(input)).GetPoint( BubblesPositionZ);
 		
 		
 		bubbles.transform.position = input;
