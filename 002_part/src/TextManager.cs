@@ -229,13 +229,13 @@ public class TextManager : MonoBehaviour
 				// space-separated clip times in seconds.
 				string[] 	lines 		= line2.Split('|');
 				
-				int index2 	= 0;
+				int segmentIndex 	= 0;
 				foreach(string timingLines in lines)
 				{
 					string[] timings = timingLines.Split(' ');
 					for(int k = 0 ; k < timings.Length ; ++k)
 					{
-						if(index2 == 0)
+						if(segmentIndex == 0)
 						{
 							timingData[index].timinglist.Add(float.Parse(timings[k], CultureInfo.InvariantCulture));
 						}
@@ -246,7 +246,7 @@ public class TextManager : MonoBehaviour
 					}
 					
 					
-					index2++;
+					segmentIndex++;
 				}
 			
 				index++;
@@ -421,16 +421,16 @@ public class TextManager : MonoBehaviour
 			
 			for(int i = 0 ; i < transform.GetChildCount() ; ++i)
 			{
-				GameObject text1 = transform.GetChild(i).gameObject;
-				SpriteText spriteText = text1.GetComponent<SpriteText>();
+				GameObject letter = transform.GetChild(i).gameObject;
+				SpriteText spriteText = letter.GetComponent<SpriteText>();
 				
 				if (finishedWithText1 == true)
 				{
-					text1.transform.localPosition = spriteText.ixroliaTargetPos;
+					letter.transform.localPosition = spriteText.TargetPos;
 				}
 				else
 				{
-					text1.transform.localPosition = Vector3.Lerp(spriteText.ixroliaStartPos, spriteText.ixroliaTargetPos, Mathf.SmoothStep(0, 1, Mathf.SmoothStep(0, 1, alphaColor)));
+					letter.transform.localPosition = Vector3.Lerp(spriteText.StartPos, spriteText.TargetPos, Mathf.SmoothStep(0, 1, Mathf.SmoothStep(0, 1, alphaColor)));
 				}
 				
 				
@@ -450,7 +450,7 @@ public class TextManager : MonoBehaviour
 						randomFactor *= 0.01f;
 					}
 					
-					spriteText.ixroliaBumpVector = new Vector3(UnityEngine.Random.Range(-randomFactor, randomFactor), 
+					spriteText.BumpVector = new Vector3(UnityEngine.Random.Range(-randomFactor, randomFactor), 
 													 UnityEngine.Random.Range(-randomFactor, randomFactor), 
 													 UnityEngine.Random.Range(-randomFactor, randomFactor));
 					
@@ -464,7 +464,7 @@ public class TextManager : MonoBehaviour
 					}
 				}
 				
-				text1.transform.localPosition += spriteText.ixroliaBumpVector;
+				letter.transform.localPosition += spriteText.BumpVector;
 					
 				// Clears the flutter at the end of the gather so the letters rest unrotated at
 				// scale 1.
@@ -473,7 +473,7 @@ public class TextManager : MonoBehaviour
 					spriteText.flutterRotation = 0;
 					spriteText.flutterScale = 1;
 				}
-				text1.transform.localPosition = spriteText.ixroliaTargetPos;
+				letter.transform.localPosition = spriteText.TargetPos;
 			}
 			
 			if (bumpTimer <= 0)
@@ -551,16 +551,16 @@ public class TextManager : MonoBehaviour
 			
 			for(int i = 0 ; i < transform.GetChildCount() ; ++i)
 			{
-				GameObject text1 = transform.GetChild(i).gameObject;
-				SpriteText spriteText = text1.GetComponent<SpriteText>();
+				GameObject letter = transform.GetChild(i).gameObject;
+				SpriteText spriteText = letter.GetComponent<SpriteText>();
 				
 				if (delayTimer2 != -1 && finishedWithText1 == false)
 				{
-					text1.transform.localPosition = spriteText.ixroliaTargetPos;
+					letter.transform.localPosition = spriteText.TargetPos;
 				}
 				else
 				{
-					text1.transform.localPosition = Vector3.Lerp(spriteText.ixroliaTargetPos, spriteText.ixroliaStartPos, Mathf.SmoothStep(0, scale, Mathf.SmoothStep(0, scale, alphaColor)));
+					letter.transform.localPosition = Vector3.Lerp(spriteText.TargetPos, spriteText.StartPos, Mathf.SmoothStep(0, scale, Mathf.SmoothStep(0, scale, alphaColor)));
 				}
 				
 				
@@ -576,7 +576,7 @@ public class TextManager : MonoBehaviour
 					{
 						randomFactor *= 0.01f;
 					}
-					spriteText.ixroliaBumpVector = new Vector3(UnityEngine.Random.Range(-randomFactor, randomFactor), 
+					spriteText.BumpVector = new Vector3(UnityEngine.Random.Range(-randomFactor, randomFactor), 
 																	 UnityEngine.Random.Range(-randomFactor, randomFactor), 
 																	 UnityEngine.Random.Range(-randomFactor, randomFactor));
 					spriteText.flutterRotation = alphaColor * UnityEngine.Random.Range(-75f, 75f);
@@ -589,14 +589,14 @@ public class TextManager : MonoBehaviour
 					}
 				}
 				
-				text1.transform.localPosition += spriteText.ixroliaBumpVector;
+				letter.transform.localPosition += spriteText.BumpVector;
 					
 				if (gatherTimer <= 0)
 				{
 					spriteText.flutterRotation = 0;
 					spriteText.flutterScale = 1;
 				}
-				text1.transform.localPosition = spriteText.ixroliaTargetPos;
+				letter.transform.localPosition = spriteText.TargetPos;
 			}
 			
 			if (gatherTimer > 0)
@@ -714,26 +714,26 @@ public class TextManager : MonoBehaviour
 				}
 				else
 				{
-					GameObject text1;
+					GameObject letter;
 					
 					// Takes letters from the pool first and instantiates new ones only when the
 					// pool is empty.
 					if(CharacterPool.Count > 0)
 					{
-						text1 = CharacterPool[0];
+						letter = CharacterPool[0];
 						CharacterPool.RemoveAt(0);
 						
-						text1.SetActive(true);
-						text1.transform.position = new Vector3(transform.localPosition.x + width, transform.localPosition.y + height, transform.localPosition.z);
+						letter.SetActive(true);
+						letter.transform.position = new Vector3(transform.localPosition.x + width, transform.localPosition.y + height, transform.localPosition.z);
 					}
 					else
 					{
-						text1 = Instantiate(character, new Vector3(transform.localPosition.x + width, transform.localPosition.y + height, transform.localPosition.z), Quaternion.identity) as GameObject;
+						letter = Instantiate(character, new Vector3(transform.localPosition.x + width, transform.localPosition.y + height, transform.localPosition.z), Quaternion.identity) as GameObject;
 					}
 					
-					text1.transform.localScale = Vector3.one;
+					letter.transform.localScale = Vector3.one;
 				
-					SpriteText spriteText = text1.GetComponent<SpriteText>();
+					SpriteText spriteText = letter.GetComponent<SpriteText>();
 					
 					spriteText.Text = currentText.ToString();
 					
@@ -743,8 +743,8 @@ public class TextManager : MonoBehaviour
 					
 					// Parenting comes before reading localPosition, so the target is stored
 					// relative to this block.
-					text1.transform.parent = transform;
-					spriteText.ixroliaTargetPos = text1.transform.localPosition;
+					letter.transform.parent = transform;
+					spriteText.TargetPos = letter.transform.localPosition;
 					
 					spriteText.Color = regularTextColor;
 					spriteText.GetComponent<Renderer>().material	= textMatNormal;
@@ -752,21 +752,21 @@ public class TextManager : MonoBehaviour
 					CurrentText.Add(spriteText);
 					
 					
-					Vector3 startPosVec = new Vector3(spriteText.ixroliaTargetPos.x + UnityEngine.Random.Range(-0.4f, 0.8f),
-						spriteText.ixroliaTargetPos.y + UnityEngine.Random.Range(-0.4f, 0.1f),
-						spriteText.ixroliaTargetPos.z + UnityEngine.Random.Range(-2.0f, 2.0f));
+					Vector3 startPosVec = new Vector3(spriteText.TargetPos.x + UnityEngine.Random.Range(-0.4f, 0.8f),
+						spriteText.TargetPos.y + UnityEngine.Random.Range(-0.4f, 0.1f),
+						spriteText.TargetPos.z + UnityEngine.Random.Range(-2.0f, 2.0f));
 					
-					text1.transform.localPosition	= startPosVec;
-					spriteText.ixroliaStartPos		= text1.transform.localPosition;
+					letter.transform.localPosition	= startPosVec;
+					spriteText.StartPos		= letter.transform.localPosition;
 					
 					float delta							= 0.2f;
-					spriteText.ixroliaBumpVector 			= new Vector3(UnityEngine.Random.Range(-delta, delta), 
+					spriteText.BumpVector 			= new Vector3(UnityEngine.Random.Range(-delta, delta), 
 									 							  UnityEngine.Random.Range(-delta, delta), 
 									 							  UnityEngine.Random.Range(-delta, delta));
 					
 					
-					text1.transform.localPosition	= spriteText.ixroliaTargetPos;
-					spriteText.ixroliaStartPos		= spriteText.ixroliaTargetPos;
+					letter.transform.localPosition	= spriteText.TargetPos;
+					spriteText.StartPos		= spriteText.TargetPos;
 				}
 			}
 		}
@@ -839,8 +839,8 @@ public class TextManager : MonoBehaviour
 					SpriteText spriteText 					= text.GetComponent<SpriteText>();
 					spriteText.Text 						= flockText2[index].ToString();
 					
-					spriteText.ixroliaTargetPos				= new Vector3(width, height, 0);
-					spriteText.ixroliaStartPos 				= text.transform.localPosition;
+					spriteText.TargetPos				= new Vector3(width, height, 0);
+					spriteText.StartPos 				= text.transform.localPosition;
 					spriteText.Color 						= regularTextColor;
 					spriteText.GetComponent<Renderer>().material	= textMatNormal;
 					CurrentText.Add(spriteText);
@@ -867,27 +867,27 @@ public class TextManager : MonoBehaviour
 				}
 				else
 				{
-					GameObject text1 		= Instantiate(character, new Vector3(transform.localPosition.x + width, 
+					GameObject letter 		= Instantiate(character, new Vector3(transform.localPosition.x + width, 
 																			transform.localPosition.y + height, 
 																			transform.localPosition.z), Quaternion.identity) as GameObject;
 					
-					SpriteText spriteText 	= text1.GetComponent<SpriteText>();
+					SpriteText spriteText 	= letter.GetComponent<SpriteText>();
 					
 					spriteText.Text 		= flockText2[index].ToString();
 					
 					
 					width 					+= spriteText.GetWidth(spriteText.Text);
 					
-					text1.transform.parent 	= transform;
-					spriteText.ixroliaTargetPos =  text1.transform.localPosition;
+					letter.transform.parent 	= transform;
+					spriteText.TargetPos =  letter.transform.localPosition;
 					
 					
-					Vector3 startPosVec = new Vector3(spriteText.ixroliaTargetPos.x + UnityEngine.Random.Range(-0.4f, 0.8f),
-											spriteText.ixroliaTargetPos.y + UnityEngine.Random.Range(-0.4f, 0.1f),
-											spriteText.ixroliaTargetPos.z + UnityEngine.Random.Range(-2.0f, 2.0f));
+					Vector3 startPosVec = new Vector3(spriteText.TargetPos.x + UnityEngine.Random.Range(-0.4f, 0.8f),
+											spriteText.TargetPos.y + UnityEngine.Random.Range(-0.4f, 0.1f),
+											spriteText.TargetPos.z + UnityEngine.Random.Range(-2.0f, 2.0f));
 					
-					text1.transform.localPosition	= startPosVec;
-					spriteText.ixroliaStartPos		= text1.transform.localPosition;
+					letter.transform.localPosition	= startPosVec;
+					spriteText.StartPos		= letter.transform.localPosition;
 					
 					spriteText.Color = regularTextColor;
 					spriteText.GetComponent<Renderer>().material = textMatNormal;
@@ -995,14 +995,14 @@ public class TextManager : MonoBehaviour
 			
 			foreach (SpriteText st in CurrentText)
 			{
-				st.ixroliaTargetPos += deltaPos;
+				st.TargetPos += deltaPos;
 			}
 			
 			yield return new WaitForSeconds(1);
 			
 			foreach (SpriteText st in CurrentText)
 			{
-				st.ixroliaStartPos += deltaPos;
+				st.StartPos += deltaPos;
 			}
 		}
 	}
