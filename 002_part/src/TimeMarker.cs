@@ -11,7 +11,7 @@ public class TimeMarker : MonoBehaviour, Touchable {
 	private float leftThreshhold;
 	private float rightThreshhold;
 	private float timeSinceLastTouch = 0f;
-	private int layersToIgnore;
+	private int touchableLayerMask;
 	private RaycastHit hit;
 
 	public Camera mainCamera;
@@ -23,7 +23,7 @@ public class TimeMarker : MonoBehaviour, Touchable {
 		// Bounds are computed once in Start. They assume the bar does not move afterwards.
 		this.leftThreshhold = keyFrameManager.transform.position.x - (keyFrameManager.LengthOfBar / 2f);
 		this.rightThreshhold = this.leftThreshhold + keyFrameManager.LengthOfBar;
-		this.layersToIgnore = 1 << LayerMask.NameToLayer("Touchable");
+		this.touchableLayerMask = 1 << LayerMask.NameToLayer("Touchable");
 	}
 	
 	void Update() {
