@@ -8,7 +8,7 @@ public class BackgroundSizer : MonoBehaviour
 	void Start () 
 	{
 		// Sizes the object to fill the orthographic view; the divide by 10 suits a mesh 10 units
-		// wide, such as a Unity plane, which is why y and z carry width and height.
+		// wide, such as a Unity plane, which is why x and z carry width and height.
 		float height = 2.0f * Camera.main.orthographicSize;
 		float width = height * Camera.main.aspect;
 		
